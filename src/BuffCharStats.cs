@@ -1,0 +1,42 @@
+using UnityEngine;
+
+
+[System.Serializable]
+public class CharStatsModifiers
+{
+    public enum CharStatsType
+    {
+        HEALTH,
+        MOVESPEED,
+        RESISTENCE,
+        MAX_HEALTH,
+    }
+
+    public CharStatsType charStat;
+    public float valueIncrease;
+}
+
+public class BuffCharStats : Buff
+{
+    public CharStatsModifiers[] statsModifiers;
+    public CharModel target;
+
+    public override void DoBuff(BuffControl _controller)
+    {
+        // The same modifier array is added and later removed, pairing the two calls.
+        target = _controller.GetComponent<CharModel>();
+        base.DoBuff(_controller);
+        target.AddStatsModifier(statsModifiers);
+
+        // Without this the stat changes would persist after the buff expires.
+        onBuffEnded += EndStats;
+
+    }
+  
+    private void EndStats()
+    {
+        target.RemoveStatsModifier(statsModifiers);
+    }
+
+
+}

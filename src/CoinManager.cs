@@ -1,0 +1,62 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Counts coins picked up in this match and pays them out at the end.
+/// </summary>
+public class CoinManager : MonoBehaviour
+{
+    public Text textCoin;
+    [HideInInspector]
+    public int _coinValor = 1;
+    public int currentCoin;
+    public int _coinExtraValor;
+
+    
+    private HudManager hudManager;
+
+    public Action TakeCoin;
+
+    [HideInInspector]
+    public CurrencyType currency;
+
+    public void StartSetup(HudManager hud)
+    {
+        hudManager = hud;
+        currency = CurrencyType.COIN;
+        // Subscribing again on a repeated setup would count each pickup twice.
+        TakeCoin += CoinValorHudManager;
+    }
+
+    public void UpdateTextCoin()
+    {
+        if (textCoin != null)
+        {
+            textCoin.text = currentCoin.ToString();
+        }
+    }
+
+    private void CoinValorHudManager()
+    {
+        currentCoin += hudManager.coinValor;
+        if (textCoin != null)
+        {
+            textCoin.text = currentCoin.ToString();
+        }
+
+        // Each pickup also grants one coin straight away, whatever the coinValor is.
+        Singleton<CurrencyManager>.Instance.GrantCurrency(1, CurrencyType.COIN);
+    }
+
+    public void CoinDelivery()
+    {
+        // Payout happens only when the load-ended callback is set; otherwise currentCoin is not
+        // granted.
+        if(Singleton<Modals>.Instance.onLoadEnded != null)
+        {
+            Singleton<Modals>.Instance.onLoadEnded();
+            Singleton<CurrencyManager>.Instance.GrantCurrency(currentCoin, CurrencyType.COIN);
+        }
+    }
+}

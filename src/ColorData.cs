@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ColorData : ScriptableObject {
+
+    public Color[] skinColors;
+    public Color[] hairColors;
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class DeathDecision : DecisionEnemy
+{
+	public DeathDecision() { }
+
+	public override bool Decide(StateControlEnemy controller)
+	{
+		bool death = DeadOrAlive(controller);
+		return death;
+	}
+
+	private bool DeadOrAlive(StateControlEnemy controller)
+	{
+		// Zero or negative hp counts as dead.
+		if (controller.health.hp <= 0)
+		{
+			
+			return true;
+		}
+		else
+		{
+			return false;
+		}
+
+
+	}
+
+
+}

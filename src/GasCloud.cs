@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class GasCloud : MonoBehaviour
+{
+    public Animator[] cloudAnimators;
+
+    void Start()
+    {
+        MatchFSM.OnMatchStarted += StartGas;
+        
+    }
+
+    public void StartGas()
+    {
+        for(int i = 0; i < cloudAnimators.Length; i++)
+        {
+            cloudAnimators[i].Play("GasParticle");
+        }
+    }
+}

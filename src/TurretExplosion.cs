@@ -1,0 +1,58 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TurretExplosion : Turret
+{
+    public enum TurretExplosionType
+    {
+        ON_TIME, ON_COLLISION, ON_BUFF_ENDED
+    }
+
+    public TurretExplosionType type;
+    public GameObject explosionPrefab;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        if(type == TurretExplosionType.ON_TIME)
+        {
+            StartExplode();
+        }
+        else if(type == TurretExplosionType.ON_BUFF_ENDED)
+        {
+            buff.onBuffEnded += StartExplode;
+        }
+        
+    }
+
+    IEnumerator Explode()
+    {
+        if (PhotonNetwork.offlineMode)
+        {
+            GameObject _bullet = Instantiate(explosionPrefab, transform);
+            ExplosionManager _expTurrets = _bullet.GetComponent<ExplosionManager>();
+            _expTurrets.myTeam = ownerCharModel.team;
+            _expTurrets.shooterModel = ownerCharModel;
+
+        }
+        else
+        {
+            GameObject _bullet = PhotonNetwork.Instantiate(explosionPrefab.name, transform.position, Quaternion.identity, 0);
+            ExplosionManager _expTurrets = _bullet.GetComponent<ExplosionManager>();
+            _expTurrets.myTeam = ownerCharModel.team;
+            _expTurrets.shooterModel = ownerCharModel;
+
+        }
+        yield return new WaitForSeconds(0.1f);
+        if (PhotonNetwork.offlineMode)
+            Destroy(gameObject);
+        else
+            PhotonNetwork.Destroy(gameObject);
+    }
+
+    void StartExplode()
+    {
+        StartCoroutine(Explode());
+    }
+}

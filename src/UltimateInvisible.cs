@@ -1,0 +1,98 @@
+using UnityEngine;
+
+public class UltimateInvisible : MonoBehaviour
+{
+
+    [Header("Invisible Buff")]
+    public bool invisibleOn = false;
+    public float delayInvisible;
+    float currentTimeInvisible;
+
+    private Collider colliderChar;
+
+    private TextureChange charTexture;
+
+    SpecialUI specialUI;
+
+    private HudManager hudManager;
+    private PhotonView photonView;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        if (FindObjectOfType<HudManager>() == null)
+        {
+            return;
+        }
+
+        hudManager = FindObjectOfType<HudManager>();
+        hudManager.gameStart += SetUp;
+        photonView = gameObject.GetPhotonView();
+
+    }
+    void SetUp()
+    {
+        charTexture = hudManager.charModel.textureChange;
+        colliderChar = hudManager.charControler.charPhysics.colliderHero;
+        if (FindObjectOfType<SpecialUI>() != null)
+        {
+            specialUI = FindObjectOfType<SpecialUI>();
+            specialUI.ActiveUltimate += SpecialInvisible;
+        }
+    }
+
+    void LateUpdate()
+    {
+        if (invisibleOn)
+            SpecialTimeInvisible();
+
+
+    }
+
+    [PunRPC]
+    void RPCSpecialInvisible()
+    {
+        invisibleOn = true;
+        charTexture.skinnedMesh.material = charTexture.matInvisible;
+        currentTimeInvisible = 0;
+        colliderChar.enabled = false;
+
+        if(specialUI != null && specialUI.OnInvisible != null)
+        {
+            specialUI.OnInvisible();
+        }
+    }
+
+    private void SpecialInvisible()
+    {
+        if(PhotonNetwork.offlineMode)
+        {
+            RPCSpecialInvisible();
+        }
+        else
+        {
+            photonView.RPC("RPCSpecialInvisible", PhotonTargets.AllViaServer);
+        }
+    }
+
+    void SpecialTimeInvisible()
+    {
+        currentTimeInvisible += Time.deltaTime;
+
+        if (currentTimeInvisible > delayInvisible)
+        {
+            charTexture.skinnedMesh.material = charTexture.matSkin;
+            colliderChar.enabled = true;
+            invisibleOn = false;
+        }
+    }
+
+    private void OnDisable()
+    {
+        if (FindObjectOfType<SpecialUI>() != null)
+        {
+            FindObjectOfType<SpecialUI>().ActiveUltimate = null;
+        }
+    }
+
+}
