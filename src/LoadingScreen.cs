@@ -5,9 +5,8 @@ using UnityEngine.SceneManagement;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
-using DataModels;
+using static DataModels;
 using I2.Loc;
-using Events;
 
 /// <summary>
 /// Drives startup as a chain: each finished step calls CountStep, which advances _step and starts

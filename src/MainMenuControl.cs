@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using TMPro;
 using Ez.Pooly;
 using UnityEngine.SceneManagement;
-using DataModels;
+using static DataModels;
 using System.Linq;
 
 /// <summary>

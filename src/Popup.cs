@@ -36,14 +36,16 @@ public class Popup : MonoBehaviour
     /// </summary>
     protected void ConfirmCallback1()
     {
+        Action callback = callback1;
         ClosePopup();
-        callback1();
+        callback();
     }
 
     protected void ConfirmCallback2()
     {
+        Action callback = callback2;
         ClosePopup();
-        callback2();
+        callback();
     }
 
     public virtual void ClosePopup()

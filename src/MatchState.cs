@@ -1,0 +1,9 @@
+/// <summary>
+/// Match phases; sent over the network as int.
+/// </summary>
+public enum MatchState
+{
+    WAITING,
+    STARTED,
+    ENDED
+}

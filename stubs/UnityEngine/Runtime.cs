@@ -1,0 +1,276 @@
+// Stand-in for the game engine's runtime services: time, logging, application, input, settings
+// kept for the run, registered assets, JSON, attributes and the media components that only hold
+// their values (no sound, no rendering).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1;
+        public static int frameCount { get; private set; }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+
+        internal static void Advance()
+        {
+            frameCount++;
+            unscaledDeltaTime = fixedDeltaTime;
+            deltaTime = fixedDeltaTime * timeScale;
+            unscaledTime += unscaledDeltaTime;
+            time += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            time = unscaledTime = deltaTime = unscaledDeltaTime = 0;
+            frameCount = 0;
+            timeScale = 1;
+            fixedDeltaTime = 0.02f;
+        }
+    }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild { get { return Host.DebugBuild; } }
+        public static void Log(object message) { Host.Logs.Add("" + message); }
+        public static void LogWarning(object message) { Host.Logs.Add("warning: " + message); }
+        public static void LogError(object message) { Host.Logs.Add("error: " + message); }
+    }
+
+    public enum RuntimePlatform { OSXEditor, WindowsEditor, LinuxEditor, LinuxPlayer, Android, IPhonePlayer }
+
+    public static class Application
+    {
+        public static int targetFrameRate = -1;
+        public static bool runInBackground;
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static void Quit() { Host.QuitRequested = true; }
+
+        [Obsolete("Use SceneManager.LoadScene")]
+        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+        public static int width { get { return 1280; } }
+        public static int height { get { return 720; } }
+    }
+
+    public static class QualitySettings
+    {
+        internal static int level;
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+        public static int GetQualityLevel() { return level; }
+    }
+
+    public enum KeyCode { None, A, F, T, Escape, Space, Return }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position;
+        public Vector2 deltaPosition;
+        public TouchPhase phase;
+    }
+
+    public static class Input
+    {
+        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        internal static readonly HashSet<int> mouseHeld = new HashSet<int>(), mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
+        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        internal static Touch[] touches = new Touch[0];
+
+        public static Vector3 mousePosition { get; internal set; }
+        public static int touchCount { get { return touches.Length; } }
+        public static Touch GetTouch(int index) { return touches[index]; }
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+        public static bool GetMouseButton(int button) { return mouseHeld.Contains(button); }
+        public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
+        public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
+        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0; }
+
+        internal static void EndFrame() { down.Clear(); up.Clear(); mouseDown.Clear(); mouseUp.Clear(); }
+
+        internal static void Reset()
+        {
+            held.Clear(); EndFrame(); mouseHeld.Clear(); axes.Clear();
+            touches = new Touch[0];
+            mousePosition = Vector3.zero;
+        }
+    }
+
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
+        public static float GetFloat(string key, float defaultValue = 0) { return values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
+        public static void SetInt(string key, int value) { values[key] = value; }
+        public static void SetFloat(string key, float value) { values[key] = value; }
+        public static void SetString(string key, string value) { values[key] = value; }
+        public static bool HasKey(string key) { return values.ContainsKey(key); }
+        public static void DeleteKey(string key) { values.Remove(key); }
+        public static void DeleteAll() { values.Clear(); }
+        public static void Save() { }
+    }
+
+    public static class Resources
+    {
+        /// <summary>
+        /// What the host registered under the path, else a text file shipped in the game's
+        /// Resources folder, else a blank placeholder of the type.
+        /// </summary>
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (Host.Assets.TryGetValue(path, out var make))
+            {
+                var asset = make();
+                if (systemTypeInstance.IsInstanceOfType(asset)) return asset;
+            }
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+            if (systemTypeInstance == typeof(TextAsset) && System.IO.File.Exists(file))
+                return new TextAsset { name = path, text = System.IO.File.ReadAllText(file) };
+            if (systemTypeInstance == typeof(GameObject))
+            {
+                var go = new GameObject(path.Split('/').Last());
+                Host.MakeAsset(go);
+                return go;
+            }
+            if (typeof(Component).IsAssignableFrom(systemTypeInstance))
+                return ((GameObject)Load(path, typeof(GameObject))).AddComponent(systemTypeInstance);
+            var blank = (Object)Activator.CreateInstance(systemTypeInstance, true);
+            blank.name = path.Split('/').Last();
+            return blank;
+        }
+
+        public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+    }
+
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+        public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
+        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; private set; }
+        public float progress { get; private set; }
+        public bool allowSceneActivation = true;
+        internal void Finish() { isDone = true; progress = 1; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class CreateAssetMenuAttribute : Attribute
+    {
+        public string fileName { get; set; }
+        public string menuName { get; set; }
+        public int order { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+    }
+
+    // Media objects: they keep their values and do nothing else.
+
+    public class Material : Object
+    {
+        public Color color = Color.white;
+    }
+
+    public class Sprite : Object { }
+
+    public class TextAsset : Object
+    {
+        public string text = "";
+    }
+
+    public class AudioClip : Object
+    {
+        public float length;
+    }
+
+    public static class AudioListener
+    {
+        public static float volume = 1;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1;
+        public float pitch = 1;
+        public bool loop;
+        public bool mute;
+        public bool isPlaying { get; private set; }
+        public AudioClip lastPlayedShot { get; private set; }
+        public void Play() { isPlaying = clip != null; }
+        public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip shot, float volumeScale = 1) { lastPlayedShot = shot; }
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public string currentState { get; private set; }
+        public float speed = 1;
+        public void Play(string stateName) { currentState = stateName; }
+        public void SetTrigger(string name) { parameters[name] = true; }
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
+        public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0; }
+        public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
+    }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60;
+        public static Camera main { get { return GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>(); } }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material material = new Material();
+        public Material[] materials = new Material[0];
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SkinnedMeshRenderer : Renderer { }
+}

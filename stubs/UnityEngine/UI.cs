@@ -1,0 +1,151 @@
+// Stand-in for the game engine's UI, events and scene management: UI components hold their
+// values (text, sprite, colour, fill); buttons invoke their listeners when clicked; scenes are
+// built by code that the host registers under their names.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        protected readonly List<Delegate> listeners = new List<Delegate>();
+
+        public void RemoveAllListeners() { listeners.Clear(); }
+
+        internal UnityEventBase CloneFor(Func<Delegate, Delegate> remap)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            copy.listeners.AddRange(listeners.Select(remap));
+            return copy;
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+        public void Invoke() { foreach (UnityAction l in listeners.ToList()) l(); }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> l in listeners.ToList()) l(arg0); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData { }
+
+    public class PointerEventData : BaseEventData
+    {
+        public bool dragging;
+        public Vector2 position;
+        public PointerEventData(EventSystem eventSystem) { }
+    }
+
+    public class UIBehaviour : MonoBehaviour { }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
+        public GameObject currentSelectedGameObject { get; set; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1;
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable) onClick.Invoke();
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+    }
+
+    public class InputField : Selectable
+    {
+        public string text = "";
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        readonly SceneData data;
+        internal Scene(SceneData data) { this.data = data; }
+        public string name { get { return data?.name; } }
+        public int buildIndex { get { return data?.buildIndex ?? -1; } }
+        public bool isLoaded { get { return data != null && data.isLoaded; } }
+    }
+
+    public static class SceneManager
+    {
+        public static Scene GetActiveScene() { return new Scene(Host.ActiveScene); }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Host.RequestLoad(sceneName, -1, mode, null); }
+
+        public static void LoadScene(int sceneBuildIndex) { Host.RequestLoad(null, sceneBuildIndex, LoadSceneMode.Single, null); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            var op = new AsyncOperation();
+            Host.RequestLoad(sceneName, -1, LoadSceneMode.Single, op);
+            return op;
+        }
+    }
+}
+
+namespace TMPro
+{
+    /// <summary>Stand-in for TextMeshPro 3D text: holds its text.</summary>
+    public class TextMeshPro : UnityEngine.MonoBehaviour
+    {
+        public string text = "";
+    }
+}
