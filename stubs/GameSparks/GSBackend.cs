@@ -100,7 +100,7 @@ namespace GameSparks.Core
         public static (string SignedData, string Signature) IssueReceipt(string productId)
         {
             receiptCount++;
-            string signedData = GSData.Of("orderId", "GPA.LOCAL-" + receiptCount, "packageName", "com.alvavo.zombies", "productId", productId,
+            string signedData = GSData.Of("orderId", "GPA.LOCAL-" + receiptCount, "packageName", "com.example.zombies", "productId", productId,
                 "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), "purchaseState", 0L, "purchaseToken", "local-token-" + receiptCount).JSON;
             string signature = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(signedData)));
             receipts[signature] = signedData;
