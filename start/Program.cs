@@ -40,7 +40,9 @@ public static class Program
             Console.WriteLine("Open HUD: " + string.Join(", ", new[] { "MainMenu", "MissoesMenu", "CharsMenu", "ArmasMenu", "LojaMenu", "OptionsMenu", "MapaCity", "PreLevelMenu", "OnlineModeSelect" }.Where(h => GameObject.Find(h) != null)));
             Console.WriteLine("Game services: " + (GameObject.Find("ButtonSignIn") != null ? "offline, sign-in button shown" : "signed in"));
         }
-        return 0;
+        foreach (var error in Host.Exceptions)
+            Console.WriteLine("Error: " + error.Message);
+        return Host.Exceptions.Count == 0 ? 0 : 1;
     }
 
     static string Shown(string path)

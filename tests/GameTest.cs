@@ -7,12 +7,19 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Each test starts from a reset engine with the start's scenes registered.</summary>
-public abstract class GameTest
+public abstract class GameTest : System.IDisposable
 {
     protected GameTest()
     {
         Host.Reset();
         Scenes.Register();
+    }
+
+    /// <summary>Nothing the game ran may have thrown.</summary>
+    public void Dispose()
+    {
+        if (Host.Exceptions.Count > 0)
+            throw new System.AggregateException(Host.Exceptions);
     }
 
     protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }

@@ -385,7 +385,7 @@ namespace UnityEngine
             var co = new Coroutine();
             co.stack.Push(routine);
             coroutines.Add(co);
-            Step(co);
+            Host.Guard(() => Step(co));
             return co;
         }
 
@@ -416,7 +416,7 @@ namespace UnityEngine
             {
                 if (co.done || destroyed || !gameObject.activeInHierarchy) continue;
                 if (Waiting(co.waitingFor)) continue;
-                Step(co);
+                Host.Guard(() => Step(co));
             }
         }
 
