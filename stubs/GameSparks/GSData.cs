@@ -36,7 +36,6 @@ namespace GameSparks.Core
         public int? GetInt(string key) { object v = Get(key); return v == null ? (int?)null : Convert.ToInt32(v, Inv); }
         public long? GetLong(string key) { object v = Get(key); return v == null ? (long?)null : Convert.ToInt64(v, Inv); }
         public float? GetFloat(string key) { object v = Get(key); return v == null ? (float?)null : Convert.ToSingle(v, Inv); }
-        public double? GetDouble(string key) { object v = Get(key); return v == null ? (double?)null : Convert.ToDouble(v, Inv); }
         public bool? GetBoolean(string key) { object v = Get(key); return v == null ? (bool?)null : Convert.ToBoolean(v, Inv); }
         public GSData GetGSData(string key) { return Get(key) as GSData; }
 

@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        public int GetInstanceID() { return id; }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
@@ -42,8 +40,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Destroy(obj, 0); }
 
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Host.ScheduleDestroy(obj, t); }
-
-        public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -108,7 +104,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            var go = new GameObject(source.name) { tag = source.tag };
             go.SetActive(source.activeSelf);
             map[source] = go;
             var t = source.transform;
@@ -153,7 +149,7 @@ namespace UnityEngine
                 foreach (var item in list) copy.Add(Remap(item, map));
                 return copy;
             }
-            if (type.IsPrimitive || type.IsEnum || !type.IsSerializable || type.Namespace == "System") return value;
+            if (type.IsPrimitive || type.IsEnum || !type.IsDefined(typeof(SerializableAttribute), false) || type.Namespace == "System") return value;
             var clone = type.IsValueType ? value : Activator.CreateInstance(type, true);
             foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 f.SetValue(clone, Remap(f.GetValue(value), map));
@@ -169,12 +165,7 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
-    }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public class ScriptableObject : Object { }
 
     public sealed class GameObject : Object
     {
@@ -184,7 +175,6 @@ namespace UnityEngine
         bool active = true;
 
         public string tag = "Untagged";
-        public int layer;
         public Transform transform { get; private set; }
 
         public GameObject() : this("New Game Object") { }
@@ -194,7 +184,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            transform = components.Any(t => typeof(RectTransform).IsAssignableFrom(t)) ? new RectTransform() : new Transform();
+            transform = new Transform();
             transform.gameObject = this;
             this.components.Add(transform);
             Host.Added(this);
@@ -203,7 +193,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get { return this; } }
-        public Scene scene { get { return new Scene(isAsset ? null : sceneData); } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy
         {
@@ -255,21 +244,6 @@ namespace UnityEngine
 
         public bool CompareTag(string value) { return tag == value; }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            var args = value == null ? new object[0] : new[] { value };
-            foreach (var c in components.ToList())
-                if (c is MonoBehaviour b && !b.destroyed) Host.Send(b, methodName, args);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var t in transform.Subtree().ToList())
-                if (t.gameObject.activeInHierarchy) t.gameObject.SendMessage(methodName, value, options);
-        }
-
         static IEnumerable<GameObject> Live() { return Host.Objects.Where(g => !g.destroyed && g.activeInHierarchy); }
 
         /// <summary>A name, or a path of names; a leading '/' asks for a root object.</summary>
@@ -286,7 +260,6 @@ namespace UnityEngine
 
         public static GameObject FindWithTag(string tag) { return Live().FirstOrDefault(g => g.tag == tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Live().Where(g => g.tag == tag).ToArray(); }
     }
 
     public class Component : Object
@@ -299,14 +272,11 @@ namespace UnityEngine
         public override string name { get { return go.name; } set { go.name = value; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
         public bool CompareTag(string value) { return go.CompareTag(value); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -358,27 +328,13 @@ namespace UnityEngine
         static Func<bool> Until(float end) { return () => Time.unscaledTime < end; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        public WaitUntil(Func<bool> predicate) : base(() => !predicate()) { }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        public WaitWhile(Func<bool> predicate) : base(predicate) { }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public class MonoBehaviour : Behaviour
     {
         internal bool started;
         readonly List<Coroutine> coroutines = new List<Coroutine>();
         readonly List<Invocation> invokes = new List<Invocation>();
 
-        class Invocation { public string method; public float at; public float repeat; }
+        class Invocation { public string method; public float at; }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -389,21 +345,11 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Host.Call(this, methodName));
-        }
-
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }
 
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (var co in coroutines.Where(c => c.stack.Contains(routine)).ToList()) StopCoroutine(co);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var co in coroutines.Where(c => c.stack.Last().GetType().Name.Contains("<" + methodName + ">")).ToList()) StopCoroutine(co);
         }
 
         public void StopAllCoroutines() { foreach (var co in coroutines.ToList()) StopCoroutine(co); }
@@ -455,24 +401,16 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            invokes.Add(new Invocation { method = methodName, at = Time.time + time, repeat = -1 });
+            invokes.Add(new Invocation { method = methodName, at = Time.time + time });
         }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            invokes.Add(new Invocation { method = methodName, at = Time.time + time, repeat = repeatRate });
-        }
-
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
 
         internal void RunInvokes()
         {
             foreach (var inv in invokes.ToList())
             {
-                if (inv.at > Time.time || destroyed || !invokes.Contains(inv)) continue;
-                if (inv.repeat > 0) inv.at += inv.repeat; else invokes.Remove(inv);
+                if (inv.at > Time.time || destroyed) continue;
+                invokes.Remove(inv);
                 Host.Call(this, inv.method);
             }
         }

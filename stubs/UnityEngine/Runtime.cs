@@ -11,27 +11,21 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
+        internal static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        internal static float fixedDeltaTime = 0.02f;
         public static float timeScale { get; set; } = 1;
-        public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
 
         internal static void Advance()
         {
-            frameCount++;
-            unscaledDeltaTime = fixedDeltaTime;
             deltaTime = fixedDeltaTime * timeScale;
-            unscaledTime += unscaledDeltaTime;
+            unscaledTime += fixedDeltaTime;
             time += deltaTime;
         }
 
         internal static void Reset()
         {
-            time = unscaledTime = deltaTime = unscaledDeltaTime = 0;
-            frameCount = 0;
+            time = unscaledTime = deltaTime = 0;
             timeScale = 1;
             fixedDeltaTime = 0.02f;
         }
@@ -67,7 +61,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
     }
 
@@ -78,16 +71,13 @@ namespace UnityEngine
         public static int GetQualityLevel() { return level; }
     }
 
-    public enum KeyCode { None, A, F, T, Escape, Space, Return }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None, A, F, T, Escape }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
+        public float deltaTime;
     }
 
     public static class Input
@@ -98,7 +88,6 @@ namespace UnityEngine
         internal static Touch[] touches = new Touch[0];
 
         public static Vector3 mousePosition { get; internal set; }
-        public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -128,10 +117,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { values[key] = value; }
         public static void SetFloat(string key, float value) { values[key] = value; }
         public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
-        public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
+        internal static void DeleteAll() { values.Clear(); }
     }
 
     public static class Resources
@@ -172,14 +158,13 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
-        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
+        internal static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
     }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
         public float progress { get; private set; }
-        public bool allowSceneActivation = true;
         internal void Finish() { isDone = true; progress = 1; }
     }
 
@@ -208,7 +193,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
+        public Color color = new Color(1, 1, 1);
     }
 
     public class Sprite : Object { }
@@ -252,9 +237,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
     }
 
     public class Camera : Behaviour
