@@ -9,6 +9,7 @@ public class CurrencyLabel : MonoBehaviour {
 	
 	// Use this for initialization
 	void OnEnable () {
+		CurrencyManager.Instance.onCurrencyUpdated += Refresh;
 		if(text == null)
 			text = GetComponent<Text>();
 
@@ -58,7 +59,6 @@ public class CurrencyLabel : MonoBehaviour {
     }
 
     void Start () {
-        CurrencyManager.Instance.onCurrencyUpdated += Refresh;
-        OnEnable();
+        Refresh();
     }
 }

@@ -5,7 +5,7 @@ using Xunit;
 public class CurrencyTests : GameTest
 {
     [Fact]
-    public void CheatPanelGrantsAndConsumingSpendsWhatTheLabelsShow()
+    public void CheatPanelGrantsAndConsumingSpendsWhatTheLabelsShowEvenAfterBeingHidden()
     {
         Host.DebugBuild = true;
         Boot();
@@ -18,6 +18,9 @@ public class CurrencyTests : GameTest
         Assert.Equal((coin + 500).ToString(), Shown("TopBar/Coin"));
         Assert.Equal(500UL, PlayGamesPlatform.Instance.Events.Counts["YOUR_PLAY_GAMES_EVENT_ID_COIN_EARNED"]);
 
+        var topBar = GameObject.Find("TopBar");
+        topBar.SetActive(false);
+        topBar.SetActive(true);
         Find<CheatCodes>().GiveEXP();
         Find<CheatCodes>().GiveCartridge();
         CurrencyManager.Instance.ConsumeCurrency(200, CurrencyType.COIN);
