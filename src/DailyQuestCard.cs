@@ -1,5 +1,5 @@
 using System;
-using DataModels;
+using static DataModels;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DataModels;
+using static DataModels;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -64,7 +64,7 @@ public class DailyQuestsHandler : MonoBehaviour
             if (ts.TotalSeconds < 0)
             {
                 timerText.text = "0:00:00";
-                GeneralData.Refresh(DailyQuestsRefreshed);
+                DataModels.GeneralData.Refresh(DailyQuestsRefreshed);
             }
             else
             {

@@ -1,7 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using DataModels;
+using static DataModels;
 
 public class MainMapStars : MonoBehaviour
 {

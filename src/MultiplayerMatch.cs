@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DataModels;
+using static DataModels;
 using Ez.Pooly;
 using GameSparks.Core;
 using I2.Loc;
@@ -478,7 +478,7 @@ public class MultiplayerMatch : PunBehaviour
 			multiplayerUI.StartVictory(_winGold, _winEXP);
 			SaveAnalytics("MATCH_VICTORY");
 			int kills = (int)PhotonNetwork.player.CustomProperties["Kills"];
-			MatchData.SendMatchResult(kills);
+			DataModels.MatchData.SendMatchResult(kills);
 		}
 		else
 		{

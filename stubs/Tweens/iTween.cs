@@ -1,13 +1,18 @@
 // Stand-in for iTween: only what the game calls; a tween moves linearly and reaches its end value
-// at its end time.
+// at its end time (a punch returns to where it started); a looping one starts again until stopped.
 using System.Collections;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
+    public enum LoopType { none, loop, pingPong }
+
+    enum Mode { Move, Scale, Punch }
+
+    Mode mode;
     Vector3 from, to;
     float start, duration;
-    bool scale;
+    bool loop;
 
     public static Hashtable Hash(params object[] args)
     {
@@ -18,31 +23,50 @@ public class iTween : MonoBehaviour
 
     public static void MoveTo(GameObject target, Hashtable args)
     {
-        Launch(target, false, target.transform.position, (Vector3)args["position"], args.ContainsKey("time") ? (float)args["time"] : 1f);
+        Launch(target, Mode.Move, target.transform.position, (Vector3)args["position"], args);
     }
 
     public static void ScaleTo(GameObject target, Vector3 scale, float time)
     {
-        Launch(target, true, target.transform.localScale, scale, time);
+        Launch(target, Mode.Scale, target.transform.localScale, scale, Hash("time", time));
     }
 
-    static void Launch(GameObject target, bool scale, Vector3 from, Vector3 to, float time)
+    public static void PunchScale(GameObject target, Hashtable args)
+    {
+        Launch(target, Mode.Punch, target.transform.localScale, (Vector3)args["amount"], args);
+    }
+
+    public static void PunchScale(GameObject target, Vector3 amount, float time)
+    {
+        PunchScale(target, Hash("amount", amount, "time", time));
+    }
+
+    public static void Stop(GameObject target)
+    {
+        foreach (var running in target.GetComponents<iTween>()) Destroy(running);
+    }
+
+    static void Launch(GameObject target, Mode mode, Vector3 from, Vector3 to, Hashtable args)
     {
         foreach (var running in target.GetComponents<iTween>())
-            if (running.scale == scale) Destroy(running);
+            if ((running.mode == Mode.Move) == (mode == Mode.Move)) Destroy(running);
         var tween = target.AddComponent<iTween>();
-        tween.scale = scale;
+        tween.mode = mode;
         tween.from = from;
         tween.to = to;
         tween.start = Time.time;
-        tween.duration = time;
+        tween.duration = args.ContainsKey("time") ? (float)args["time"] : 1f;
+        tween.loop = args.ContainsKey("looptype") && (LoopType)args["looptype"] != LoopType.none;
     }
 
     void Update()
     {
         float t = duration <= 0 ? 1 : Mathf.Clamp01((Time.time - start) / duration);
-        Vector3 value = Vector3.Lerp(from, to, t);
-        if (scale) transform.localScale = value; else transform.position = value;
-        if (t >= 1) Destroy(this);
+        Vector3 value = mode == Mode.Punch
+            ? from + to * ((float)System.Math.Sin(t * Mathf.PI * 4) * (1 - t))
+            : Vector3.Lerp(from, to, t);
+        if (mode == Mode.Move) transform.position = value; else transform.localScale = value;
+        if (t < 1) return;
+        if (loop) start = Time.time; else Destroy(this);
     }
 }
