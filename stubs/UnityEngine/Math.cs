@@ -113,6 +113,10 @@ namespace UnityEngine
 
         static float Wrap(float a) { a %= 360; return a < 0 ? a + 360 : a; }
 
+        /// <summary>The engine's old setter: the angles are in radians.</summary>
+        [Obsolete("Use Quaternion.Euler")]
+        public void SetEulerAngles(Vector3 euler) { this = Euler(euler * Mathf.Rad2Deg); }
+
         public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -202,6 +206,7 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Atan(float f) { return (float)Math.Atan(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }

@@ -61,7 +61,11 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            return FindObjectsOfType<Component>().Where(type.IsInstanceOfType).Cast<Object>().ToArray();
+            // An array of the asked type, as the engine gives, so `as T[]` works on it.
+            var found = FindObjectsOfType<Component>().Where(type.IsInstanceOfType).ToArray();
+            var result = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, result, found.Length);
+            return result;
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null, null); }
@@ -104,7 +108,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { tag = source.tag };
+            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
             go.SetActive(source.activeSelf);
             map[source] = go;
             var t = source.transform;
@@ -175,6 +179,7 @@ namespace UnityEngine
         bool active = true;
 
         public string tag = "Untagged";
+        public int layer;
         public Transform transform { get; private set; }
 
         public GameObject() : this("New Game Object") { }

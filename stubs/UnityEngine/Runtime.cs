@@ -86,6 +86,7 @@ namespace UnityEngine
         internal static readonly HashSet<int> mouseHeld = new HashSet<int>(), mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static Touch[] touches = new Touch[0];
+        internal static readonly List<GameObject> uiUnderPointer = new List<GameObject>();
 
         public static Vector3 mousePosition { get; internal set; }
         public static Touch GetTouch(int index) { return touches[index]; }
@@ -101,7 +102,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            held.Clear(); EndFrame(); mouseHeld.Clear(); axes.Clear();
+            held.Clear(); EndFrame(); mouseHeld.Clear(); axes.Clear(); uiUnderPointer.Clear();
             touches = new Touch[0];
             mousePosition = Vector3.zero;
         }
@@ -165,6 +166,9 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get; private set; }
+        /// <summary>While false, a scene load waits at 0.9 progress, as the engine holds it.</summary>
+        public bool allowSceneActivation { get; set; } = true;
+        internal void Hold() { progress = 0.9f; }
         internal void Finish() { isDone = true; progress = 1; }
     }
 
@@ -194,6 +198,7 @@ namespace UnityEngine
     public class Material : Object
     {
         public Color color = new Color(1, 1, 1);
+        public Texture mainTexture;
     }
 
     public class Sprite : Object { }
@@ -208,7 +213,7 @@ namespace UnityEngine
         public float length;
     }
 
-    public static class AudioListener
+    public class AudioListener : Behaviour
     {
         public static float volume = 1;
     }
@@ -230,8 +235,14 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         public string currentState { get; private set; }
         public float speed = 1;
+        public RuntimeAnimatorController runtimeAnimatorController;
+        /// <summary>Set up once it has woken on an active object, and while it stays enabled there.</summary>
+        public bool isInitialized { get { return awoken && isActiveAndEnabled; } }
+        public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
+        public float GetLayerWeight(int layerIndex) { return layerWeights.TryGetValue(layerIndex, out var w) ? w : layerIndex == 0 ? 1 : 0; }
         public void Play(string stateName) { currentState = stateName; }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
@@ -243,6 +254,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
+        public DepthTextureMode depthTextureMode;
         public static Camera main { get { return GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>(); } }
     }
 
@@ -251,9 +263,15 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material = new Material();
         public Material[] materials = new Material[0];
+        // The engine copies materials handed out by material(s); the stand-in's are shared.
+        public Material sharedMaterial { get { return material; } set { material = value; } }
+        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
     }
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh;
+    }
 }

@@ -12,7 +12,8 @@ namespace UnityEngine
         readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition = Vector3.zero;
-        public Quaternion localRotation = Quaternion.identity;
+        /// <summary>A property, as in the engine: a method called on it works on a copy.</summary>
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
         internal IEnumerable<Transform> Children() { return children; }

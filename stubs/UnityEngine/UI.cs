@@ -47,6 +47,22 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
         public GameObject currentSelectedGameObject { get; set; }
+
+        /// <summary>
+        /// The UI objects under the pointer. UI has no screen layout here, so they are the active
+        /// ones the host set with Host.SetUIUnderPointer.
+        /// </summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            foreach (var go in Input.uiUnderPointer)
+                if (go != null && go.activeInHierarchy) raycastResults.Add(new RaycastResult { gameObject = go });
+        }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
     }
 }
 
@@ -95,6 +111,9 @@ namespace UnityEngine.UI
     {
         public string text = "";
     }
+
+    /// <summary>Lays out its children in a grid; the stand-in has no layout, so it only holds them.</summary>
+    public class GridLayoutGroup : UIBehaviour { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -125,14 +144,22 @@ namespace UnityEngine.SceneManagement
             Host.RequestLoad(sceneName, -1, LoadSceneMode.Single, op);
             return op;
         }
+
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+        {
+            var op = new AsyncOperation();
+            Host.RequestLoad(null, sceneBuildIndex, LoadSceneMode.Single, op);
+            return op;
+        }
     }
 }
 
 namespace TMPro
 {
-    /// <summary>Stand-in for TextMeshPro 3D text: holds its text.</summary>
+    /// <summary>Stand-in for TextMeshPro 3D text: holds its text and face colour.</summary>
     public class TextMeshPro : UnityEngine.MonoBehaviour
     {
         public string text = "";
+        public UnityEngine.Color32 faceColor = new UnityEngine.Color32(255, 255, 255, 255);
     }
 }
