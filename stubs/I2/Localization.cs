@@ -9,6 +9,13 @@ namespace I2.Loc
     public static class ScriptLocalization
     {
         public static string Get(string term) { return term; }
+
+        /// <summary>The term itself; with applyParameters, the parameters of the root's LocalizationParamsManager substituted.</summary>
+        public static string Get(string Term, bool FixForRTL, int maxLineLengthForRTL, bool ignoreRTLnumbers, bool applyParameters, GameObject localParametersRoot, string overrideLanguage)
+        {
+            var parameters = applyParameters && localParametersRoot != null ? localParametersRoot.GetComponent<LocalizationParamsManager>() : null;
+            return parameters != null ? parameters.Apply(Term) : Term;
+        }
     }
 
     public class LocalizationParamsManager : MonoBehaviour

@@ -1,6 +1,9 @@
 // Stand-in for iTween: only what the game calls; a tween moves linearly and reaches its end value
 // at its end time (a punch returns to where it started); a looping one starts again until stopped.
+// A path is the polyline through its transforms' positions, a percent (0..1) a share of its length;
+// gizmos are not drawn, so DrawPath keeps the points it would draw (DrawnPaths).
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -8,6 +11,11 @@ public class iTween : MonoBehaviour
     public enum LoopType { none, loop, pingPong }
 
     enum Mode { Move, Scale, Punch }
+
+    /// <summary>Host side (not iTween's): the paths DrawPath was asked to draw, cleared by Host.Reset.</summary>
+    public static readonly List<Vector3[]> DrawnPaths = new List<Vector3[]>();
+
+    static iTween() { Host.OnReset += DrawnPaths.Clear; }
 
     Mode mode;
     Vector3 from, to;
@@ -24,6 +32,11 @@ public class iTween : MonoBehaviour
     public static void MoveTo(GameObject target, Hashtable args)
     {
         Launch(target, Mode.Move, target.transform.position, (Vector3)args["position"], args);
+    }
+
+    public static void MoveTo(GameObject target, Vector3 position, float time)
+    {
+        MoveTo(target, Hash("position", position, "time", time));
     }
 
     public static void ScaleTo(GameObject target, Vector3 scale, float time)
@@ -44,6 +57,43 @@ public class iTween : MonoBehaviour
     public static void Stop(GameObject target)
     {
         foreach (var running in target.GetComponents<iTween>()) Destroy(running);
+    }
+
+    public static void DrawPath(Transform[] path)
+    {
+        if (path != null && path.Length > 0) DrawnPaths.Add(Points(path));
+    }
+
+    public static void PutOnPath(GameObject target, Transform[] path, float percent)
+    {
+        target.transform.position = PointOnPath(path, percent);
+    }
+
+    public static Vector3 PointOnPath(Transform[] path, float percent)
+    {
+        var points = Points(path);
+        float left = Mathf.Clamp01(percent) * Length(points);
+        for (int i = 0; i + 1 < points.Length; i++)
+        {
+            float segment = Vector3.Distance(points[i], points[i + 1]);
+            if (left <= segment && segment > 0) return Vector3.Lerp(points[i], points[i + 1], left / segment);
+            left -= segment;
+        }
+        return points[points.Length - 1];
+    }
+
+    static Vector3[] Points(Transform[] path)
+    {
+        var points = new Vector3[path.Length];
+        for (int i = 0; i < path.Length; i++) points[i] = path[i].position;
+        return points;
+    }
+
+    static float Length(Vector3[] points)
+    {
+        float length = 0;
+        for (int i = 0; i + 1 < points.Length; i++) length += Vector3.Distance(points[i], points[i + 1]);
+        return length;
     }
 
     static void Launch(GameObject target, Mode mode, Vector3 from, Vector3 to, Hashtable args)
