@@ -26,7 +26,7 @@ public class CharFindEnd : MonoBehaviour
 
         if (missionsManager != null)
         {
-            if (missionsManager.mainMission == ObjectiveType.WALK_METERS)
+            if (missionsManager.mainMissionType == ObjectiveType.WALK_METERS)
             {
                 findEndObj.SetActive(true);
                 findEnd = true;

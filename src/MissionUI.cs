@@ -140,7 +140,7 @@ public class MissionUI : MonoBehaviour
     {
 
         // Only time and distance objectives change without a tick, so only they are redrawn here.
-        if (missionsManager.mainMission == ObjectiveType.FINISH_TIME || missionsManager.mainMission == ObjectiveType.SURVIVE_TIME || missionsManager.mainMission == ObjectiveType.WALK_METERS)
+        if (missionsManager.mainMissionType == ObjectiveType.FINISH_TIME || missionsManager.mainMissionType == ObjectiveType.SURVIVE_TIME || missionsManager.mainMissionType == ObjectiveType.WALK_METERS)
         {
             missionText.text = missionsManager.GetMainMissionText();
         }
