@@ -31,7 +31,8 @@ public class Buff : MonoBehaviour
     public bool animateIn;
     public bool animateOut;
    
-    public BuffVisualResourceType visualResourceType;
+    public enum VisualResourceType { None, EditorSerialized }
+    public VisualResourceType visualResourceType;
     public int visualSerializedIndexIn;
     public int visualSerializedIndexOut;
 
