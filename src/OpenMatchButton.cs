@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Ez.Pooly;
 using System.Collections;
 
-public class OpenMatchButton : MonoBehaviour
+public class OpenMatchButton : UnityEngine.MonoBehaviour
 {
     public string sceneName;
     AsyncOperation asyncLevel;
