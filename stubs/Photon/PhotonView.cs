@@ -48,6 +48,8 @@ public struct PhotonMessageInfo
 public static class Extensions
 {
     public static PhotonView GetPhotonView(this GameObject go) { return go.GetComponent<PhotonView>(); }
+
+    public static bool GetActive(this GameObject go) { return go.activeInHierarchy; }
 }
 
 public class PhotonView : Photon.MonoBehaviour
