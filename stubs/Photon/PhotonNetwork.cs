@@ -185,13 +185,7 @@ public static class PhotonNetwork
         {
             if (state != ConnectionState.Connecting) return;
             state = ConnectionState.Connected;
-            if (autoJoinLobby)
-            {
-                insideLobby = true;
-                Host.SendToAll("OnJoinedLobby");
-            }
-            else
-                Host.SendToAll("OnConnectedToMaster");
+            OnMaster();
         });
         return true;
     }
@@ -280,15 +274,20 @@ public static class PhotonNetwork
         {
             LeftRoomCleanup();
             Host.SendToAll("OnLeftRoom");
-            if (autoJoinLobby)
-            {
-                insideLobby = true;
-                Host.SendToAll("OnJoinedLobby");
-            }
-            else
-                Host.SendToAll("OnConnectedToMaster");
+            OnMaster();
         });
         return true;
+    }
+
+    static void OnMaster()
+    {
+        if (autoJoinLobby)
+        {
+            insideLobby = true;
+            Host.SendToAll("OnJoinedLobby");
+        }
+        else
+            Host.SendToAll("OnConnectedToMaster");
     }
 
     static void LeftRoomCleanup()
