@@ -336,8 +336,9 @@ public class CharMenu : MonoBehaviour
         else
             tapeOrcoin = ScriptLocalization.Get("tape");
 
-        // Shows hardPrice + softPrice as one sum, e.g. 0 hard and 500 soft reads "500".
-        string bodyText = ScriptLocalization.Get("DoBuy") + " " + chosenChar.heroName + " skin \n" + ScriptLocalization.Get(chosenSkin.skinName) + " " + ScriptLocalization.Get("for") + ": " + (chosenSkin.hardPrice + chosenSkin.softPrice) + " " + tapeOrcoin + "?";
+        // Shows hardPrice + softPrice as one sum, e.g. 0 hard and 500 soft reads "500"; a hero not
+        // owned comes with its first skin at the hero's prices.
+        string bodyText = ScriptLocalization.Get("DoBuy") + " " + chosenChar.heroName + " skin \n" + ScriptLocalization.Get(chosenSkin.skinName) + " " + ScriptLocalization.Get("for") + ": " + (chosenChar.hasChar ? chosenSkin.hardPrice + chosenSkin.softPrice : chosenChar.hardPrice + chosenChar.softPrice) + " " + tapeOrcoin + "?";
 
         Modals.ShowQuestionPopup(() => { AcceptSkinPurchase(); }, null, bodyText, string.Empty, string.Empty);
 

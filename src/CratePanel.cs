@@ -148,7 +148,7 @@ public class CratePanel : MonoBehaviour
                             reward.type = RewardType.WEAPON;
                             reward.stringValue = weapons;
                             rewards.Add(reward);
-                            WeaponData weaponData = new WeaponData();
+                            WeaponData weaponData = gameObject.AddComponent<WeaponData>();
                             weaponData.LoadData(weapons);
                             this.weapons.Add(weapons, weaponData);
                         }

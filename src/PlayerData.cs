@@ -102,6 +102,9 @@ public class PlayerData : Singleton<PlayerData>
                     OnDataLoaded();
                 }
 
+                if (onWeaponsLoaded != null)
+                    onWeaponsLoaded();
+
                 List<GSData> campaignData = data.GetGSDataList("campaign");
 
             }

@@ -243,7 +243,7 @@ public class WeaponMenu : MonoBehaviour
         // first skin button is then flagged as the default to equip.
         for (int i = 0; i < weapon.skins.Count; i++)
         {
-            if (weapon.skins[i] == Singleton<PlayerData>.Instance.equippedHeroSkin)
+            if (weapon.skins[i] == Singleton<PlayerData>.Instance.equippedWeaponSkin)
                 k = false;
         }
 
@@ -379,8 +379,9 @@ public class WeaponMenu : MonoBehaviour
             tapeOrcoin = ScriptLocalization.Get("tape");
         }
 
-        // The shown total is hardPrice + softPrice, e.g. 0 + 500 shows 500.
-        string message = ScriptLocalization.Get("DoBuy") + " " + ScriptLocalization.Get(chosenWeapon.WeaponName) + " skin \n" + ScriptLocalization.Get(chosenSkin.skinName) + " " + ScriptLocalization.Get("for") + ": " + (chosenSkin.hardPrice + chosenSkin.softPrice) + " " + tapeOrcoin + "?";
+        // The shown total is hardPrice + softPrice, e.g. 0 + 500 shows 500; a weapon not owned comes
+        // with its first skin at the weapon's prices.
+        string message = ScriptLocalization.Get("DoBuy") + " " + ScriptLocalization.Get(chosenWeapon.WeaponName) + " skin \n" + ScriptLocalization.Get(chosenSkin.skinName) + " " + ScriptLocalization.Get("for") + ": " + (chosenWeapon.hasWeapon ? chosenSkin.hardPrice + chosenSkin.softPrice : chosenWeapon.HardPrice + chosenWeapon.SoftPrice) + " " + tapeOrcoin + "?";
         Modals.ShowQuestionPopup(AcceptSkinPurchase, null, message, string.Empty, string.Empty);
     }
 

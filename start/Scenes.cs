@@ -161,5 +161,6 @@ public static class Scenes
         cheats.panel = Panel("CheatPanel", cheats.transform, false);
 
         Popups(canvas);
+        MenuScreens.Build(control);
     }
 }

@@ -97,8 +97,10 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
+        /// <summary>A tap: the button becomes the EventSystem's selected object, then its onClick runs.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
+            if (isActiveAndEnabled && interactable && EventSystem.current != null) EventSystem.current.currentSelectedGameObject = gameObject;
             if (isActiveAndEnabled && interactable) onClick.Invoke();
         }
 

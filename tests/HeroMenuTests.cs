@@ -1,0 +1,44 @@
+using System.Linq;
+using Xunit;
+
+public class HeroMenuTests : MenuTest
+{
+    const string Jack = "5c0a1f0000000000a1000001", Default = "5c0a1f0000000000b1000101", Military = "5c0a1f0000000000b1000102";
+
+    [Fact]
+    public void HeroesShowTheirSkinsStatesAndBuyAndEquipThem()
+    {
+        Boot();
+        Open("CharsMenu");
+        Assert.Equal(new[] { "Jack", "100", "5.5", Jack }, new[] { Shown("CharsMenu/Name"), Shown("CharsMenu/Health"), Shown("CharsMenu/Speed"), Find<CharMenu>().iconManager.icon.sprite.name });
+        Assert.Equal(new[] { "Equipped", "Buy", "levelRequired: 3" }, SkinStates("CharsMenu"));
+        var buttons = Find<CharMenu>().chars.Select(c => c.GetComponent<SelectCharacterButtom>());
+        Assert.Equal(new[] { true, false, false }, buttons.Select(b => b.buttonBG.color.Equals(b.chosenColor)));
+
+        Tap("CharsMenu/Skins/Skin1");
+        Tap("CharsMenu/Equip");
+        Assert.Equal("DoBuy Jack skin \nJack_Military for: 50 tape?", Shown("PopupQuestion/Body"));
+        Tap("PopupQuestion/Yes", 10);
+        Assert.Equal(Military, PlayerData.Instance.equippedHeroSkin);
+        Assert.Equal("0", Shown("TopBar/Cartridge"));
+        Assert.Equal(new[] { "Equip", "Equipped", "levelRequired: 3" }, SkinStates("CharsMenu"));
+
+        Tap("CharsMenu/Skins/Skin0");
+        Tap("CharsMenu/Equip", 10);
+        Assert.Contains("EQUIP_ITEM", Keys("LogEventRequest"));
+        Assert.Equal(Default, PlayerData.Instance.equippedHeroSkin);
+        Assert.Equal("Equipped", Shown("CharsMenu/Equip/Text"));
+
+        Tap("CharsMenu/Heroes/Hero1");
+        Assert.Equal("Rose", Shown("CharsMenu/Name"));
+        Assert.Equal(new[] { "Buy", "Blocked", "levelRequired: 6" }, SkinStates("CharsMenu"));
+        Tap("CharsMenu/Skins/Skin0");
+        Tap("CharsMenu/Equip");
+        Assert.Equal("DoBuy Rose skin \nRose_Default for: 2500 coin?", Shown("PopupQuestion/Body"));
+        Tap("PopupQuestion/Yes", 10);
+        Assert.Equal("Você não tem recursos suficiente.", Shown("PopupQuestion/Body"));
+        Host.RunSeconds(0.6f);
+        Tap("PopupQuestion/Yes");
+        Assert.NotNull(UnityEngine.GameObject.Find("LojaMenu"));
+    }
+}
