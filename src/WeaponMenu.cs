@@ -290,9 +290,9 @@ public class WeaponMenu : MonoBehaviour
                 equipButtonText.text = ScriptLocalization.Get("Blocked");
                 break;
             case EquipButtonMode.NOT_UNLOCKED:
-                // For a first skin the level shown is the weapon's requirement, otherwise the
-                // skin's; this matches the order in which ChangeSkin checks the two locks.
-                if (!chosenSkin.first)
+                // The weapon's requirement is shown for a first skin or a locked weapon, otherwise
+                // the skin's; ChangeSkin checks the weapon's lock first too.
+                if (!chosenSkin.first && !(Singleton<MetaData>.Instance.weapons[chosenWeapon.id].GetInt("requirement") > Singleton<AccountData>.Instance.level))
                 {
                     // GetInt(...).Value throws if the metadata has no "requirement" entry.
                     requirementLevel = Singleton<MetaData>.Instance.weaponSkin[chosenSkin.id].GetInt("requirement").Value;
