@@ -15,16 +15,12 @@ public class HeroMenuTests : MenuTest
         var buttons = Find<CharMenu>().chars.Select(c => c.GetComponent<SelectCharacterButtom>());
         Assert.Equal(new[] { true, false, false }, buttons.Select(b => b.buttonBG.color.Equals(b.chosenColor)));
 
-        Tap("CharsMenu/Skins/Skin1");
-        Tap("CharsMenu/Equip");
-        Assert.Equal("DoBuy Jack skin \nJack_Military for: 50 tape?", Shown("PopupQuestion/Body"));
-        Tap("PopupQuestion/Yes", 10);
+        Assert.Equal("DoBuy Jack skin \nJack_Military for: 50 tape?", Equip("CharsMenu", 1));
         Assert.Equal(Military, PlayerData.Instance.equippedHeroSkin);
         Assert.Equal("0", Shown("TopBar/Cartridge"));
         Assert.Equal(new[] { "Equip", "Equipped", "levelRequired: 3" }, SkinStates("CharsMenu"));
 
-        Tap("CharsMenu/Skins/Skin0");
-        Tap("CharsMenu/Equip", 10);
+        Assert.Null(Equip("CharsMenu", 0));
         Assert.Contains("EQUIP_ITEM", Keys("LogEventRequest"));
         Assert.Equal(Default, PlayerData.Instance.equippedHeroSkin);
         Assert.Equal("Equipped", Shown("CharsMenu/Equip/Text"));
@@ -32,10 +28,7 @@ public class HeroMenuTests : MenuTest
         Tap("CharsMenu/Heroes/Hero1");
         Assert.Equal("Rose", Shown("CharsMenu/Name"));
         Assert.Equal(new[] { "Buy", "Blocked", "levelRequired: 6" }, SkinStates("CharsMenu"));
-        Tap("CharsMenu/Skins/Skin0");
-        Tap("CharsMenu/Equip");
-        Assert.Equal("DoBuy Rose skin \nRose_Default for: 2500 coin?", Shown("PopupQuestion/Body"));
-        Tap("PopupQuestion/Yes", 10);
+        Assert.Equal("DoBuy Rose skin \nRose_Default for: 2500 coin?", Equip("CharsMenu", 0));
         Assert.Equal("Você não tem recursos suficiente.", Shown("PopupQuestion/Body"));
         Host.RunSeconds(0.6f);
         Tap("PopupQuestion/Yes");

@@ -26,6 +26,17 @@ public abstract class MenuTest : GameTest
         return states;
     }
 
+    /// <summary>Taps a skin button, then the equip button; a question asked is answered yes and returned.</summary>
+    protected static string Equip(string hud, int skin)
+    {
+        Tap(hud + "/Skins/Skin" + skin);
+        Tap(hud + "/Equip", 10);
+        if (GameObject.Find("PopupQuestion") == null) return null;
+        string question = Shown("PopupQuestion/Body");
+        Tap("PopupQuestion/Yes", 10);
+        return question;
+    }
+
     protected static void Tap(string path, int frames = 5)
     {
         GameObject.Find(path).GetComponent<Button>().OnPointerClick(null);

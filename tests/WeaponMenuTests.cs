@@ -21,16 +21,12 @@ public class WeaponMenuTests : MenuTest
         Assert.Equal(new[] { "1", "2", "5" }, buttons.Select(b => b.textLvl.text));
         Assert.Equal(new[] { "Equipped", "Buy", "levelRequired: 4" }, SkinStates("ArmasMenu"));
 
-        Tap("ArmasMenu/Skins/Skin1");
-        Tap("ArmasMenu/Equip");
-        Assert.Equal("DoBuy Pistol skin \nPistol_Gold for: 40 tape?", Shown("PopupQuestion/Body"));
-        Tap("PopupQuestion/Yes", 10);
+        Assert.Equal("DoBuy Pistol skin \nPistol_Gold for: 40 tape?", Equip("ArmasMenu", 1));
         Assert.Equal(Gold, PlayerData.Instance.equippedWeaponSkin);
         Assert.Equal("10", Shown("TopBar/Cartridge"));
         Assert.Equal(new[] { "Equip", "Equipped", "levelRequired: 4" }, SkinStates("ArmasMenu"));
 
-        Tap("ArmasMenu/Skins/Skin0");
-        Tap("ArmasMenu/Equip", 10);
+        Assert.Null(Equip("ArmasMenu", 0));
         Assert.Equal(Default, PlayerData.Instance.equippedWeaponSkin);
         Assert.Equal("Equipped", Shown("ArmasMenu/Equip/Text"));
 
