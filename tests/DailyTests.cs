@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -41,5 +42,49 @@ public class DailyTests : MenuTest
 
         Boot();
         Assert.Null(GameObject.Find("DailyRewardPopup/Window"));
+    }
+
+    [Fact]
+    public void DailyQuestsShowProgressCollectAFullOneAndCountDownToMidnight()
+    {
+        Boot();
+        DataModels.MatchData.SendMatchResult(10);
+        Open("MissoesMenu");
+        Assert.Equal(new[] { "complet_quest\ntouchHere", "quest_win_matches", "quest_win_battleroyale" }, Texts("MissoesMenu/Quests/Quest", "missionText"));
+        Assert.Equal(new[] { "10 / 10", "1 / 3", "0 / 1" }, Texts("MissoesMenu/Quests/Quest", "progressText"));
+        var left = System.TimeSpan.Parse(Shown("MissoesMenu/Quests/Timer"));
+        Assert.InRange((System.TimeSpan.FromHours(24) - System.DateTime.UtcNow.TimeOfDay - left).TotalSeconds, -2, 2);
+
+        Tap("MissoesMenu/Quests/Quest1");
+        Tap("MissoesMenu/Quests/Quest0");
+        Assert.Equal(new[] { "COLLECT_QUEST" }, System.Array.FindAll(Keys("LogEventRequest"), k => k == "COLLECT_QUEST"));
+        Assert.Equal(new[] { "1150", "55" }, new[] { Shown("TopBar/Coin"), Shown("TopBar/Cartridge") });
+        Assert.NotNull(GameObject.Find("MissoesMenu/Quests/Quest0/Collected"));
+        Assert.Equal("quest_kill_players", Shown("MissoesMenu/Quests/Quest0/missionText"));
+    }
+
+    [Fact]
+    public void DailyMissionsAreDrawnKeptAndShowTheirProgress()
+    {
+        Boot();
+        Open("MissoesMenu");
+        var missions = Find<DailyMissions>().missions;
+        var drawn = new[] { PlayerPrefs.GetInt("Mission1"), PlayerPrefs.GetInt("Mission2"), PlayerPrefs.GetInt("Mission3") };
+        Assert.Equal(System.Array.ConvertAll(drawn, id => missions[id - 1].missionName), Texts("MissoesMenu/Missions/Mission", "Title"));
+        var first = missions[drawn[0] - 1];
+        Assert.Equal("0/" + first.totalTick, Shown("MissoesMenu/Missions/Mission0/Ticks"));
+
+        PlayerPrefs.SetInt(first.missionName, 2);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        Host.RunFrames(2);
+        Open("MissoesMenu");
+        Assert.Equal(drawn, new[] { PlayerPrefs.GetInt("Mission1"), PlayerPrefs.GetInt("Mission2"), PlayerPrefs.GetInt("Mission3") });
+        Assert.Equal("2/" + first.totalTick, Shown("MissoesMenu/Missions/Mission0/Ticks"));
+        Assert.Equal(2, Find<DailyMissionManager>().tick1);
+    }
+
+    static string[] Texts(string card, string text)
+    {
+        return new[] { 0, 1, 2 }.Select(i => Shown(card + i + "/" + text)).ToArray();
     }
 }
