@@ -14,8 +14,8 @@ public class CampaignButton : MonoBehaviour
     private MainMenuControl mainMenuControl;
 
     /// <summary>
-    /// Loads the Loading scene when GameSparks is not authenticated. There is no return, so the
-    /// grid setup below still runs.
+    /// Loads the Loading scene when GameSparks is not authenticated. The campaign this button shows
+    /// is set up by CampaignMenu.
     /// </summary>
     private void Start()
     {
@@ -23,25 +23,10 @@ public class CampaignButton : MonoBehaviour
         {
             Application.LoadLevel("Loading");
         }
-
-        PopulateCampaignGrid();
-    }
-
-    private void PopulateCampaignGrid()
-    {
-        if (Singleton<PlayerData>.Instance.campaignData == null)
-        {
-            return;
-        }
-
-        for (int i = 0; i < Singleton<PlayerData>.Instance.campaignData.Length; ++i)
-        {
-            data.SetupCampaign(i);
-        }
     }
 
     /// <summary>
-    /// Subscribing in Awake puts the handler in place before Start calls data.SetupCampaign.
+    /// Subscribing in Awake puts the handler in place before CampaignMenu calls data.SetupCampaign.
     /// </summary>
     void Awake()
     {
@@ -90,7 +75,7 @@ public class CampaignButton : MonoBehaviour
     /// </summary>
     public void OnClick()
 	{
-		OpenMap(data);
+		campaignMenu.OpenMap(data);
         mainMenuControl.historyHud.SetActive(false);
         mainMenuControl.buttonSinIn.SetActive(false);
         mainMenuControl.buttonAchievements.SetActive(false);

@@ -33,7 +33,7 @@ public class PlayerData : Singleton<PlayerData>
 
     public int lastDailyReward;
 
-    public Dictionary<LevelQuery, GSData> savedLevelData;
+    public Dictionary<LevelQuery, GSData> savedLevelData = new Dictionary<LevelQuery, GSData>();
 
     public struct LevelQuery
     {
@@ -119,7 +119,9 @@ public class PlayerData : Singleton<PlayerData>
                 GSData data = response.ScriptData.GetGSData("data");
 
 
-                List<GSData> campaignData = data.GetGSDataList("campaign");
+                campaignData = data.GetGSDataList("campaign").ToArray();
+                for (int i = 0; i < campaignData.Length; i++)
+                    LoadLevelData(campaignData[i].GetGSData("_id").GetString("$oid"), i == campaignData.Length - 1);
 
                 dataLoaded = true;
 

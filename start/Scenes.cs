@@ -12,6 +12,7 @@ public static class Scenes
     {
         Host.RegisterScene("Loading", Loading);
         Host.RegisterScene("MainMenu", MainMenu);
+        Level.Register();
     }
 
     public static GameObject Panel(string name, Transform parent, bool active = true)
@@ -156,6 +157,8 @@ public static class Scenes
         Host.Set(control, "questAlertIcon", Panel("QuestAlert", canvas, false));
         Host.Set(control, "heroAlertIcon", Panel("HeroAlert", canvas, false));
         Host.Set(control, "weaponAlertIcon", Panel("WeaponAlert", canvas, false));
+
+        Campaign.Menu(canvas, control);
 
         var cheats = Panel("CheatCodes", canvas).AddComponent<CheatCodes>();
         cheats.panel = Panel("CheatPanel", cheats.transform, false);
