@@ -66,6 +66,15 @@ public class Weapon : Photon.MonoBehaviour
         weaponData.onDataLoaded += DataLoaded;
     }
 
+    /// <summary>
+    /// The player's hero carries the equipped weapon; bots load theirs when they are shuffled.
+    /// </summary>
+    void Start()
+    {
+        if (!charModel.isBot)
+            weaponData.LoadData(Singleton<PlayerData>.Instance.equippedWeapon);
+    }
+
     void OnDestroy()
     {
         weaponData.onDataLoaded -= DataLoaded;

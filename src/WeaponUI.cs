@@ -57,6 +57,14 @@ public class WeaponUI : MonoBehaviour
     }
 
     /// <summary>
+    /// The melee button: the HUD's hero starts a swing.
+    /// </summary>
+    public void ButtonMelee()
+    {
+        hudManager.charModel.melee.onMeleeStarted();
+    }
+
+    /// <summary>
     /// Jitters the melee button around its place for shakeTime seconds, then puts it back.
     /// </summary>
     public void ShakeButtonMelee()

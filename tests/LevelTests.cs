@@ -1,0 +1,115 @@
+using Ez.Pooly;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Tests that play a campaign level entered from the main menu.</summary>
+public abstract class LevelTest : GameTest
+{
+    protected static CharModel Hero { get { return Find<CharModel>(); } }
+    protected static HudManager Hud { get { return Find<HudManager>(); } }
+
+    protected static void Click(string path) { GameObject.Find(path).GetComponent<Button>().OnPointerClick(null); }
+
+    /// <summary>Boots, picks the first campaign's first level on its map and plays it.</summary>
+    protected static void EnterLevel(bool untilStarted = true)
+    {
+        Boot();
+        Click("MainMenu/CampaignGrid/CampaignButton(Clone)");
+        Find<LevelButton>().button.OnPointerClick(null);
+        Click("PreLevelMenu/Play");
+        if (untilStarted) RunUntilStarted();
+    }
+
+    protected static void RunUntilStarted()
+    {
+        Assert.True(Host.RunUntil(() => Hero != null && Hero.CharControler.activeChar, 10), "the countdown did not end");
+    }
+
+    /// <summary>A pooled zombie at that offset from the hero, facing it.</summary>
+    protected static Transform Zombie(Vector3 offset)
+    {
+        return Pooly.Spawn("Zombie", Hero.transform.position + offset, Quaternion.LookRotation(-offset));
+    }
+}
+
+public class LevelTests : LevelTest
+{
+    [Fact]
+    public void TheLevelGoesOfflineCountsDownAndSpawnsTheEquippedHero()
+    {
+        EnterLevel(false);
+        Host.RunSeconds(1.5f);
+        Assert.True(PhotonNetwork.offlineMode);
+        Assert.Equal("GetReady", Find<StartUI>().spriteImage.sprite.name);
+        Assert.False(Hero.CharControler.activeChar);
+
+        RunUntilStarted();
+        var view = Hero.CharView;
+        Assert.Same(Hero.transform, view.body.transform.parent);
+        Assert.Equal("Jack(Clone)", view.body.name);
+        Assert.Equal("Jack_Default_Mesh", Hero.textureChange.skinnedMesh.sharedMesh.name);
+        Assert.True(Hero.textureChange.skinnedMesh.enabled);
+        Assert.Equal("Pistol_Default(Clone)", view.weaponAppearence.name);
+        Assert.Same(view.charCustomization.rightHandPivot, view.weaponAppearence.transform.parent);
+        Assert.Same(Hero, Hud.charModel);
+        Assert.Null(GameObject.Find("HUD/TimeScreen"));
+        Assert.Equal(2, Object.FindObjectsOfType<PoolyExtension>().Length);
+        Assert.Equal(Hero.transform.position + Find<SmoothFollow>().offset, Camera.main.transform.position);
+    }
+
+    [Fact]
+    public void TheHerosDeathFailsTheLevelAndARespawnRestoresHealth()
+    {
+        EnterLevel();
+        bool failed = false;
+        Hud.gameFalied += () => failed = true;
+
+        Hero.health.Damage(Hero.health.hp, false, null);
+        Host.RunSeconds(0.5f);
+        Assert.False(Hero.CharControler.activeChar);
+        Assert.False(Hero.CharControler.agent.enabled);
+        Assert.False(failed);
+        Host.RunSeconds(1);
+        Assert.True(failed);
+        Assert.NotNull(GameObject.Find("HUD/Failed"));
+
+        Hero.onRespawn();
+        Host.RunSeconds(1.5f);
+        Assert.Equal(Hero.health.maxHP, Hero.health.hp);
+        Assert.True(Hero.CharControler.activeChar);
+        Assert.True(Hero.textureChange.skinnedMesh.enabled);
+    }
+
+    [Fact]
+    public void PauseOptionsRestartsAndTheWayBackToTheMenu()
+    {
+        EnterLevel();
+        Click("HUD/GameHud/Pause");
+        Assert.Equal("LOW", Shown("HUD/Options/QualityText"));
+        Click("HUD/Options/Quality");
+        Assert.Equal("MEDIUM", Shown("HUD/Options/QualityText"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Qualidade"));
+
+        var hud = Hud;
+        Click("HUD/Options/Restart");
+        Host.RunFrames(2);
+        Assert.NotSame(hud, Hud);
+        Assert.Equal("cid_mald_0", ActiveScene);
+        RunUntilStarted();
+
+        hud = Hud;
+        Hero.health.Damage(Hero.health.hp, false, null);
+        Host.RunSeconds(1.5f);
+        Click("HUD/Failed/PaidRestart");
+        Host.RunFrames(3);
+        Assert.NotSame(hud, Hud);
+        Assert.Equal(900, CurrencyManager.Instance.Coin);
+        Assert.Contains("CONSUME_CURRENCY", Keys("LogEventRequest"));
+        RunUntilStarted();
+
+        Click("HUD/GameHud/Pause");
+        Click("HUD/Options/MainMenu");
+        Assert.True(Host.RunUntil(() => ActiveScene == "MainMenu", 30));
+    }
+}
