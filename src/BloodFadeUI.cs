@@ -49,8 +49,13 @@ public class BloodFadeUI : MonoBehaviour
         charModel.health.onDamageTaken += StartFadeBlood;
     }
 
+    void Update()
+    {
+        BloodFade();
+    }
+
     /// <summary>
-    /// Meant to be called every frame; timeFadeBlood moves between 0 and 1 at fadeVelocity per
+    /// Called every frame; timeFadeBlood moves between 0 and 1 at fadeVelocity per
     /// second and becomes alpha 0 to 255.
     /// </summary>
     public void BloodFade()

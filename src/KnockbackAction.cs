@@ -28,7 +28,7 @@ public class KnockbackAction : MonoBehaviour
                 addForce -= 0.01f;
             }
 
-            if (charModel.canDash)
+            if (charModel != null && charModel.canDash)
             {
                 if (charModel.CharControler.agent.enabled)
                 {
