@@ -68,6 +68,24 @@ public class HeroTests : LevelTest
     }
 
     [Fact]
+    public void TheRifleClosesItsAimLinesWhileAimedAndFiresOneFullShotOnRelease()
+    {
+        Boot();
+        PlayerData.Instance.EquipItem("5c0a1f0000000000c1000003", "5c0a1f0000000000d1000301");
+        Host.RunFrames(5);
+        EnterLevel();
+        var target = Zombie(new Vector3(0, 0, 6)).GetComponent<Health>();
+
+        Host.PressKey(KeyCode.A);
+        Host.RunSeconds(1);
+        Assert.True(Hero.weapon.onRifle && Hero.weapon.canShoot);
+        Assert.Equal(target.maxHP, target.hp);
+        Host.ReleaseKey(KeyCode.A);
+        Host.RunSeconds(1);
+        Assert.Equal(target.maxHP - (int)Hero.weapon.weaponData.Damage, target.hp);
+    }
+
+    [Fact]
     public void TheMeleeButtonHitsAndKnocksBackTheZombieInReachOncePerSwing()
     {
         EnterLevel();
