@@ -154,13 +154,17 @@ public static class Hero
         return go;
     }
 
-    /// <summary>A hero's body, loaded by its "hero_name": pivots, aim, meshes, melee model, feet and condition effects.</summary>
+    /// <summary>
+    /// A hero's body, loaded (or instantiated online, hence its view) by its "hero_name": pivots,
+    /// aim, meshes, melee model, feet and condition effects.
+    /// </summary>
     static GameObject Body(string heroName)
     {
         return Host.Prefab(heroName, () =>
         {
             var go = new GameObject(heroName);
             var t = go.transform;
+            go.AddComponent<PhotonView>();
             go.AddComponent<Animator>();
             var body = go.AddComponent<CharCustomization>();
             body.aimIk = go.AddComponent<AimIK>();
