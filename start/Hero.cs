@@ -126,6 +126,8 @@ public static class Hero
         Host.Set(view, "weaponsNameAnimation", new[] { "Idle", "Walk", "ShootLightGun", "ShootShotgun", "ShootRifle", "ShootSubMachine", "ShootMachineGun", "ShootBazooka" });
         Host.Set(view, "damageNameAnimation", new[] { "Damage01", "Damage02" });
 
+        go.AddComponent<Melee_Set>();
+
         var physics = go.AddComponent<CharPhysics>();
         physics.mask = 1 << LayerMask.NameToLayer("Zombie");
         physics.rangeFoV = 8;
@@ -183,7 +185,6 @@ public static class Hero
             feet.footSmokePivotRight = Child("RightFoot", t, new Vector3(0.2f, 0, 0)).transform;
             feet.rollSmoke = t;
             body.footSmoke = feet;
-            go.AddComponent<Melee_Set>();
             body.wormPoints = new[] { Child("WormPoint0", t, new Vector3(0, 0.5f, 0.3f)).transform, Child("WormPoint1", t, new Vector3(0, 0.5f, -0.3f)).transform };
             body.conditionFXs = new GameObject[8];
             for (int i = 0; i < body.conditionFXs.Length; i++) body.conditionFXs[i] = Child("ConditionFX" + i, t, Vector3.zero, false);

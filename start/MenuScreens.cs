@@ -14,13 +14,6 @@ public static class MenuScreens
     // The items each menu's buttons stand for (set in the inspector, as the scene does).
     static readonly string[] Heroes = { "5c0a1f0000000000a1000001", "5c0a1f0000000000a1000002", "5c0a1f0000000000a1000003" };
     static readonly string[] Weapons = { "5c0a1f0000000000c1000001", "5c0a1f0000000000c1000002", "5c0a1f0000000000c1000003" };
-    // The hero preview models in Resources: "<hero>" and "<hero>/<skin>".
-    static readonly Dictionary<string, string[]> HeroModels = new Dictionary<string, string[]>
-    {
-        { "Jack", new[] { "Jack_Default", "Jack_Military", "Jack_Punk" } },
-        { "Rose", new[] { "Rose_Default", "Rose_Nurse", "Rose_Biker" } },
-        { "Brutus", new[] { "Brutus_Default", "Brutus_Miner", "Brutus_Chef" } },
-    };
 
     static readonly Color Locked = new Color(0.3f, 0.3f, 0.3f), Unlocked = new Color(1, 1, 1), Chosen = new Color(1, 0.8f, 0);
 
@@ -151,14 +144,10 @@ public static class MenuScreens
             Click(go, button.ChangeSkin);
         }
 
-        // The preview models: a body per hero and a model per skin, carrying mesh and animator.
-        foreach (var hero in HeroModels)
-        {
-            if (Resources.Load<GameObject>(hero.Key).GetComponent<CharCustomization>() == null)
-                Host.Prefab(hero.Key, () => HeroModel(hero.Key));
+        // The preview models: a model per skin, carrying mesh and animator (the bodies are the start's heroes).
+        foreach (var hero in Hero.Skins)
             foreach (var skin in hero.Value)
                 Host.Prefab(hero.Key + "/" + skin, () => HeroModel(skin));
-        }
     }
 
     static GameObject HeroModel(string name)
