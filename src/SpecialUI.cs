@@ -107,6 +107,7 @@ public class SpecialUI : MonoBehaviour
                 AudioManager.PlaySFX(specialSound);
             }
             MatchFSM.localPlayer.CharControler.StartUltimate();
+            if (ActiveUltimate != null) ActiveUltimate();
         }
     }
 

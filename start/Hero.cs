@@ -86,6 +86,7 @@ public static class Hero
         melee.damage = 25;
         var skin = go.AddComponent<TextureChange>();
         skin.matGrass = Resources.Load<Material>("Materials/Grass");
+        skin.matInvisible = Resources.Load<Material>("Materials/Invisible");
 
         var model = go.AddComponent<CharModel>();
         model.health = health;
@@ -188,6 +189,7 @@ public static class Hero
             body.wormPoints = new[] { Child("WormPoint0", t, new Vector3(0, 0.5f, 0.3f)).transform, Child("WormPoint1", t, new Vector3(0, 0.5f, -0.3f)).transform };
             body.conditionFXs = new GameObject[8];
             for (int i = 0; i < body.conditionFXs.Length; i++) body.conditionFXs[i] = Child("ConditionFX" + i, t, Vector3.zero, false);
+            body.ultimate = Abilities.Ultimate(heroName, go);
             return go;
         });
     }
@@ -205,6 +207,7 @@ public static class Hero
             gun.meshGun = go.AddComponent<MeshRenderer>();
             gun.materialGun = gun.meshGun.material;
             if (rifle) gun.rifleLine = RifleLine(go.transform);
+            gun.special = Abilities.Special(path);
             return go;
         });
     }

@@ -20,6 +20,7 @@ public static class Level
     {
         Campaign.RegisterMaps();
         foreach (var name in Effects) Effect(name);
+        Abilities.Register();
         Hero.Register();
         Zombie("Zombie", Stats(100, 10), State("Idle"));
         foreach (var name in Names) Host.RegisterScene(name, Build);
@@ -54,6 +55,7 @@ public static class Level
 
         var canvas = Scenes.Panel("Canvas", null).transform;
         Hud(canvas);
+        Abilities.Zones();
         Scenes.Popups(canvas);
     }
 
@@ -94,6 +96,7 @@ public static class Level
         special.buttonUltimate = Scenes.Panel("Ultimate", game).AddComponent<Button>();
         special.buttonUltimateReload = special.buttonUltimate.gameObject.AddComponent<Image>();
         special.reloadDashFeedback = Scenes.Panel("Dash", game).AddComponent<Image>();
+        Abilities.Buttons(special);
         hud.iconSpecial = Icon("IconSpecial", game);
         hud.iconTurret = Icon("IconTurret", game);
 
