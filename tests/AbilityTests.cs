@@ -1,4 +1,5 @@
 using System.Linq;
+using Rewired;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,19 @@ public class AbilityTests : LevelTest
         PlayerData.Instance.EquipItem(weapon, weaponSkin, hero, heroSkin);
         Host.RunFrames(5);
         EnterLevel();
+    }
+
+    static void Put(Vector3 position)
+    {
+        Hero.CharControler.agent.Warp(position);
+        Host.RunFrames(2);
+    }
+
+    static void Shoot()
+    {
+        ReInput.SetButton(0, "Fire", true);
+        Host.RunFrames(2);
+        ReInput.SetButton(0, "Fire", false);
     }
 
     [Fact]
@@ -57,5 +71,105 @@ public class AbilityTests : LevelTest
         Click("HUD/GameHud/Dash");
         Host.RunSeconds(0.5f);
         Assert.NotEqual(at, Hero.transform.position);
+    }
+
+    [Fact]
+    public void ZonesBuffTheHeroWhileInsideStealthHidesItUntilAShotAndEachBuffEndsAfterItsDuration()
+    {
+        EnterLevel();
+        var skin = Hero.textureChange.skinnedMesh;
+        var fx = Hero.conditionsFX;
+        Put(new Vector3(0, 0, -10));
+        Assert.Equal(new[] { "Buff_Grass" }, Buffs);
+        Assert.True(Hero.IsStealth);
+        Assert.Equal("Grass", skin.material.name);
+        Shoot();
+        Assert.False(Hero.IsStealth);
+        Assert.Equal("Jack_Default_Skin", skin.material.name);
+        Host.RunSeconds(1.1f);
+        Assert.True(Hero.IsStealth);
+        Put(Vector3.zero);
+        Assert.Empty(Buffs);
+        Assert.False(Hero.IsStealth);
+        Assert.Equal("Jack_Default_Skin", skin.material.name);
+
+        var health = Hero.health;
+        health.Damage(50, false, null);
+        Put(new Vector3(10, 0, 0));
+        Assert.Equal(new[] { "Buff_Heal" }, Buffs);
+        Assert.True(fx[4].activeSelf);
+        Host.RunSeconds(2.05f);
+        Assert.Equal(70, health.hp);
+        Host.RunSeconds(2);
+        Assert.Empty(Buffs);
+        Assert.False(fx[4].activeSelf);
+        int healed = health.hp;
+        Host.RunSeconds(1);
+        Assert.Equal(healed, health.hp);
+
+        Put(new Vector3(-10, 0, 0));
+        Host.RunSeconds(1.05f);
+        Assert.Equal(healed - 10, health.hp);
+        Put(Vector3.zero);
+        Assert.Empty(Buffs);
+        Host.RunSeconds(1);
+        Assert.Equal(healed - 10, health.hp);
+    }
+
+    /// <summary>Charges the special button and taps it: the hero's ultimate starts.</summary>
+    static void Ultimate()
+    {
+        Assert.True(Host.RunUntil(() => Buttons.buttonSpecial.interactable, 11));
+        Click("HUD/GameHud/Special");
+    }
+
+    [Fact]
+    public void EachHerosUltimateDoublesDamageHealsAndHidesOrMakesImmortalUntilItsDuration()
+    {
+        EnterLevel();
+        var zombie = Zombie(new Vector3(0, 0, 6)).GetComponent<Health>();
+        Ultimate();
+        var doubleDamage = Hero.CharView.body.GetComponent<UltimateDoubleDamage>();
+        Assert.True(doubleDamage.fxDoubleDamage.activeSelf);
+        Shoot();
+        Host.RunSeconds(0.5f);
+        Assert.Equal(76, zombie.hp);
+        Host.RunSeconds(8);
+        Assert.False(doubleDamage.fxDoubleDamage.activeSelf);
+        Assert.Empty(Buffs);
+        Shoot();
+        Host.RunSeconds(0.5f);
+        Assert.Equal(64, zombie.hp);
+
+        EnterLevelWith("5c0a1f0000000000a1000002", "5c0a1f0000000000b1000201");
+        var health = Hero.health;
+        health.Damage(60, false, null);
+        int hurt = health.hp;
+        Ultimate();
+        Assert.Equal(System.Math.Min(hurt + health.maxHP / 2, health.maxHP), health.hp);
+        Assert.NotNull(GameObject.Find("HealFX(Clone)"));
+        Assert.True(Hero.IsStealth);
+        Assert.Equal("Invisible", Hero.textureChange.skinnedMesh.material.name);
+        Assert.False(Hero.CharControler.charPhysics.colliderHero.enabled);
+        Host.RunSeconds(8.1f);
+        Assert.False(Hero.IsStealth);
+        Assert.Equal("Rose_Default_Skin", Hero.textureChange.skinnedMesh.material.name);
+        Assert.True(Hero.CharControler.charPhysics.colliderHero.enabled);
+
+        EnterLevelWith("5c0a1f0000000000a1000003", "5c0a1f0000000000b1000301");
+        var attacker = Zombie(new Vector3(0, 0, 1.5f)).GetComponent<StateControlEnemy>();
+        attacker.chaseTarget = Hero.transform;
+        health = Hero.health;
+        Ultimate();
+        Assert.True(Hero.immortalChar);
+        Assert.True(Hero.CharView.body.GetComponent<UltimateImmortal>().fxImmortal.activeSelf);
+        attacker.StartCoroutine(attacker.DelayHit(0));
+        Host.RunFrames(2);
+        Assert.Equal(health.maxHP, health.hp);
+        Host.RunSeconds(8.1f);
+        Assert.False(Hero.immortalChar);
+        attacker.StartCoroutine(attacker.DelayHit(0));
+        Host.RunFrames(2);
+        Assert.Equal(health.maxHP - 10, health.hp);
     }
 }
