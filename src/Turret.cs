@@ -36,7 +36,7 @@ public class Turret : MonoBehaviour
     public GameObject effectGO;
     public GameObject poolyExtensionPrefab;
 
-    IEnumerator Start()
+    protected IEnumerator Start()
     {
         yield return new WaitForSeconds(0.1f);
 

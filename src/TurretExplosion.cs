@@ -15,6 +15,7 @@ public class TurretExplosion : Turret
     // Start is called before the first frame update
     void Start()
     {
+        StartCoroutine(base.Start());
         if(type == TurretExplosionType.ON_TIME)
         {
             StartExplode();

@@ -13,6 +13,7 @@ public class TurretSpawner : Turret
 
     private void Start()
     {
+        StartCoroutine(base.Start());
         photonView = gameObject.GetPhotonView();
         if(photonView.isMine)
         {

@@ -172,4 +172,75 @@ public class AbilityTests : LevelTest
         Host.RunFrames(2);
         Assert.Equal(health.maxHP - 10, health.hp);
     }
+
+    [Fact]
+    public void TheTurretDropsOnTheHeroOpensShootsTheNearestZombieAndGoesWhenItsBuffEnds()
+    {
+        EnterLevel();
+        var near = Zombie(new Vector3(4, 0, 4)).GetComponent<Health>();
+        var far = Zombie(new Vector3(-6, 0, 6)).GetComponent<Health>();
+        Click("HUD/GameHud/Ultimate");
+        var turret = Find<TurretControl>();
+        Assert.Equal(Hero.transform.position + new Vector3(0, 10, 0), turret.transform.position);
+        Host.RunSeconds(1.5f);
+        Assert.Equal(0.72f, turret.transform.position.y, 2);
+        Assert.True(turret.activeTurret);
+        Host.RunFrames(2);
+        Assert.Same(near.transform, turret.targeEnemy);
+        Assert.True(Host.RunUntil(() => near.hp == 0, 3));
+        Assert.Equal(far.maxHP, far.hp);
+
+        Host.RunSeconds(7);
+        Assert.True(turret == null);
+        Assert.Empty(Buffs);
+        Assert.NotNull(GameObject.Find("TurretSmoke(Clone)"));
+    }
+
+    [Fact]
+    public void AGrenadeTurretsGrenadeExplodesOnItsTargetAndHurtsEnemiesInTheRadiusButNotTheImmune()
+    {
+        EnterLevelWith(weapon: "5c0a1f0000000000c1000002", weaponSkin: "5c0a1f0000000000d1000201");
+        var target = Zombie(new Vector3(0, 0, 6)).GetComponent<Health>();
+        var beside = Zombie(new Vector3(1.5f, 0, 7)).GetComponent<Health>();
+        var immune = Zombie(new Vector3(-1.5f, 0, 7)).GetComponent<Health>();
+        immune.GetComponent<BulletDetect>().teamImmunity = new[] { 0, 1 };
+        var away = Zombie(new Vector3(0, 0, 12)).GetComponent<Health>();
+        Click("HUD/GameHud/Ultimate");
+
+        Assert.True(Host.RunUntil(() => target.hp < target.maxHP, 5));
+        Host.RunFrames(1);
+        Assert.Equal(70, target.hp);
+        Assert.Equal(70, beside.hp);
+        Assert.Equal(immune.maxHP, immune.hp);
+        Assert.Equal(away.maxHP, away.hp);
+        Assert.Equal(Hero.health.maxHP, Hero.health.hp);
+    }
+
+    [Fact]
+    public void AMineExplodesWhenItsBuffEndsAndAnAirstrikeSendsItsMissilesAheadOfTheHero()
+    {
+        EnterLevelWith(weapon: "5c0a1f0000000000c1000001", weaponSkin: "5c0a1f0000000000d1000103");
+        var zombie = Zombie(new Vector3(2, 0, 0)).GetComponent<Health>();
+        Click("HUD/GameHud/Ultimate");
+        Host.RunSeconds(1.5f);
+        Assert.NotNull(Find<TurretExplosion>());
+        Put(new Vector3(0, 0, -6));
+        Host.RunSeconds(1.6f);
+        Assert.Null(Find<TurretExplosion>());
+        Assert.Equal(80, zombie.hp);
+        Assert.Equal(Hero.health.maxHP, Hero.health.hp);
+        Assert.NotNull(GameObject.Find("TurretSmoke(Clone)"));
+
+        EnterLevelWith(weapon: "5c0a1f0000000000c1000002", weaponSkin: "5c0a1f0000000000d1000203");
+        zombie = Zombie(new Vector3(0, 0, 10)).GetComponent<Health>();
+        Click("HUD/GameHud/Ultimate");
+        Assert.True(Host.RunUntil(() => zombie.hp < zombie.maxHP, 2));
+        Assert.Equal(60, zombie.hp);
+        Host.RunSeconds(1.5f);
+        Assert.Equal(0, zombie.hp);
+        Assert.Equal(Hero.health.maxHP, Hero.health.hp);
+        Host.RunSeconds(2);
+        Assert.Null(Find<TurretSpawner>());
+        Assert.Empty(Buffs);
+    }
 }
