@@ -478,7 +478,7 @@ public class CharControler : MonoBehaviour
         charView.DeathAnimation();
 
         // Removes every buff that is active at the moment of death.
-        for (int i = 0; i < charModel.buffController.buffList.Count; i++)
+        for (int i = charModel.buffController.buffList.Count - 1; i >= 0; i--)
         {
             charModel.buffController.buffList[i].DestroyBuff();
         }

@@ -116,6 +116,20 @@ public class AbilityTests : LevelTest
         Assert.Equal(healed - 10, health.hp);
     }
 
+    [Fact]
+    public void TheHerosDeathEndsEveryBuff()
+    {
+        EnterLevel();
+        Ultimate();
+        Click("HUD/GameHud/Ultimate");
+        Host.RunSeconds(0.2f);
+        Assert.Equal(2, Buffs.Length);
+        Hero.health.Damage(Hero.health.hp, false, null);
+        Host.RunSeconds(0.2f);
+        Assert.Empty(Buffs);
+        Assert.Null(Find<TurretControl>());
+    }
+
     /// <summary>Charges the special button and taps it: the hero's ultimate starts.</summary>
     static void Ultimate()
     {
