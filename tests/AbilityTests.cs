@@ -1,0 +1,260 @@
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Part 4: the ability buttons, buffs and zones, ultimates, grenades and turrets in a campaign level.</summary>
+public class AbilityTests : LevelTest
+{
+    static SpecialUI Buttons { get { return Find<SpecialUI>(); } }
+    static string[] Buffs { get { return Hero.buffController.buffList.Select(b => b.buffName).ToArray(); } }
+
+    /// <summary>Plays the first level with that hero or weapon skin equipped, from the main menu.</summary>
+    static void EnterLevelWith(string hero = "NULL", string heroSkin = "NULL", string weapon = "NULL", string weaponSkin = "NULL")
+    {
+        Boot();
+        PlayerData.Instance.EquipItem(weapon, weaponSkin, hero, heroSkin);
+        Host.RunFrames(5);
+        EnterLevel();
+    }
+
+    static void Put(Vector3 position)
+    {
+        Hero.CharControler.agent.Warp(position);
+        Host.RunFrames(2);
+    }
+
+    static void Shoot()
+    {
+        ReInput.SetButton(0, "Fire", true);
+        Host.RunFrames(2);
+        ReInput.SetButton(0, "Fire", false);
+    }
+
+    [Fact]
+    public void TheSpecialChargesAndStartsTheHerosUltimateTheUltimateStartsTheWeaponsSpecialAndTheDashReloads()
+    {
+        EnterLevel();
+        var ui = Buttons;
+        Host.RunSeconds(5);
+        Assert.InRange(ui.buttonSpecialReload.fillAmount, 0.45f, 0.55f);
+        Click("HUD/GameHud/Special");
+        Assert.Empty(Buffs);
+        Host.RunSeconds(5.1f);
+        Assert.True(ui.buttonSpecial.interactable);
+
+        Click("HUD/GameHud/Special");
+        Assert.Equal(new[] { "Ultimate_Jack" }, Buffs);
+        Assert.False(ui.buttonSpecial.interactable);
+        Assert.True(Hero.CharView.body.GetComponent<UltimateDoubleDamage>().fxDoubleDamage.activeSelf);
+
+        Click("HUD/GameHud/Ultimate");
+        Assert.Equal(new[] { "Ultimate_Jack", "Special_Turret" }, Buffs);
+        Assert.False(ui.buttonUltimate.interactable);
+        Hero.specialCharge = 0.5f;
+        Assert.Equal(0.5f, ui.buttonUltimateReload.fillAmount);
+        Assert.False(ui.buttonUltimate.interactable);
+        Hero.specialCharge = 1;
+        Assert.True(ui.buttonUltimate.interactable);
+
+        var at = Hero.transform.position;
+        Click("HUD/GameHud/Dash");
+        Host.RunSeconds(1);
+        Assert.InRange((Hero.transform.position - at).magnitude, 1.3f, 1.6f);
+        Assert.InRange(ui.reloadDashFeedback.fillAmount, 0.4f, 0.6f);
+        at = Hero.transform.position;
+        Click("HUD/GameHud/Dash");
+        Host.RunSeconds(0.5f);
+        Assert.Equal(at, Hero.transform.position);
+        Host.RunSeconds(0.7f);
+        Assert.False(Hero.canDash);
+        Click("HUD/GameHud/Dash");
+        Host.RunSeconds(0.5f);
+        Assert.NotEqual(at, Hero.transform.position);
+    }
+
+    [Fact]
+    public void ZonesBuffTheHeroWhileInsideStealthHidesItUntilAShotAndEachBuffEndsAfterItsDuration()
+    {
+        EnterLevel();
+        var skin = Hero.textureChange.skinnedMesh;
+        var fx = Hero.conditionsFX;
+        Put(new Vector3(0, 0, -10));
+        Assert.Equal(new[] { "Buff_Grass" }, Buffs);
+        Assert.True(Hero.IsStealth);
+        Assert.Equal("Grass", skin.material.name);
+        Shoot();
+        Assert.False(Hero.IsStealth);
+        Assert.Equal("Jack_Default_Skin", skin.material.name);
+        Host.RunSeconds(1.1f);
+        Assert.True(Hero.IsStealth);
+        Put(Vector3.zero);
+        Assert.Empty(Buffs);
+        Assert.False(Hero.IsStealth);
+        Assert.Equal("Jack_Default_Skin", skin.material.name);
+
+        var health = Hero.health;
+        health.Damage(50, false, null);
+        Put(new Vector3(10, 0, 0));
+        Assert.Equal(new[] { "Buff_Heal" }, Buffs);
+        Assert.True(fx[4].activeSelf);
+        Host.RunSeconds(2.05f);
+        Assert.Equal(70, health.hp);
+        Host.RunSeconds(2);
+        Assert.Empty(Buffs);
+        Assert.False(fx[4].activeSelf);
+        int healed = health.hp;
+        Host.RunSeconds(1);
+        Assert.Equal(healed, health.hp);
+
+        Put(new Vector3(-10, 0, 0));
+        Host.RunSeconds(1.05f);
+        Assert.Equal(healed - 10, health.hp);
+        Put(Vector3.zero);
+        Assert.Empty(Buffs);
+        Host.RunSeconds(1);
+        Assert.Equal(healed - 10, health.hp);
+    }
+
+    [Fact]
+    public void TheHerosDeathEndsEveryBuff()
+    {
+        EnterLevel();
+        Ultimate();
+        Click("HUD/GameHud/Ultimate");
+        Host.RunSeconds(0.2f);
+        Assert.Equal(2, Buffs.Length);
+        Hero.health.Damage(Hero.health.hp, false, null);
+        Host.RunSeconds(0.2f);
+        Assert.Empty(Buffs);
+        Assert.Null(Find<TurretControl>());
+    }
+
+    /// <summary>Charges the special button and taps it: the hero's ultimate starts.</summary>
+    static void Ultimate()
+    {
+        Assert.True(Host.RunUntil(() => Buttons.buttonSpecial.interactable, 11));
+        Click("HUD/GameHud/Special");
+    }
+
+    [Fact]
+    public void EachHerosUltimateDoublesDamageHealsAndHidesOrMakesImmortalUntilItsDuration()
+    {
+        EnterLevel();
+        var zombie = Zombie(new Vector3(0, 0, 6)).GetComponent<Health>();
+        Ultimate();
+        var doubleDamage = Hero.CharView.body.GetComponent<UltimateDoubleDamage>();
+        Assert.True(doubleDamage.fxDoubleDamage.activeSelf);
+        Shoot();
+        Host.RunSeconds(0.5f);
+        Assert.Equal(76, zombie.hp);
+        Host.RunSeconds(8);
+        Assert.False(doubleDamage.fxDoubleDamage.activeSelf);
+        Assert.Empty(Buffs);
+        Shoot();
+        Host.RunSeconds(0.5f);
+        Assert.Equal(64, zombie.hp);
+
+        EnterLevelWith("5c0a1f0000000000a1000002", "5c0a1f0000000000b1000201");
+        var health = Hero.health;
+        health.Damage(60, false, null);
+        int hurt = health.hp;
+        Ultimate();
+        Assert.Equal(System.Math.Min(hurt + health.maxHP / 2, health.maxHP), health.hp);
+        Assert.NotNull(GameObject.Find("HealFX(Clone)"));
+        Assert.True(Hero.IsStealth);
+        Assert.Equal("Invisible", Hero.textureChange.skinnedMesh.material.name);
+        Assert.False(Hero.CharControler.charPhysics.colliderHero.enabled);
+        Host.RunSeconds(8.1f);
+        Assert.False(Hero.IsStealth);
+        Assert.Equal("Rose_Default_Skin", Hero.textureChange.skinnedMesh.material.name);
+        Assert.True(Hero.CharControler.charPhysics.colliderHero.enabled);
+
+        EnterLevelWith("5c0a1f0000000000a1000003", "5c0a1f0000000000b1000301");
+        var attacker = Zombie(new Vector3(0, 0, 1.5f)).GetComponent<StateControlEnemy>();
+        attacker.chaseTarget = Hero.transform;
+        health = Hero.health;
+        Ultimate();
+        Assert.True(Hero.immortalChar);
+        Assert.True(Hero.CharView.body.GetComponent<UltimateImmortal>().fxImmortal.activeSelf);
+        attacker.StartCoroutine(attacker.DelayHit(0));
+        Host.RunFrames(2);
+        Assert.Equal(health.maxHP, health.hp);
+        Host.RunSeconds(8.1f);
+        Assert.False(Hero.immortalChar);
+        attacker.StartCoroutine(attacker.DelayHit(0));
+        Host.RunFrames(2);
+        Assert.Equal(health.maxHP - 10, health.hp);
+    }
+
+    [Fact]
+    public void TheTurretDropsOnTheHeroOpensShootsTheNearestZombieAndGoesWhenItsBuffEnds()
+    {
+        EnterLevel();
+        var near = Zombie(new Vector3(4, 0, 4)).GetComponent<Health>();
+        var far = Zombie(new Vector3(-6, 0, 6)).GetComponent<Health>();
+        Click("HUD/GameHud/Ultimate");
+        var turret = Find<TurretControl>();
+        Assert.Equal(Hero.transform.position + new Vector3(0, 10, 0), turret.transform.position);
+        Host.RunSeconds(1.5f);
+        Assert.Equal(0.72f, turret.transform.position.y, 2);
+        Assert.True(turret.activeTurret);
+        Host.RunFrames(2);
+        Assert.Same(near.transform, turret.targeEnemy);
+        Assert.True(Host.RunUntil(() => near.hp == 0, 3));
+        Assert.Equal(far.maxHP, far.hp);
+
+        Host.RunSeconds(7);
+        Assert.True(turret == null);
+        Assert.Empty(Buffs);
+        Assert.NotNull(GameObject.Find("TurretSmoke(Clone)"));
+    }
+
+    [Fact]
+    public void AGrenadeTurretsGrenadeExplodesOnItsTargetAndHurtsEnemiesInTheRadiusButNotTheImmune()
+    {
+        EnterLevelWith(weapon: "5c0a1f0000000000c1000002", weaponSkin: "5c0a1f0000000000d1000201");
+        var target = Zombie(new Vector3(0, 0, 6)).GetComponent<Health>();
+        var beside = Zombie(new Vector3(1.5f, 0, 7)).GetComponent<Health>();
+        var immune = Zombie(new Vector3(-1.5f, 0, 7)).GetComponent<Health>();
+        immune.GetComponent<BulletDetect>().teamImmunity = new[] { 0, 1 };
+        var away = Zombie(new Vector3(0, 0, 12)).GetComponent<Health>();
+        Click("HUD/GameHud/Ultimate");
+
+        Assert.True(Host.RunUntil(() => target.hp < target.maxHP, 5));
+        Host.RunFrames(1);
+        Assert.Equal(70, target.hp);
+        Assert.Equal(70, beside.hp);
+        Assert.Equal(immune.maxHP, immune.hp);
+        Assert.Equal(away.maxHP, away.hp);
+        Assert.Equal(Hero.health.maxHP, Hero.health.hp);
+    }
+
+    [Fact]
+    public void AMineExplodesWhenItsBuffEndsAndAnAirstrikeSendsItsMissilesAheadOfTheHero()
+    {
+        EnterLevelWith(weapon: "5c0a1f0000000000c1000001", weaponSkin: "5c0a1f0000000000d1000103");
+        var zombie = Zombie(new Vector3(2, 0, 0)).GetComponent<Health>();
+        Click("HUD/GameHud/Ultimate");
+        Host.RunSeconds(1.5f);
+        Assert.NotNull(Find<TurretExplosion>());
+        Put(new Vector3(0, 0, -6));
+        Host.RunSeconds(1.6f);
+        Assert.Null(Find<TurretExplosion>());
+        Assert.Equal(80, zombie.hp);
+        Assert.Equal(Hero.health.maxHP, Hero.health.hp);
+        Assert.NotNull(GameObject.Find("TurretSmoke(Clone)"));
+
+        EnterLevelWith(weapon: "5c0a1f0000000000c1000002", weaponSkin: "5c0a1f0000000000d1000203");
+        zombie = Zombie(new Vector3(0, 0, 10)).GetComponent<Health>();
+        Click("HUD/GameHud/Ultimate");
+        Assert.True(Host.RunUntil(() => zombie.hp < zombie.maxHP, 2));
+        Assert.Equal(60, zombie.hp);
+        Host.RunSeconds(1.5f);
+        Assert.Equal(0, zombie.hp);
+        Assert.Equal(Hero.health.maxHP, Hero.health.hp);
+        Host.RunSeconds(2);
+        Assert.Null(Find<TurretSpawner>());
+        Assert.Empty(Buffs);
+    }
+}
