@@ -38,7 +38,7 @@ public class DeathAction : EnemyAction
 					DeathFat(controller);
 				}
 				else
-				if (onFatExplode && !PhotonNetwork.offlineMode)
+				if (onFatExplode)
 				{
 					DeathFatExplode(controller);
 				}

@@ -13,6 +13,11 @@ public class DespawnTrigger : MonoBehaviour
 		hudManager = FindObjectOfType<HudManager>();
 
 	}
+
+	private void Start()
+	{
+		StartCoroutine(IEDespawn());
+	}
 	
 	private IEnumerator IEDespawn()
 	{

@@ -53,7 +53,7 @@ public class EnemyEventBall : MonoBehaviour
     
             // Speed is scaled by 20 before reaching BulletManager, so the speed field uses smaller
             // units.
-            transform.GetComponent<BulletManager>().Fire(damage, false, speed * 20f, range, null, null, false);
+            transform.GetComponent<BulletManager>().Fire(damage, false, speed * 20f, range, null, null, true);
     
         }
         else

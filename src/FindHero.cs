@@ -30,10 +30,8 @@ public class FindHero : EnemyAction
 			{
 				if (player.CompareTag("Player"))
 				{
-					// This reads chaseTarget before it is reassigned, so charControler comes from
-					// the previous target, and a null chaseTarget throws here.
-					controller.charControler = controller.chaseTarget.GetComponent<CharControler>();
 					controller.chaseTarget = player.transform;
+					controller.charControler = controller.chaseTarget.GetComponent<CharControler>();
 					controller.enemyTarget = player.transform;
 					controller.misteryTarget = new Vector3(player.transform.position.x, player.transform.position.y, player.transform.position.z);
 					controller.dist = Vector3.Distance(controller.chaseTarget.position, controller.transform.position);

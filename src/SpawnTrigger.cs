@@ -49,4 +49,11 @@ public class SpawnTrigger : MonoBehaviour
             SetupGate();
         }
     }
+    void OnTriggerEnter(Collider collision)
+    {
+        if (collision.CompareTag("Player"))
+        {
+            SpawnZombie();
+        }
+    }
 }

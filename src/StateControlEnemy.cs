@@ -38,6 +38,7 @@ public class StateControlEnemy : MonoBehaviour
     [HideInInspector] public PlayerSelect playerSelect;
     [HideInInspector] public PhotonView photonView;
     private DropItem dropItem;
+    private HealthBar healthBar;
 
     [HideInInspector] public Transform chaseTarget;
     [HideInInspector] public Transform enemyTarget;
@@ -81,6 +82,7 @@ public class StateControlEnemy : MonoBehaviour
         enemySound = GetComponentInChildren<EnemySoundControl>();
         playerSelect = GetComponentInChildren<PlayerSelect>();
         dropItem = GetComponent<DropItem>();
+        healthBar = GetComponentInChildren<HealthBar>();
         photonView = gameObject.GetPhotonView();
 
         enemyAnimator.stateControl = this;
@@ -137,6 +139,7 @@ public class StateControlEnemy : MonoBehaviour
     {
         // Subscribed after the first enable, so Health's own enable reset cannot count as a death.
         health.onDeath += Death;
+        health.onDamageTaken += enemySound.DamageSound;
 
         // Pooled enemies cannot reference scene waypoints, so an empty list takes every WayPoints
         // of the scene, as bots do.
@@ -154,6 +157,7 @@ public class StateControlEnemy : MonoBehaviour
     void OnDestroy()
     {
         health.onDeath -= Death;
+        health.onDamageTaken -= enemySound.DamageSound;
     }
 
     void Update()
@@ -168,6 +172,13 @@ public class StateControlEnemy : MonoBehaviour
 
         enemyAnimator.ControlBaseAnimation(agent.velocity.magnitude, agent.speed);
         enemyAnimator.UpdateAnimation();
+
+        // The bar over the head faces the camera and shows the health left.
+        if (healthBar != null)
+        {
+            healthBar.HealthBarcontrol(health.hp, health.maxHP);
+            healthBar.HPLookToCamera();
+        }
     }
     #endregion
 

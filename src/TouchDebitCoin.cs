@@ -42,7 +42,7 @@ public class TouchDebitCoin : MonoBehaviour
 		}
 		set
 		{
-		
+			gameObject.GetPhotonView().RPC("RPCSetDebit", PhotonTargets.AllViaServer, value);
 		}
 	}
 

@@ -101,6 +101,7 @@ public class WormControl : MonoBehaviour
 
 	private void Start()
 	{
+		health = GetComponent<Health>();
 		health.onDeath += Death;
 		hudManager = (HudManager)FindObjectOfType(typeof(HudManager));
 	}
@@ -134,7 +135,7 @@ public class WormControl : MonoBehaviour
 		dist = Vector3.Distance(playerPosition.position, transform.position);
 		// grab is only set inside the coroutine, but that happens before its first yield, so the
 		// coroutine starts once and the next Update switches to Attack.
-		if (dist < 1.5f)
+		if (dist < 1.5f && boxCollider.enabled)
 		{
 			StartCoroutine(IEMovoTo());
 		}

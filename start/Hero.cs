@@ -116,6 +116,7 @@ public static class Hero
         control.rotateAnchor = Child("RotateAnchor", t, Vector3.zero).transform;
         control.fowardAnchor = Child("FowardAnchor", control.rotateAnchor, new Vector3(0, 0, 2)).transform;
         control.deathZoneControl = 0.2f;
+        Zombies.Anchor(control);
 
         var view = go.AddComponent<CharView>();
         view.body = Child("Body", t, Vector3.zero);
@@ -227,11 +228,11 @@ public static class Hero
     }
 
     /// <summary>A weapon's pooled bullet, loaded by its "bullet_resource".</summary>
-    static GameObject Bullet(string path, bool rifle)
+    public static GameObject Bullet(string path, bool rifle)
     {
         return Host.Prefab(path, () =>
         {
-            var go = new GameObject(path);
+            var go = new GameObject(path) { tag = "Bullet" };
             var bullet = go.AddComponent<BulletManager>();
             var body = go.AddComponent<Rigidbody>();
             body.useGravity = false;

@@ -21,7 +21,7 @@ public static class Level
         Campaign.RegisterMaps();
         foreach (var name in Effects) Effect(name);
         Hero.Register();
-        Zombie("Zombie", Stats(100, 10), State("Idle"));
+        Zombies.Register();
         foreach (var name in Names) Host.RegisterScene(name, Build);
         Host.RegisterScene("PoolyExtesionFX", () => Pool("PoolyExtesionFX", Effects));
         Host.RegisterScene("PoolyExtesionEnemys", () =>
@@ -55,6 +55,7 @@ public static class Level
         var canvas = Scenes.Panel("Canvas", null).transform;
         Hud(canvas);
         Scenes.Popups(canvas);
+        Zombies.Layout(canvas);
     }
 
     /// <summary>The HUD object: the HUD manager with the parts it finds beside it, and its screens.</summary>
@@ -167,66 +168,6 @@ public static class Level
                 print.velocityAlpha = 5;
             }
             else go.AddComponent<DisableParticles>().particle = new[] { go.AddComponent<ParticleSystem>() };
-            return go;
-        });
-    }
-
-    public static EnemyStats Stats(int hp, int damage)
-    {
-        return new EnemyStats { name = "Stats", startHP = hp, hp = hp, minSpeed = 1, maxSpeed = 2, prioridadeMin = 40, prioridadeMax = 60, damage = damage, attackRate = 1, lookEyeRange = 2, lookRange = 8, deathTime = 2 };
-    }
-
-    /// <summary>A state with no actions and no transitions: the enemy stays in it.</summary>
-    public static StateEnemy State(string name)
-    {
-        return new StateEnemy { name = name, actions = new EnemyAction[0], transitions = new TransitionEnemy[0] };
-    }
-
-    /// <summary>
-    /// A pooled zombie of that name: body, health, hit detection, knockback, animator, sounds and
-    /// target marker, run by a state controller starting in the given state.
-    /// </summary>
-    public static GameObject Zombie(string name, EnemyStats stats, StateEnemy start)
-    {
-        return Host.Prefab(name, () =>
-        {
-            var go = new GameObject(name) { tag = "Zombie", layer = LayerMask.NameToLayer("Zombie") };
-            var t = go.transform;
-            go.AddComponent<NavMeshAgent>();
-            var box = go.AddComponent<BoxCollider>();
-            box.center = new Vector3(0, 1, 0);
-            box.size = new Vector3(1, 2, 1);
-            var health = go.AddComponent<Health>();
-            var detect = go.AddComponent<BulletDetect>();
-            detect.myTeam = 1;
-            detect.teamImmunity = new[] { 1 };
-            detect.zombieName = name;
-            go.AddComponent<KnockbackAction>().addForce = 0.2f;
-
-            var modelObj = Hero.Child("Model", t, Vector3.zero);
-            var animator = modelObj.AddComponent<Animator>();
-            modelObj.AddComponent<ShuffleAnimation>().animator = animator;
-            var look = go.AddComponent<DamageMaterial>();
-            look.skinnedMesh = modelObj.AddComponent<SkinnedMeshRenderer>();
-            look.matSkin = Resources.Load<Material>(name + "/Skin");
-            look.matDamage = Resources.Load<Material>(name + "/Damage");
-
-            var control = go.AddComponent<StateControlEnemy>();
-            control.stateNames = new[] { "", "Idle", "Patrol", "Investigate", "Chase", "NotFound", "Listen" };
-            control.currentState = start;
-            control.enemyStats = stats;
-            control.zombieName = name;
-            control.eye = Hero.Child("Eye", t, new Vector3(0, 1.5f, 0)).transform;
-            control.smokeDeathPivot = Hero.Child("SmokePivot", t, Vector3.zero).transform;
-            var anim = go.AddComponent<EnemyAnimator>();
-            anim.animaZombie = animator;
-            anim.animationParametersBools = new[] { "Attack", "Damage", "Death" };
-            anim.animationParametersInt = new[] { "WhichDeath", "WhichAttack" };
-            anim.delayAnimationAttack = 1;
-            go.AddComponent<EnemySoundControl>().aSource = go.GetComponent<AudioSource>();
-
-            Hero.Child("Select", t, Vector3.zero).AddComponent<PlayerSelect>().selectObj = Hero.Child("Marker", t, Vector3.zero, false);
-            Host.Set(Hero.Child("DamageText", t, new Vector3(0, 2, 0)).AddComponent<DamageText>(), "health", health);
             return go;
         });
     }
