@@ -68,7 +68,7 @@ public static class Zombies
 
         // The body builder aims, dashes at the hero's last spot, then rests with an area attack.
         var bb = Brain(patrol, death, chase);
-        var analyze = State("Analyze", new AttackActionBodyBuilder { delayAttack = 0.3f }, new AnalyzeAction { dashSpeed = 8, followspeed = 5 });
+        var analyze = State("Analyze", new AnalyzeAction { dashSpeed = 8, followspeed = 5 }, new AttackActionBodyBuilder { delayAttack = 0.3f });
         var rest = State("Rest");
         analyze.transitions = new[] { To(dead, bb[7]), To(new AnalyzeDecision(), rest) };
         rest.transitions = new[] { To(dead, bb[7]), To(new RestDecision { restTime = 5 }, bb[4]) };
@@ -77,7 +77,7 @@ public static class Zombies
 
         Kind("ZombieThrower", "ZombieThrower", Stat("ZombieThrower", 80, 10, 1.5f, 2, 6, 8, 10, 2), Brain(patrol, death, chase, new AttackActionThrow()), 1, 0.5f, Thrower);
         Kind("ZombieKamikaze", "ZombieKamikaze", Stat("ZombieKamikaze", 40, 0, 2, 3, 1.5f, 8, 10, 1), Brain(patrol, death, new ChaseKamikazeAction { multiplySpeed = 2 }), 1, 0);
-        Kind("ZombieBomb", "ZombieBomb", Stat("ZombieBomb", 80, 10, 2, 3, 2, 8, 10, 1), Brain(patrol, new DeathAction { onFatExplode = true }, chase, attack), 1, 0, Bomb);
+        Kind("ZombieBomb", "ZombieBomb", Stat("ZombieBomb", 80, 10, 2, 3, 2, 8, 10, 1), Brain(patrol, new DeathAction { onFatExplode = true }, chase), 1, 0, Bomb);
         Kind("ZombieDog", "ZombieDog", Stat("ZombieDog", 50, 0, 4, 5, 1.5f, 8, 12, 1), Brain(new PatrolSegwayAction(), death, chase, new AttackDogAction()), 1, 0.5f);
 
     }

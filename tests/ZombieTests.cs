@@ -101,4 +101,75 @@ public class ZombieTests : LevelTest
         Assert.True(Until(guard, "NotFound", 2));
         Assert.Equal(1, Hero.zombieHolding, 3);
     }
+
+    [Fact]
+    public void TheThrowersBallAndTheFatZombiesVomitAndWormsHurtTheHero()
+    {
+        EnterLevel();
+        var thrower = Spawn("ZombieThrower", new Vector3(0, 0, 9));
+        Assert.True(Host.RunUntil(() => Bool(thrower, "Attack"), 5));
+        var ball = thrower.GetComponent<EnemyEventBall>(); // the throw animation's events
+        ball.CreateBall();
+        Assert.True(ball.ballThrow.activeSelf);
+        ball.RemoveBall();
+        Assert.False(ball.ballThrow.activeSelf);
+        Assert.True(Host.RunUntil(() => Hero.health.hp == 88, 1));
+        Pooly.Despawn(thrower.transform);
+
+        var fat = Spawn("FatZombie", new Vector3(0, 0, 6));
+        var vomit = fat.GetComponent<VomitingAction>();
+        vomit.StartVomiting();
+        Host.RunFrame();
+        Assert.True(vomit.particule.activeSelf && vomit.system.isPlaying);
+        Host.ParticleCollision(vomit.system, Hero.gameObject, Hero.transform.position + new Vector3(0, 1, 0.6f), Vector3.forward);
+        Assert.Equal(83, Hero.health.hp);
+        Assert.True(Until(fat, "Chase", 2));
+        Kill(fat);
+        Host.RunSeconds(2.1f);
+        Assert.Equal(3, Object.FindObjectsOfType<WormControl>().Length);
+        Assert.NotNull(GameObject.Find("ExplosionZombieFat(Clone)"));
+        Assert.True(Host.RunUntil(() => Hero.wormsList.Count == 3, 5));
+        Host.RunSeconds(1.1f);
+        Assert.True(Hero.health.hp <= 80, "bitten to " + Hero.health.hp);
+        Click("HUD/GameHud/Melee");
+        Host.RunFrame();
+        Assert.Equal(2, Hero.wormsList.Count);
+    }
+
+    [Fact]
+    public void TheBodyBuilderDashesAndTheDogBites()
+    {
+        EnterLevel();
+        var builder = Spawn("BodyBuilderZombie", new Vector3(0, 0, 5));
+        Assert.True(Until(builder, "Analyze", 1));
+        Host.RunFrame();
+        Assert.Equal(0, builder.agent.speed);
+        Assert.True(Until(builder, "Rest", 3));
+        Host.RunSeconds(0.4f);
+        Assert.Equal(80, Hero.health.hp);
+        Pooly.Despawn(builder.transform);
+
+        var dog = Spawn("ZombieDog", new Vector3(0, 0, 6));
+        Assert.True(Host.RunUntil(() => Bool(dog, "Attack"), 4));
+        Assert.Equal(0, dog.agent.speed);
+        Assert.Equal(80, Hero.health.hp);
+    }
+
+    [Fact]
+    public void TheKamikazeAndTheTimeBombExplodeNextToTheHero()
+    {
+        EnterLevel();
+        var kamikaze = Spawn("ZombieKamikaze", new Vector3(0, 0, 5));
+        Assert.True(Host.RunUntil(() => !kamikaze.gameObject.activeSelf, 3));
+        Assert.NotNull(GameObject.Find("ExplosionZombieDeath(Clone)"));
+        Host.RunFrames(2);
+        Assert.Equal(70, Hero.health.hp);
+
+        var bomb = Spawn("ZombieBomb", new Vector3(0, 0, 5));
+        Assert.True(Until(bomb, "Death", 4));
+        Assert.Equal("Red", bomb.GetComponent<TimeExplode>().mesh.material.name);
+        Assert.True(Host.RunUntil(() => !bomb.gameObject.activeSelf, 3));
+        Host.RunSeconds(0.2f);
+        Assert.Equal(30, Hero.health.hp);
+    }
 }
