@@ -172,4 +172,39 @@ public class ZombieTests : LevelTest
         Host.RunSeconds(0.2f);
         Assert.Equal(30, Hero.health.hp);
     }
+
+    [Fact]
+    public void AZombiesHealthBarAnimationsAndSoundsFollowItsHitsAndStates()
+    {
+        EnterLevel();
+        var walker = Spawn("ZombieFast", new Vector3(0, 0, 20));
+        var target = Spawn("Zombie", new Vector3(0, 0, 6));
+        Host.RunSeconds(0.5f);
+        Assert.True(Bool(walker, "Patrol"));
+        Assert.Equal(1, walker.enemyAnimator.animaZombie.GetFloat("WalkSpeed"), 3);
+        Assert.Contains(walker.enemySound.aSource.lastPlayedShot, walker.enemySound.soundsBasic);
+
+        Rewired.ReInput.SetButton(0, "Fire", true);
+        Host.RunFrames(3);
+        Rewired.ReInput.SetButton(0, "Fire", false);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(88, target.health.hp);
+        Assert.Equal(0.88f, target.GetComponentInChildren<HealthBar>().liveBar.transform.localScale.x, 3);
+        Assert.Contains(target.enemySound.aSource.lastPlayedShot, target.enemySound.soundsDamage);
+
+        Host.PressKey(KeyCode.A);
+        Host.RunSeconds(0.2f);
+        var hunter = Spawn("ZombieFast", new Vector3(0, 0, 5));
+        Assert.True(Until(hunter, "Chase", 1));
+        Host.RunFrame();
+        Assert.True(Bool(hunter, "Chase") && !Bool(hunter, "Patrol") && hunter.explodeZombie);
+        Assert.Same(target.transform, hunter.GetComponent<SpriteSelect>()._followPoint);
+
+        var start = target.GetComponent<EnemyEventStart>(); // the rise animation's events
+        start.EnabledCrack();
+        Assert.True(start.crack.activeSelf);
+        start.DisableCrack();
+        Host.RunSeconds(0.6f);
+        Assert.False(start.crack.activeSelf);
+    }
 }
