@@ -207,4 +207,72 @@ public class ZombieTests : LevelTest
         Host.RunSeconds(0.6f);
         Assert.False(start.crack.activeSelf);
     }
+
+    [Fact]
+    public void TheArenaClosesBehindTheHeroSpawnsItsZombiesAndOpensItsGatesOnKillsAndOnThePadlock()
+    {
+        Play(1);
+        var arrow = GameObject.Find("Arrow").GetComponent<DestroyCollider>();
+        Move(arrow.transform.position);
+        Assert.False(arrow.particle[0].emission.enabled);
+        Move(new Vector3(32, 0, 0));
+        Assert.Equal("anim_PortaoFechando", GameObject.Find("GateBack").GetComponent<Animator>().currentState);
+        Assert.Null(GameObject.Find("CloseGate"));
+
+        var gate = GameObject.Find("GateExit").GetComponent<Gate>();
+        Assert.Equal("2", gate._textInfo.text);
+        Move(new Vector3(36, 0, 0));
+        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<StateControlEnemy>().Length == 4, 6));
+        Assert.Null(GameObject.Find("Arrow"));
+        var zombies = Object.FindObjectsOfType<StateControlEnemy>();
+        Assert.All(zombies, z => Assert.Equal("ZombieFast", z.zombieName));
+        Kill(zombies[0]);
+        Assert.Equal("1", gate._textInfo.text);
+        Kill(zombies[1]);
+        Assert.Equal("0", gate._textInfo.text);
+        Assert.Equal("anim_PortaoAbrindo", gate.GetComponent<Animator>().currentState);
+
+        var padlock = GameObject.Find("GatePadLock").GetComponent<Gate>();
+        padlock.GetComponent<Health>().Damage(30, false, Hero);
+        Host.RunSeconds(0.2f);
+        Assert.False(padlock.colliderGate.enabled);
+        Assert.Equal("Broke", padlock.animaLock.currentState);
+        Assert.Equal("anim_PortaoAbrindo", padlock.GetComponent<Animator>().currentState);
+        Host.RunSeconds(2);
+        Assert.False(padlock.padLock.activeSelf);
+
+        Click("Canvas/OutroHUD/More");
+        Assert.Equal("2", Shown("Canvas/OutroHUD/Count"));
+        Click("Canvas/OutroHUD/ZombieDog");
+        Assert.Equal(2, Object.FindObjectsOfType<StateControlEnemy>().Length);
+        Assert.All(Object.FindObjectsOfType<StateControlEnemy>(), z => Assert.Equal("ZombieDog", z.zombieName));
+    }
+
+    [Fact]
+    public void SurvivalWavesSpawnAtFreePointsCountTheirKillsAndStartTheNextWave()
+    {
+        Play(2);
+        var ui = Find<WaveUI>();
+        var spawner = Find<WaveSpawner>();
+        Assert.Equal("1", ui.waveText.text);
+        Assert.Equal(2, ui.tickNextWave);
+        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<StateControlEnemy>().Length == 2, 3));
+        Move(spawner.currentSpawn.position);
+        Assert.True(spawner.detectSpawns[System.Array.IndexOf(spawner.spawnsPoints, spawner.currentSpawn)].freeSpawn);
+        var taken = spawner.currentSpawn;
+
+        foreach (var zombie in Object.FindObjectsOfType<StateControlEnemy>()) Kill(zombie);
+        Host.RunSeconds(2.1f);
+        Assert.NotNull(GameObject.Find("ExplosionZombieBlue(Clone)"));
+        Assert.Equal(2, ui.tickNextWave);
+        Host.RunSeconds(1.1f);
+        Assert.Equal(0, ui.tickNextWave);
+        Assert.True(ui.uiEndWave.activeSelf);
+        Host.RunSeconds(2.1f);
+        Assert.False(ui.uiEndWave.activeSelf);
+        Assert.Equal("2", ui.waveText.text);
+        Assert.Equal(3, ui.tickNextWave);
+        Assert.NotSame(taken, spawner.currentSpawn);
+        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<StateControlEnemy>().Length == 3, 4));
+    }
 }
