@@ -275,4 +275,25 @@ public class ZombieTests : LevelTest
         Assert.NotSame(taken, spawner.currentSpawn);
         Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<StateControlEnemy>().Length == 3, 4));
     }
+
+    [Fact]
+    public void SpikesFireAndTheBodyBuildersAreaAttackHurtTheHero()
+    {
+        Play(1);
+        Move(GameObject.Find("Spikes").transform.position);
+        Assert.Equal(85, Hero.health.hp);
+        var fire = GameObject.Find("Fire");
+        Move(fire.transform.position + new Vector3(0, 0, -2));
+        Host.ParticleCollision(fire.GetComponent<ParticleSystem>(), Hero.gameObject, Hero.transform.position + new Vector3(0, 1, 0.6f), Vector3.forward);
+        Assert.Equal(80, Hero.health.hp);
+
+        var builder = Spawn("BodyBuilderZombie", new Vector3(0, 0, 5));
+        Assert.True(Until(builder, "Rest", 4));
+        Host.RunSeconds(0.4f);
+        Assert.Equal(60, Hero.health.hp);
+        Assert.True(Host.RunUntil(() => Bool(builder, "AreaAttack"), 5));
+        Assert.True(Host.RunUntil(() => GameObject.Find("ExplosionAreaAttack(Clone)") != null, 2));
+        Host.RunFrames(2);
+        Assert.Equal(45, Hero.health.hp);
+    }
 }
