@@ -296,4 +296,44 @@ public class ZombieTests : LevelTest
         Host.RunFrames(2);
         Assert.Equal(45, Hero.health.hp);
     }
+
+    [Fact]
+    public void SurvivalHandsTheHeroItsPistol()
+    {
+        Boot();
+        PlayerData.Instance.EquipItem("5c0a1f0000000000c1000003", "5c0a1f0000000000d1000301");
+        Host.RunFrames(5);
+        Play(2);
+        Host.RunSeconds(2);
+        var weapon = Hero.weapon.weaponData;
+        Assert.Equal("5c0a1f0000000000c1000001", weapon.id);
+        Assert.Equal("5c0a1f0000000000d1000102", weapon.EquippedWeaponSkin);
+        Assert.Equal("Pistol", weapon.WeaponName);
+    }
+
+    [Fact]
+    public void TheArcadeSellsARandomWeaponForTheMatchsCoins()
+    {
+        Play(1);
+        var bonus = Find<ArcadeBonus>();
+        int gun = System.Array.FindIndex(bonus.gunsObj, g => g.activeSelf);
+        int price = bonus.gunsValue[gun];
+        Assert.Equal(price.ToString(), bonus.touchDebit.priceLabel.text);
+        Assert.Equal(price, bonus.touchDebit.debit);
+        for (int i = 0; i < 4; i++)
+        {
+            var zombie = Spawn("ZombieFast", new Vector3(0, 0, 0.3f));
+            Host.RunFrame();
+            Kill(zombie);
+            Host.RunFrames(3);
+        }
+        Assert.Equal(4, Hud.coinManager.currentCoin);
+
+        Move(bonus.transform.position);
+        Host.RunSeconds(2);
+        Assert.Equal(bonus.weaponID[gun], Hero.weapon.weaponData.id);
+        Assert.Equal(4 - price, Hud.coinManager.currentCoin);
+        Assert.False(bonus.gameObject.activeSelf);
+        Assert.True(Hero.CharControler.activeChar);
+    }
 }
