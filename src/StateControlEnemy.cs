@@ -127,11 +127,12 @@ public class StateControlEnemy : MonoBehaviour
     }
 
     /// <summary>
-    /// The sound loop reads EnemySoundControl's Start, so it begins one frame after the enable.
+    /// The sound loop reads EnemySoundControl's Start, so it begins a moment after the enable
+    /// (an enemy spawned online late in a frame starts on the next one).
     /// </summary>
     IEnumerator IEBasicSound()
     {
-        yield return null;
+        yield return new WaitForSeconds(0.1f);
         enemySound.BasicSound();
     }
 
