@@ -1,0 +1,339 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ez.Pooly;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Zombies in campaign levels entered from the main menu: their states, kinds, spawning, hazards, survival and arcade.</summary>
+public class ZombieTests : LevelTest
+{
+    /// <summary>Beats the levels before it, then plays that level of the first campaign from its map.</summary>
+    static void Play(int level)
+    {
+        Boot();
+        for (int i = 0; i < level; i++) PlayerData.Instance.BeatLevel("5c0a1f0000000000e1000001", i, 1, true, true, false);
+        Host.RunFrames(3);
+        SceneManager.LoadScene("MainMenu");
+        Host.RunFrames(3);
+        Click("MainMenu/CampaignGrid/CampaignButton(Clone)");
+        Object.FindObjectsOfType<LevelButton>()[level].button.OnPointerClick(null);
+        Click("PreLevelMenu/Play");
+        RunUntilStarted();
+    }
+
+    static StateControlEnemy Spawn(string kind, Vector3 offset)
+    {
+        return Pooly.Spawn(kind, Hero.transform.position + offset, Quaternion.LookRotation(-offset)).GetComponent<StateControlEnemy>();
+    }
+
+    static string State(StateControlEnemy zombie) { return zombie.currentState.name; }
+
+    static bool Until(StateControlEnemy zombie, string state, float seconds) { return Host.RunUntil(() => State(zombie) == state, seconds); }
+
+    /// <summary>An animator bool as the animator holds it.</summary>
+    static bool Bool(StateControlEnemy zombie, string name)
+    {
+        var values = (Dictionary<string, object>)typeof(Animator).GetField("parameters", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(zombie.enemyAnimator.animaZombie);
+        return values.TryGetValue(name, out var value) && (bool)value;
+    }
+
+    static void Kill(StateControlEnemy zombie) { zombie.health.Damage(zombie.health.hp, false, Hero); }
+
+    static void Move(Vector3 to) { Hero.CharControler.agent.Warp(to); Host.RunFrames(2); }
+
+    [Fact]
+    public void AZombiePatrolsHearsInvestigatesSeesChasesStrikesLosesAStealthedHeroAndDiesWithBloodSoundAndACoin()
+    {
+        EnterLevel();
+        var walker = Spawn("ZombieFast", new Vector3(0, 0, 20));
+        var zombie = Spawn("ZombieFast", new Vector3(0, 0, 9));
+        Host.RunSeconds(0.5f);
+        Assert.Equal("Patrol", State(walker));
+        Assert.Contains(walker.agent.destination, Object.FindObjectsOfType<WayPoints>().Select(w => w.transform.position));
+        Assert.Equal("Listen", State(zombie));
+
+        Assert.True(Until(zombie, "Investigate", 2));
+        Host.RunFrame();
+        Assert.Equal(Hero.transform.position, zombie.agent.destination);
+        Assert.True(Until(zombie, "Chase", 5));
+        Assert.True(Host.RunUntil(() => Bool(zombie, "Attack"), 5));
+        Assert.Contains(zombie.enemySound.aSource.lastPlayedShot, zombie.enemySound.soundsAttack);
+        Assert.Equal(100, Hero.health.hp);
+        Host.RunSeconds(0.6f);
+        Assert.Equal(90, Hero.health.hp);
+        Host.RunSeconds(1);
+        Assert.Equal(80, Hero.health.hp);
+
+        Hero.IsStealth = true;
+        Host.RunFrames(2);
+        Assert.Equal("NotFound", State(zombie));
+        Assert.True(Until(zombie, "Patrol", 3));
+        Host.RunSeconds(1);
+        Kill(zombie);
+        Host.RunFrame();
+        Assert.Equal("Death", State(zombie));
+        Assert.True(Bool(zombie, "Death"));
+        Assert.Contains(zombie.enemySound.aSource.lastPlayedShot, zombie.enemySound.soundsDeath);
+        Assert.Equal(zombie.transform.position, Find<PickupCoin>().transform.position);
+        Host.RunSeconds(2.1f);
+        Assert.False(zombie.gameObject.activeSelf);
+        Assert.Equal(zombie.smokeDeathPivot.position, GameObject.Find("ExplosionZombieRed(Clone)").transform.position);
+    }
+
+    [Fact]
+    public void AGuardIdlesIgnoresAStealthedHeroThenGrabsSlowsAndReleasesIt()
+    {
+        EnterLevel();
+        Hero.IsStealth = true;
+        var guard = Spawn("ZombieSlow", new Vector3(0, 0, 4));
+        Host.RunSeconds(1);
+        Assert.Equal("Idle", State(guard));
+        Assert.True(Bool(guard, "Idle"));
+
+        Hero.IsStealth = false;
+        Assert.True(Host.RunUntil(() => guard.holding, 5));
+        Assert.Same(Hero.transform, guard.transform.parent);
+        Assert.False(guard.agent.enabled);
+        Assert.Equal(0.9f, Hero.zombieHolding, 3);
+        Assert.True(Host.RunUntil(() => !guard.holding, 3));
+        Assert.Null(guard.transform.parent);
+        Assert.True(Until(guard, "NotFound", 2));
+        Assert.Equal(1, Hero.zombieHolding, 3);
+    }
+
+    [Fact]
+    public void TheThrowersBallAndTheFatZombiesVomitAndWormsHurtTheHero()
+    {
+        EnterLevel();
+        var thrower = Spawn("ZombieThrower", new Vector3(0, 0, 9));
+        Assert.True(Host.RunUntil(() => Bool(thrower, "Attack"), 5));
+        var ball = thrower.GetComponent<EnemyEventBall>(); // the throw animation's events
+        ball.CreateBall();
+        Assert.True(ball.ballThrow.activeSelf);
+        ball.RemoveBall();
+        Assert.False(ball.ballThrow.activeSelf);
+        Assert.True(Host.RunUntil(() => Hero.health.hp == 88, 1));
+        Pooly.Despawn(thrower.transform);
+
+        var fat = Spawn("FatZombie", new Vector3(0, 0, 6));
+        var vomit = fat.GetComponent<VomitingAction>();
+        vomit.StartVomiting();
+        Host.RunFrame();
+        Assert.True(vomit.particule.activeSelf && vomit.system.isPlaying);
+        Host.ParticleCollision(vomit.system, Hero.gameObject, Hero.transform.position + new Vector3(0, 1, 0.6f), Vector3.forward);
+        Assert.Equal(83, Hero.health.hp);
+        Assert.True(Until(fat, "Chase", 2));
+        Kill(fat);
+        Host.RunSeconds(2.1f);
+        Assert.Equal(3, Object.FindObjectsOfType<WormControl>().Length);
+        Assert.NotNull(GameObject.Find("ExplosionZombieFat(Clone)"));
+        Assert.True(Host.RunUntil(() => Hero.wormsList.Count == 3, 5));
+        Host.RunSeconds(1.1f);
+        Assert.True(Hero.health.hp <= 80, "bitten to " + Hero.health.hp);
+        Click("HUD/GameHud/Melee");
+        Host.RunFrame();
+        Assert.Equal(2, Hero.wormsList.Count);
+    }
+
+    [Fact]
+    public void TheBodyBuilderDashesAndTheDogBites()
+    {
+        EnterLevel();
+        var builder = Spawn("BodyBuilderZombie", new Vector3(0, 0, 5));
+        Assert.True(Until(builder, "Analyze", 1));
+        Host.RunFrame();
+        Assert.Equal(0, builder.agent.speed);
+        Assert.True(Until(builder, "Rest", 3));
+        Host.RunSeconds(0.4f);
+        Assert.Equal(80, Hero.health.hp);
+        Pooly.Despawn(builder.transform);
+
+        var dog = Spawn("ZombieDog", new Vector3(0, 0, 6));
+        Assert.True(Host.RunUntil(() => Bool(dog, "Attack"), 4));
+        Assert.Equal(0, dog.agent.speed);
+        Assert.Equal(80, Hero.health.hp);
+    }
+
+    [Fact]
+    public void TheKamikazeAndTheTimeBombExplodeNextToTheHero()
+    {
+        EnterLevel();
+        var kamikaze = Spawn("ZombieKamikaze", new Vector3(0, 0, 5));
+        Assert.True(Host.RunUntil(() => !kamikaze.gameObject.activeSelf, 3));
+        Assert.NotNull(GameObject.Find("ExplosionZombieDeath(Clone)"));
+        Host.RunFrames(2);
+        Assert.Equal(70, Hero.health.hp);
+
+        var bomb = Spawn("ZombieBomb", new Vector3(0, 0, 5));
+        Assert.True(Until(bomb, "Death", 4));
+        Assert.Equal("Red", bomb.GetComponent<TimeExplode>().mesh.material.name);
+        Assert.True(Host.RunUntil(() => !bomb.gameObject.activeSelf, 3));
+        Host.RunSeconds(0.2f);
+        Assert.Equal(30, Hero.health.hp);
+    }
+
+    [Fact]
+    public void AZombiesHealthBarAnimationsAndSoundsFollowItsHitsAndStates()
+    {
+        EnterLevel();
+        var walker = Spawn("ZombieFast", new Vector3(0, 0, 20));
+        var target = Spawn("Zombie", new Vector3(0, 0, 6));
+        Host.RunSeconds(0.5f);
+        Assert.True(Bool(walker, "Patrol"));
+        Assert.Equal(1, walker.enemyAnimator.animaZombie.GetFloat("WalkSpeed"), 3);
+        Assert.Contains(walker.enemySound.aSource.lastPlayedShot, walker.enemySound.soundsBasic);
+
+        Rewired.ReInput.SetButton(0, "Fire", true);
+        Host.RunFrames(3);
+        Rewired.ReInput.SetButton(0, "Fire", false);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(88, target.health.hp);
+        Assert.Equal(0.88f, target.GetComponentInChildren<HealthBar>().liveBar.transform.localScale.x, 3);
+        Assert.Contains(target.enemySound.aSource.lastPlayedShot, target.enemySound.soundsDamage);
+
+        Host.PressKey(KeyCode.A);
+        Host.RunSeconds(0.2f);
+        var hunter = Spawn("ZombieFast", new Vector3(0, 0, 5));
+        Assert.True(Until(hunter, "Chase", 1));
+        Host.RunFrame();
+        Assert.True(Bool(hunter, "Chase") && !Bool(hunter, "Patrol") && hunter.explodeZombie);
+        Assert.Same(target.transform, hunter.GetComponent<SpriteSelect>()._followPoint);
+
+        var start = target.GetComponent<EnemyEventStart>(); // the rise animation's events
+        start.EnabledCrack();
+        Assert.True(start.crack.activeSelf);
+        start.DisableCrack();
+        Host.RunSeconds(0.6f);
+        Assert.False(start.crack.activeSelf);
+    }
+
+    [Fact]
+    public void TheArenaClosesBehindTheHeroSpawnsItsZombiesAndOpensItsGatesOnKillsAndOnThePadlock()
+    {
+        Play(1);
+        var arrow = GameObject.Find("Arrow").GetComponent<DestroyCollider>();
+        Move(arrow.transform.position);
+        Assert.False(arrow.particle[0].emission.enabled);
+        Move(new Vector3(32, 0, 0));
+        Assert.Equal("anim_PortaoFechando", GameObject.Find("GateBack").GetComponent<Animator>().currentState);
+        Assert.Null(GameObject.Find("CloseGate"));
+
+        var gate = GameObject.Find("GateExit").GetComponent<Gate>();
+        Assert.Equal("2", gate._textInfo.text);
+        Move(new Vector3(36, 0, 0));
+        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<StateControlEnemy>().Length == 4, 6));
+        Assert.Null(GameObject.Find("Arrow"));
+        var zombies = Object.FindObjectsOfType<StateControlEnemy>();
+        Assert.All(zombies, z => Assert.Equal("ZombieFast", z.zombieName));
+        Kill(zombies[0]);
+        Assert.Equal("1", gate._textInfo.text);
+        Kill(zombies[1]);
+        Assert.Equal("0", gate._textInfo.text);
+        Assert.Equal("anim_PortaoAbrindo", gate.GetComponent<Animator>().currentState);
+
+        var padlock = GameObject.Find("GatePadLock").GetComponent<Gate>();
+        padlock.GetComponent<Health>().Damage(30, false, Hero);
+        Host.RunSeconds(0.2f);
+        Assert.False(padlock.colliderGate.enabled);
+        Assert.Equal("Broke", padlock.animaLock.currentState);
+        Assert.Equal("anim_PortaoAbrindo", padlock.GetComponent<Animator>().currentState);
+        Host.RunSeconds(2);
+        Assert.False(padlock.padLock.activeSelf);
+
+        Click("Canvas/OutroHUD/More");
+        Assert.Equal("2", Shown("Canvas/OutroHUD/Count"));
+        Click("Canvas/OutroHUD/ZombieDog");
+        Assert.Equal(2, Object.FindObjectsOfType<StateControlEnemy>().Length);
+        Assert.All(Object.FindObjectsOfType<StateControlEnemy>(), z => Assert.Equal("ZombieDog", z.zombieName));
+    }
+
+    [Fact]
+    public void SurvivalWavesSpawnAtFreePointsCountTheirKillsAndStartTheNextWave()
+    {
+        Play(2);
+        var ui = Find<WaveUI>();
+        var spawner = Find<WaveSpawner>();
+        Assert.Equal("1", ui.waveText.text);
+        Assert.Equal(2, ui.tickNextWave);
+        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<StateControlEnemy>().Length == 2, 3));
+        Move(spawner.currentSpawn.position);
+        Assert.True(spawner.detectSpawns[System.Array.IndexOf(spawner.spawnsPoints, spawner.currentSpawn)].freeSpawn);
+        var taken = spawner.currentSpawn;
+
+        foreach (var zombie in Object.FindObjectsOfType<StateControlEnemy>()) Kill(zombie);
+        Host.RunSeconds(2.1f);
+        Assert.NotNull(GameObject.Find("ExplosionZombieBlue(Clone)"));
+        Assert.Equal(2, ui.tickNextWave);
+        Host.RunSeconds(1.1f);
+        Assert.Equal(0, ui.tickNextWave);
+        Assert.True(ui.uiEndWave.activeSelf);
+        Host.RunSeconds(2.1f);
+        Assert.False(ui.uiEndWave.activeSelf);
+        Assert.Equal("2", ui.waveText.text);
+        Assert.Equal(3, ui.tickNextWave);
+        Assert.NotSame(taken, spawner.currentSpawn);
+        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<StateControlEnemy>().Length == 3, 4));
+    }
+
+    [Fact]
+    public void SpikesFireAndTheBodyBuildersAreaAttackHurtTheHero()
+    {
+        Play(1);
+        Move(GameObject.Find("Spikes").transform.position);
+        Assert.Equal(85, Hero.health.hp);
+        var fire = GameObject.Find("Fire");
+        Move(fire.transform.position + new Vector3(0, 0, -2));
+        Host.ParticleCollision(fire.GetComponent<ParticleSystem>(), Hero.gameObject, Hero.transform.position + new Vector3(0, 1, 0.6f), Vector3.forward);
+        Assert.Equal(80, Hero.health.hp);
+
+        var builder = Spawn("BodyBuilderZombie", new Vector3(0, 0, 5));
+        Assert.True(Until(builder, "Rest", 4));
+        Host.RunSeconds(0.4f);
+        Assert.Equal(60, Hero.health.hp);
+        Assert.True(Host.RunUntil(() => Bool(builder, "AreaAttack"), 5));
+        Assert.True(Host.RunUntil(() => GameObject.Find("ExplosionAreaAttack(Clone)") != null, 2));
+        Host.RunFrames(2);
+        Assert.Equal(45, Hero.health.hp);
+    }
+
+    [Fact]
+    public void SurvivalHandsTheHeroItsPistol()
+    {
+        Boot();
+        PlayerData.Instance.EquipItem("5c0a1f0000000000c1000003", "5c0a1f0000000000d1000301");
+        Host.RunFrames(5);
+        Play(2);
+        Host.RunSeconds(2);
+        var weapon = Hero.weapon.weaponData;
+        Assert.Equal("5c0a1f0000000000c1000001", weapon.id);
+        Assert.Equal("5c0a1f0000000000d1000102", weapon.EquippedWeaponSkin);
+        Assert.Equal("Pistol", weapon.WeaponName);
+    }
+
+    [Fact]
+    public void TheArcadeSellsARandomWeaponForTheMatchsCoins()
+    {
+        Play(1);
+        var bonus = Find<ArcadeBonus>();
+        int gun = System.Array.FindIndex(bonus.gunsObj, g => g.activeSelf);
+        int price = bonus.gunsValue[gun];
+        Assert.Equal(price.ToString(), bonus.touchDebit.priceLabel.text);
+        Assert.Equal(price, bonus.touchDebit.debit);
+        for (int i = 0; i < 4; i++)
+        {
+            var zombie = Spawn("ZombieFast", new Vector3(0, 0, 0.3f));
+            Host.RunFrame();
+            Kill(zombie);
+            Host.RunFrames(3);
+        }
+        Assert.Equal(4, Hud.coinManager.currentCoin);
+
+        Move(bonus.transform.position);
+        Host.RunSeconds(2);
+        Assert.Equal(bonus.weaponID[gun], Hero.weapon.weaponData.id);
+        Assert.Equal(4 - price, Hud.coinManager.currentCoin);
+        Assert.False(bonus.gameObject.activeSelf);
+        Assert.True(Hero.CharControler.activeChar);
+    }
+}
