@@ -108,6 +108,7 @@ public class ZombieManager : MonoBehaviour
         agent.speed = 0f;
         boxCollider.enabled = false;
         deathZombie = true;
+        zombieAttacking = false;
 
         yield return new WaitForSeconds(0.1f);
         AnimaitonDeath();
@@ -122,7 +123,7 @@ public class ZombieManager : MonoBehaviour
     }
     void Start()
     {
-        charControler = GameObject.Find("Hero").GetComponent<CharControler>();
+        charControler = GameObject.FindGameObjectWithTag("Player").GetComponent<CharControler>();
         SetUp_BaseAnimation();
         SetUp_ZombieTexture();
     }

@@ -182,6 +182,7 @@ public static class Hero
             body.skinnedMesh = Child("Mesh", t, Vector3.zero).AddComponent<SkinnedMeshRenderer>();
             body.weaponMelee = Child("Melee", body.backMeleePivot, Vector3.zero);
             body.meshBat = body.weaponMelee.AddComponent<MeshRenderer>();
+            Zombies.Bat(body.weaponMelee);
             var feet = go.AddComponent<FootSmoke>();
             feet.footSmokePivotLeft = Child("LeftFoot", t, new Vector3(-0.2f, 0, 0)).transform;
             feet.footSmokePivotRight = Child("RightFoot", t, new Vector3(0.2f, 0, 0)).transform;

@@ -79,6 +79,8 @@ public static class Zombies
         Kind("ZombieKamikaze", "ZombieKamikaze", Stat("ZombieKamikaze", 40, 0, 2, 3, 1.5f, 8, 10, 1), Brain(patrol, death, new ChaseKamikazeAction { multiplySpeed = 2 }), 1, 0);
         Kind("ZombieBomb", "ZombieBomb", Stat("ZombieBomb", 80, 10, 2, 3, 2, 8, 10, 1), Brain(patrol, new DeathAction { onFatExplode = true }, chase), 1, 0, Bomb);
         Kind("ZombieDog", "ZombieDog", Stat("ZombieDog", 50, 0, 4, 5, 1.5f, 8, 12, 1), Brain(new PatrolSegwayAction(), death, chase, new AttackDogAction()), 1, 0.5f);
+        Effect("Blood_Green1", 0, 0);
+        Survivor();
 
     }
 
@@ -207,6 +209,48 @@ public static class Zombies
             Hero.Child("Select", t, Vector3.zero).AddComponent<PlayerSelect>().selectObj = Hero.Child("Marker", t, Vector3.zero, false);
             Host.Set(Hero.Child("DamageText", t, new Vector3(0, 2, 0)).AddComponent<DamageText>(), "health", health);
             if (extra != null) extra(go);
+            return go;
+        });
+    }
+
+    /// <summary>
+    /// The survival prototype's pooled zombie, run by its ZombieManager: a trigger body that hears
+    /// the hero's noise and stops touching it, a model scaled by its rolled type, the attack object
+    /// that hurts the hero it touches, and the ZombieHP bar shown on hits.
+    /// </summary>
+    static void Survivor()
+    {
+        Host.Prefab("ZombieSurvival", () =>
+        {
+            var go = new GameObject("ZombieSurvival");
+            var t = go.transform;
+            go.AddComponent<NavMeshAgent>().stoppingDistance = 1;
+            var zombie = go.AddComponent<ZombieManager>();
+            zombie.boxCollider = go.AddComponent<BoxCollider>();
+            zombie.boxCollider.isTrigger = true;
+            zombie.boxCollider.center = new Vector3(0, 1, 0);
+            zombie.boxCollider.size = new Vector3(1.2f, 2, 1.2f);
+            zombie._animaZombie = go.AddComponent<Animator>();
+            zombie.zombieObj = Hero.Child("Model", t, Vector3.zero);
+            zombie.body = zombie.zombieObj.AddComponent<SkinnedMeshRenderer>();
+            zombie.basicZombieTextures = new[] { Resources.Load<Texture>("ZombieSurvival/Skin01"), Resources.Load<Texture>("ZombieSurvival/Skin02") };
+            zombie.idleAnimation = new[] { "Idle" };
+            zombie.walkAnimation = new[] { "Walk01", "Walk02" };
+            zombie.attackAnimation = new[] { "Attack01", "Attack02" };
+            zombie.damageAnimation = new[] { "Damage01", "Damage02" };
+            zombie.deathAnimation = new[] { "Death01", "Death02" };
+            zombie.speedZombie = 2;
+            zombie.delayAttacking = 1.5f;
+            zombie.zombieAttackObj = Hero.Child("Attack", t, new Vector3(0, 1, 0.5f), false);
+            var reach = zombie.zombieAttackObj.AddComponent<SphereCollider>();
+            reach.isTrigger = true;
+            reach.radius = 1;
+            zombie.zombieAttackObj.AddComponent<TrapHit>().valorDamage = 2;
+            zombie.zombieColliderSelect = Hero.Child("Select", t, Vector3.zero, false);
+            zombie.hpObj = Hero.Child("HP", t, new Vector3(0, 2.3f, 0), false);
+            var bar = zombie.zombieHP = zombie.hpObj.AddComponent<ZombieHP>();
+            bar.zombieManager = zombie;
+            bar._liveBar = Hero.Child("Bar", zombie.hpObj.transform, Vector3.zero);
             return go;
         });
     }
@@ -434,6 +478,7 @@ public static class Zombies
             var name = kind;
             Tap(name, outro.transform, () => outro.BotaoTrocaZombie(name));
         }
+        Tap("ZombieSurvival", outro.transform, () => outro.BotaoTrocaZombie("ZombieSurvival"));
     }
 
     /// <summary>An arcade selling a random weapon for the match's coins, swapped in when the hero touches it.</summary>
@@ -490,9 +535,22 @@ public static class Zombies
 
     }
 
-    /// <summary>The hero's anchor the grabbing zombies hold on to.</summary>
+    /// <summary>The hero's anchor the grabbing zombies hold on to, and the noise the survival zombies hear.</summary>
     public static void Anchor(CharControler control)
     {
         control.zombieAnchor = Hero.Child("ZombieAnchor", control.transform, new Vector3(0, 0, -0.6f)).transform;
+        var noise = Hero.Child("PlayerSound", control.transform, Vector3.zero).AddComponent<SphereCollider>();
+        noise.tag = "PlayerSound";
+        noise.isTrigger = true;
+        noise.radius = 10;
+    }
+
+    /// <summary>The hero's bat: its swing hits the survival zombies it reaches.</summary>
+    public static void Bat(GameObject bat)
+    {
+        bat.tag = "MeleeHit";
+        var reach = bat.AddComponent<SphereCollider>();
+        reach.isTrigger = true;
+        reach.radius = 0.3f;
     }
 }

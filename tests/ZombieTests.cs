@@ -209,6 +209,40 @@ public class ZombieTests : LevelTest
     }
 
     [Fact]
+    public void ASurvivalZombieRollsItsTypeChasesAndStrikesTheHeroItHearsShowsItsHealthUnderTheBatAndReturnsToThePool()
+    {
+        Play(1);
+        Move(new Vector3(44, 0, -8));
+        Click("Canvas/OutroHUD/ZombieSurvival");
+        var zombie = Find<ZombieManager>();
+        var type = new[] { (5, 9, 1), (1, 2, 1), (20, 49, 2) }[zombie.selectZombie];
+        Assert.InRange(zombie.hpZombie, type.Item1, type.Item2);
+        Assert.Equal(zombie.hpZombie, zombie.hpZombieInicial);
+        Assert.Equal(type.Item3, zombie.zombieObj.transform.localScale.x);
+
+        Assert.True(Host.RunUntil(() => zombie.zombieAttacking, 6));
+        Assert.InRange(Vector3.Distance(zombie.transform.position, Hero.transform.position), 0.9f, 1.1f);
+        var hp = Hero.health.hp;
+        Host.RunSeconds(1.6f);
+        Assert.Equal(hp - 2, Hero.health.hp);
+        Assert.Contains(zombie._animaZombie.currentState, zombie.attackAnimation);
+
+        Click("Canvas/HUD/GameHud/Melee");
+        Host.RunSeconds(0.6f);
+        Assert.Equal(zombie.hpZombieInicial - 1, zombie.hpZombie);
+        Assert.True(zombie.hpObj.activeSelf);
+        Assert.Equal(zombie.hpZombie / zombie.hpZombieInicial, zombie.zombieHP._liveBar.transform.localScale.x, 3);
+        for (int i = 0; i < 50 && !zombie.deathZombie; i++) { Click("Canvas/HUD/GameHud/Melee"); Host.RunSeconds(0.6f); }
+        Assert.Contains(zombie._animaZombie.currentState, zombie.deathAnimation);
+        hp = Hero.health.hp;
+        Host.RunSeconds(10);
+        Assert.Equal(hp, Hero.health.hp);
+        Assert.False(zombie.gameObject.activeSelf);
+        Click("Canvas/OutroHUD/ZombieSurvival");
+        Assert.True(zombie.gameObject.activeSelf && zombie.boxCollider.enabled);
+    }
+
+    [Fact]
     public void TheArenaClosesBehindTheHeroSpawnsItsZombiesAndOpensItsGatesOnKillsAndOnThePadlock()
     {
         Play(1);
