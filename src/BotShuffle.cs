@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Gives a bot a random hero body and skin and a random weapon and weapon skin from the game's
-/// metadata. The bot's owner (the master client, or offline play) picks; online the weapon reaches
-/// every client through a buffered RPC, the body and skin through CharView's and CharModel's own.
+/// metadata. The bot's owner (the master client, or offline play) picks; online the weapon and
+/// skin reach every client through buffered RPCs, the body through CharView's own.
 /// </summary>
 public class BotShuffle : MonoBehaviour
 {
@@ -27,18 +27,24 @@ public class BotShuffle : MonoBehaviour
         }
 
         string heroID = RandomID(MetaData.Instance.heroes);
-        charModel.EquippedHeroSkin = RandomSkin(MetaData.Instance.heroes[heroID]);
-        charView.ChangeBody(MetaData.Instance.heroes[heroID].GetString("hero_name"));
+        string skinID = RandomSkin(MetaData.Instance.heroes[heroID]);
+        string heroName = MetaData.Instance.heroes[heroID].GetString("hero_name");
+        string skinName = MetaData.Instance.heroesSkin[skinID].GetString("skin_name");
+        charModel.EquippedHeroSkin = skinID;
+        charView.ChangeBody(heroName);
 
         string weaponID = RandomID(MetaData.Instance.weapons);
         string weaponSkinID = RandomSkin(MetaData.Instance.weapons[weaponID]);
+        // A bot's skin goes by its resource folder names (CharView's bot branch of RPCSetupSkins).
         if (PhotonNetwork.offlineMode)
         {
             RPCSetWeapon(weaponID, weaponSkinID);
+            charView.RPCSetupSkins(heroName, skinName);
         }
         else
         {
             charModel.photonView.RPC("RPCSetWeapon", PhotonTargets.AllBuffered, weaponID, weaponSkinID);
+            charModel.photonView.RPC("RPCSetupSkins", PhotonTargets.AllBuffered, heroName, skinName);
         }
     }
 

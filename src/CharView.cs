@@ -253,9 +253,9 @@ public class CharView : MonoBehaviour
         StartCoroutine(IESetGun());
 
         //Seta as skins de todos para todos
-        if (PhotonNetwork.offlineMode)
+        if (PhotonNetwork.offlineMode && !charModel.isBot)
             RPCSetupSkins(PlayerData.Instance.equippedHero, PlayerData.Instance.equippedHeroSkin);
-        else if (charModel.photonView.isMine)
+        else if (charModel.photonView.isMine && !charModel.isBot)
             charModel.photonView.RPC("RPCSetupSkins", PhotonTargets.AllBuffered, PlayerData.Instance.equippedHero, PlayerData.Instance.equippedHeroSkin);
 
         if (!charModel.isBot)

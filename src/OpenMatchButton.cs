@@ -7,6 +7,7 @@ using System.Collections;
 public class OpenMatchButton : UnityEngine.MonoBehaviour
 {
     public string sceneName;
+    public byte maxPlayers;
     AsyncOperation asyncLevel;
 
     public void OpenMatch()
@@ -21,6 +22,7 @@ public class OpenMatchButton : UnityEngine.MonoBehaviour
     IEnumerator CheckSceneLoaded()
     {
         Modals.ShowLoading("Carregando Jogo");
+        PhotonNetwork.CreateRoom(null, new RoomOptions { MaxPlayers = maxPlayers });
         // The short wait lets the loading modal show before the load starts.
         yield return new WaitForSeconds(0.1f);
 

@@ -128,7 +128,7 @@ public static class Level
         return hud;
     }
 
-    static IconChanger Icon(string name, Transform parent)
+    public static IconChanger Icon(string name, Transform parent)
     {
         var icon = Scenes.Panel(name, parent).AddComponent<IconChanger>();
         icon.icon = icon.gameObject.AddComponent<Image>();

@@ -13,6 +13,7 @@ public static class Scenes
         Host.RegisterScene("Loading", Loading);
         Host.RegisterScene("MainMenu", MainMenu);
         Level.Register();
+        Match.Register();
     }
 
     public static GameObject Panel(string name, Transform parent, bool active = true)
@@ -165,5 +166,6 @@ public static class Scenes
 
         Popups(canvas);
         MenuScreens.Build(control);
+        Match.Menu(control);
     }
 }

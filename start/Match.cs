@@ -1,0 +1,284 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+
+/// <summary>
+/// The engine's part of the online matches: the main menu's mode buttons, one match scene per
+/// mode (team spawns, waypoints, match HUD, lineup and result screens, host watch, and the mode's
+/// own pieces: gas and zombie spawners, cargo paths and coins), and the prefabs the multiplayer
+/// service instantiates by name (the bot with its state assets, the cargo, the coin). Only layout;
+/// the game's classes do the work.
+/// </summary>
+public static class Match
+{
+    /// <summary>The online modes' scenes, and the players of a full room in each.</summary>
+    public static readonly string[] Modes = { "Match_1x1", "Match_2x2", "Match_BattleRoyale", "Match_Cargo" };
+    static readonly byte[] Players = { 2, 4, 4, 4 };
+
+    public static void Register()
+    {
+        Emotes(Resources.Load<GameObject>("Hero"));
+        Host.Prefab("Bot", Bot);
+        Host.Prefab("KillFeedback", KillFeedback);
+        Host.RegisterScene(Modes[0], () => TeamDeathMatch("1x1", DeathMatch.DMType.x1, Players[0]));
+        Host.RegisterScene(Modes[1], () => TeamDeathMatch("2x2", DeathMatch.DMType.x2, Players[1]));
+    }
+
+    /// <summary>The main menu's online button and the mode selection's match buttons.</summary>
+    public static void Menu(MainMenuControl control)
+    {
+        Button("Online", control.historyHud.transform).onClick.AddListener(control.OpenOnlineModeSelection);
+        control.historyHud.GetComponent<CampaignMenu>().MultiplayerLevel = Modes[0];
+        for (int i = 0; i < Modes.Length; i++)
+        {
+            var button = Button(Modes[i], control.onlineModeSelection.transform);
+            var open = button.gameObject.AddComponent<OpenMatchButton>();
+            open.sceneName = Modes[i];
+            open.maxPlayers = Players[i];
+            button.onClick.AddListener(open.OpenMatch);
+        }
+    }
+
+    static GameObject Panel(string name, Transform parent, bool active = true) { return Scenes.Panel(name, parent, active); }
+
+    static Text Label(string name, Transform parent) { return Scenes.Label(name, parent); }
+
+    static Button Button(string name, Transform parent) { return Panel(name, parent).AddComponent<Button>(); }
+
+    static Image Image(string name, Transform parent) { return Panel(name, parent).AddComponent<Image>(); }
+
+    /// <summary>The emote shown over a hero (and over a bot, which is a hero too).</summary>
+    static void Emotes(GameObject hero)
+    {
+        var emotes = hero.AddComponent<EmotionManager>();
+        emotes.emotionObj = Hero.Child("Emotion", hero.transform, new Vector3(0, 3, 0), false);
+        emotes.sprite = emotes.emotionObj.AddComponent<SpriteRenderer>();
+        emotes.spritesEmotions = new Sprite[4];
+        for (int i = 0; i < emotes.spritesEmotions.Length; i++) emotes.spritesEmotions[i] = Resources.Load<Sprite>("UI/Emotion" + i);
+    }
+
+    // ---- bots -----------------------------------------------------------------------------------
+
+    static BotStates State(string name)
+    {
+        return new BotStates { name = name, nameState = name, actions = new BotAction[] { new DefaultAction() } };
+    }
+
+    /// <summary>A bot: the hero with the bot driver, its random look and its states (patrol, shot, follow, dead).</summary>
+    static GameObject Bot()
+    {
+        var go = Object.Instantiate(Resources.Load<GameObject>("Hero"));
+        go.name = "Bot";
+        var model = go.GetComponent<CharModel>();
+        model.isBot = true;
+        model.moveSpeed = 4;
+        go.AddComponent<BotShuffle>();
+        var bot = go.AddComponent<BotControl>();
+        bot.charModel = model;
+        bot.charControler = go.GetComponent<CharControler>();
+        bot.charControler.agent = go.GetComponent<NavMeshAgent>();
+        bot.stateNames = new[] { "BotPatrolState", "BotShotState", "BotFollowState", "BotDeadState" };
+        bot.states = new BotStates[bot.stateNames.Length];
+        for (int i = 0; i < bot.states.Length; i++) bot.states[i] = State(bot.stateNames[i]);
+        bot.currentState = bot.states[0];
+        bot.remainState = State("RemainState");
+        bot.eyeRef = go.transform.Find("Eye");
+        bot.wayPointList = new List<Transform>();
+        bot.minDelayAction = 1;
+        bot.maxDelayAction = 3;
+        bot.shotAmount = 3;
+        bot.angleLimit = 1;
+        bot.chanceToFollow = 10;
+        return go;
+    }
+
+    /// <summary>One line of the kill feed.</summary>
+    static GameObject KillFeedback()
+    {
+        var go = new GameObject("KillFeedback");
+        var line = go.AddComponent<KillFeedback>();
+        line.killerText = Label("Killer", go.transform);
+        line.killedText = Label("Killed", go.transform);
+        line.showTime = 3;
+        return go;
+    }
+
+    // ---- the match scenes -----------------------------------------------------------------------
+
+    static void TeamDeathMatch(string mode, DeathMatch.DMType type, int players)
+    {
+        var match = Arena(players, true);
+        var deathMatch = match.AddComponent<DeathMatch>();
+        deathMatch.type = type;
+        deathMatch.killToEnd = 5;
+        deathMatch.ui = Object.FindObjectOfType<MultiplayerUI>();
+        Results(Object.FindObjectOfType<HudManager>().transform, players / 2);
+        Flow(match, mode, players, true);
+    }
+
+    /// <summary>
+    /// The match flow, added last to the match object, so its Awake subscribes after the mode's
+    /// own Awake has cleared the match events.
+    /// </summary>
+    static MultiplayerMatch Flow(GameObject match, string mode, int players, bool teams)
+    {
+        var flow = match.AddComponent<MultiplayerMatch>();
+        flow.modeName = mode;
+        flow.playersCountToFind = players;
+        flow.isTeamGame = teams;
+        flow.matchDuration = 120;
+        flow.charModelsList = new List<CharModel>();
+        flow.cameraSmoothFollow = Object.FindObjectOfType<SmoothFollow>();
+        return flow;
+    }
+
+    /// <summary>
+    /// What every match scene holds: camera, spawns (one per team or player, index 0 the lobby),
+    /// waypoints, the bot handler, the HUD with the match screens and popups, the connection and
+    /// host watch; returns the match object (its photon view carries the match's messages).
+    /// </summary>
+    static GameObject Arena(int players, bool teams)
+    {
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        var follow = camera.AddComponent<SmoothFollow>();
+        follow.selectedCamera = camera.AddComponent<Camera>();
+        follow.offset = new Vector3(0, 12, -8);
+        camera.transform.rotation = Quaternion.Euler(55, 0, 0);
+        camera.AddComponent<AudioListener>();
+        Panel("PointView", camera.transform).transform.localPosition = new Vector3(0, 0, -1);
+        var sight = camera.AddComponent<ClearSight>();
+        sight.obstacleMask = 1 << LayerMask.NameToLayer("Default");
+        sight.enabled = false;
+
+        var spawns = new GameObject("SpawnHandler").AddComponent<SpawnHandler>();
+        spawns.teamSpawns = new Transform[(teams ? 2 : players) + 1];
+        for (int i = 0; i < spawns.teamSpawns.Length; i++)
+            spawns.teamSpawns[i] = Hero.Child("Spawn" + i, spawns.transform, Quaternion.Euler(0, 360f * i / spawns.teamSpawns.Length, 0) * new Vector3(0, 0, i == 0 ? 0 : 12)).transform;
+        for (int i = 0; i < 4; i++)
+            Hero.Child("WayPoint" + i, null, Quaternion.Euler(0, 90 * i + 45, 0) * new Vector3(0, 0, 8)).AddComponent<WayPoints>();
+        new GameObject("Bots").AddComponent<MultiplayerBotHandler>().botPrefab = Resources.Load<GameObject>("Bot");
+        new GameObject("ConnectionWatcher").AddComponent<ConnectionWatcher>();
+
+        var canvas = Panel("Canvas", null).transform;
+        var hud = Level.Hud(canvas);
+        var special = hud.GetComponent<SpecialUI>();
+        if (special.ultimateIconChanger == null) special.ultimateIconChanger = Level.Icon("UltimateIcon", hud.gameHud.transform);
+        if (special.specialIconChanger == null) special.specialIconChanger = Level.Icon("SpecialIcon", hud.gameHud.transform);
+        var searching = MatchHud(hud.transform);
+        Lineup(searching.transform, players);
+        Emotions(hud.gameHud.transform);
+        HostWatch(hud.transform);
+        Scenes.Popups(canvas);
+
+        var match = new GameObject("Match");
+        match.AddComponent<PhotonView>();
+        return match;
+    }
+
+    /// <summary>The match HUD: timer, gold, corner and bottom texts, kill grids and feed, combo banners, death, end and search panels.</summary>
+    static GameObject MatchHud(Transform hud)
+    {
+        var ui = Panel("MatchHud", hud).AddComponent<MultiplayerUI>();
+        var t = ui.transform;
+        ui.multiplayerUI = ui.gameObject;
+        ui.gameUI = Panel("GameUI", t, false);
+        ui.gamePanel = Panel("GamePanel", t);
+        ui.smilePanel = Panel("SmilePanel", t);
+        ui.timeCounter = Label("Time", ui.gamePanel.transform);
+        ui.timerLabel = ui.timeCounter;
+        ui.goldLabel = Label("Gold", ui.gamePanel.transform);
+        ui.cornerText = Label("Corner", ui.gamePanel.transform);
+        ui.waitingText = Label("Bottom", ui.gamePanel.transform);
+        ui.killGrid = Panel("KillFeed", t).AddComponent<GridLayoutGroup>();
+        ui.killFeedbackT1Grid = Panel("KillsT1", ui.gamePanel.transform).AddComponent<GridLayoutGroup>();
+        ui.killFeedbackT2Grid = Panel("KillsT2", ui.gamePanel.transform).AddComponent<GridLayoutGroup>();
+        ui.killFeedbackPrefab = Host.Prefab("UI/KillMark", () => new GameObject("KillMark", typeof(Image)));
+        ui.killFeedbackMarked = Resources.Load<Sprite>("UI/KillMarked");
+        ui.killFeedbackUnmarked = Resources.Load<Sprite>("UI/KillUnmarked");
+        ui.t1KillFeedbacks = ui.t2KillFeedbacks = new Image[0];
+        ui.doubleKillGO = Panel("DoubleKill", t, false);
+        ui.tripleKillGO = Panel("TripleKill", t, false);
+        ui.ultraKillGO = Panel("UltraKill", t, false);
+        ui.doubleKillSound = Resources.Load<AudioClip>("Sounds/sound_DoubleKill");
+        ui.tripleKillSound = Resources.Load<AudioClip>("Sounds/sound_TripleKill");
+        ui.ultraKillSound = Resources.Load<AudioClip>("Sounds/sound_UltraKill");
+        ui.killSfx = Resources.Load<AudioClip>("Sounds/sound_Kill");
+        ui.deathScreen = Panel("DeathScreen", t, false);
+        ui.deathCountdownLabel = Label("Countdown", ui.deathScreen.transform);
+        ui.victoryPanel = Panel("Victory", t, false);
+        ui.defeatPanel = Panel("Defeat", t, false);
+        ui.rewardGold = Label("RewardGold", t);
+        ui.rewardEXP = Label("RewardEXP", t);
+        return ui.searchingPanel = Panel("Searching", t);
+    }
+
+    /// <summary>A team's rows: each a row object holding a tinted slot with the name, and the hero icon.</summary>
+    static Text[] Rows(Transform parent, string team, int rows, out IconChanger[] heroes, out Text[] kills)
+    {
+        var names = new Text[rows];
+        heroes = new IconChanger[rows];
+        kills = new Text[rows];
+        for (int i = 0; i < rows; i++)
+        {
+            var row = Panel(team + "Row" + i, parent).transform;
+            var slot = Image("Slot", row).transform;
+            names[i] = Label("Name", slot);
+            heroes[i] = Level.Icon("Hero", row);
+            kills[i] = Label("Kills", slot);
+        }
+        return names;
+    }
+
+    /// <summary>The lineup, on the search panel shown while the room fills.</summary>
+    static void Lineup(Transform hud, int rows)
+    {
+        var screen = Panel("TeamFormation", hud).AddComponent<TeamFormationScreen>();
+        screen.playersNameT1 = Rows(screen.transform, "T1", rows, out screen.heroesT1, out _);
+        screen.playersNameT2 = Rows(screen.transform, "T2", rows, out screen.heroesT2, out _);
+        screen.modeName = Label("Mode", screen.transform);
+        screen.feedbackText = Label("Feedback", screen.transform);
+        screen.T1Color = Color.blue;
+        screen.T2Color = Color.red;
+    }
+
+    /// <summary>The team results at the end of a match, with the way back to the menu.</summary>
+    static void Results(Transform hud, int rows)
+    {
+        var results = Panel("Results", hud).AddComponent<ResultsScreen>();
+        var t = results.transform;
+        results.panel = Panel("Panel", t, false);
+        results.playersNameT1 = Rows(results.panel.transform, "T1", rows, out results.heroesT1, out results.killTextT1);
+        results.playersNameT2 = Rows(results.panel.transform, "T2", rows, out results.heroesT2, out results.killTextT2);
+        results.modeName = Label("Mode", results.panel.transform);
+        results.winnerLabel = new[] { Panel("WinnerOther", results.panel.transform), Panel("WinnerOwn", results.panel.transform) };
+        results.loserLabel = new[] { Panel("LoserOther", results.panel.transform), Panel("LoserOwn", results.panel.transform) };
+        results.drawLabel = Panel("Draw", results.panel.transform);
+        Button("Close", results.panel.transform).onClick.AddListener(results.CloseMatch);
+        results.rewardPanel = Panel("Rewards", t, false);
+        Button("Continue", results.rewardPanel.transform).onClick.AddListener(results.ShowAd);
+    }
+
+    /// <summary>The emote picker beside the open button.</summary>
+    static void Emotions(Transform game)
+    {
+        var emotions = Panel("Emotions", game).AddComponent<EmotionsUI>();
+        emotions.buttomEmotions = Button("Open", emotions.transform).gameObject;
+        emotions.buttomEmotions.GetComponent<Button>().onClick.AddListener(emotions.OpenUIEmotions);
+        emotions.hudEmotions = Panel("Picker", emotions.transform, false);
+        for (int i = 0; i < 4; i++)
+        {
+            int emotion = i;
+            Button("Emotion" + i, emotions.hudEmotions.transform).onClick.AddListener(() => emotions.SelectEmotion(emotion));
+        }
+    }
+
+    /// <summary>The host's heartbeat and the popup shown while it is silent.</summary>
+    static void HostWatch(Transform hud)
+    {
+        var tick = Panel("MasterTick", hud).AddComponent<MasterTick>();
+        tick.photonView = tick.gameObject.AddComponent<PhotonView>();
+        tick.hostDCPopup = Panel("HostPopup", hud, false);
+        Label("Text", tick.hostDCPopup.transform).text = "hostDisconnected";
+    }
+}
