@@ -387,15 +387,15 @@ public class DeathMatch : Photon.PunBehaviour
         Debug.Log("TIMEOUT CHECKING KILL");
         if (teamKills[1] == teamKills[2])
         {
-            multiplayerMatch.SetupWinner(0, rewardEXP + defeatEXP, goldReward, "1X1");
+            multiplayerMatch.SetupWinner(0, rewardEXP + defeatEXP, goldReward, type == DMType.x1 ? "1x1" : "2x2");
         }
         else if (teamKills[2] > teamKills[1])
         {
-            multiplayerMatch.SetupWinner(2, rewardEXP + defeatEXP, goldReward, "1X1");
+            multiplayerMatch.SetupWinner(2, rewardEXP + defeatEXP, goldReward, type == DMType.x1 ? "1x1" : "2x2");
         }
         else if (teamKills[1] > teamKills[2])
         {
-            multiplayerMatch.SetupWinner(1, rewardEXP + defeatEXP, goldReward, "1X1");
+            multiplayerMatch.SetupWinner(1, rewardEXP + defeatEXP, goldReward, type == DMType.x1 ? "1x1" : "2x2");
         }
     }
 }

@@ -127,7 +127,7 @@ public static class Match
         flow.modeName = mode;
         flow.playersCountToFind = players;
         flow.isTeamGame = teams;
-        flow.matchDuration = 120;
+        flow.matchDuration = 60;
         flow.charModelsList = new List<CharModel>();
         flow.cameraSmoothFollow = Object.FindObjectOfType<SmoothFollow>();
         return flow;

@@ -7,6 +7,13 @@ using Xunit;
 public abstract class MatchTest : LevelTest
 {
     protected static MultiplayerMatch Flow { get { return Find<MultiplayerMatch>(); } }
+    /// <summary>The amounts of GRANT_CURRENCY sent for that currency.</summary>
+    protected static long[] Granted(CurrencyType currency)
+    {
+        return GameSparks.Core.GSBackend.Sent.Where(r => r.EventKey == "GRANT_CURRENCY" && System.Convert.ToInt64(r.Attributes["ID"]) == (int)currency + 1)
+            .Select(r => System.Convert.ToInt64(r.Attributes["AMOUNT"])).ToArray();
+    }
+
     protected static CharModel[] Bots { get { return Object.FindObjectsOfType<BotControl>().Select(b => b.charModel).ToArray(); } }
 
     /// <summary>Boots, opens the online modes, taps the mode's match button and waits for the match to start.</summary>
@@ -49,5 +56,53 @@ public class MatchTests : MatchTest
             Assert.All(members, c => Assert.InRange(Vector3.Distance(c.transform.position, spawns[team].position), 0, 2));
         }
         Assert.Equal(1, PhotonNetwork.player.GetTeam());
+    }
+
+    /// <summary>The hero's hit kills the character; the bots come back after their respawn.</summary>
+    static void Kill(CharModel target)
+    {
+        Assert.True(Host.RunUntil(() => target.health.hp == target.health.maxHP && target.CharControler.activeChar, 10), "not back");
+        target.health.Damage(target.health.hp, false, Hero);
+        Host.RunFrames(3);
+    }
+
+    [Fact]
+    public void TheHerosKillsAreCountedFedAndWinTheDeathmatchAtItsTargetWithItsRewards()
+    {
+        EnterMatch("Match_1x1");
+        RunUntilStarted();
+        var bot = Bots.Single();
+        int coins = CurrencyManager.Instance.Coin;
+        for (int i = 0; i < 4; i++) Kill(bot);
+        var feed = Object.FindObjectsOfType<KillFeedback>().Last();
+        Assert.Equal(new[] { "Survivor", bot.NickName }, new[] { feed.killerText.text, feed.killedText.text });
+        Assert.Equal("Survivor matou " + bot.NickName, Shown("HUD/MatchHud/GamePanel/Bottom"));
+        Assert.Equal(4, (int)PhotonNetwork.player.CustomProperties["Kills"]);
+        Assert.Equal(MatchState.STARTED, MatchFSM.state);
+
+        Kill(bot);
+        Host.RunFrames(5);
+        Assert.Equal(MatchState.ENDED, MatchFSM.state);
+        Assert.NotNull(GameObject.Find("HUD/MatchHud/Victory"));
+        Assert.Contains("MATCH_RESULT", Keys("LogEventRequest"));
+        Host.RunSeconds(5);
+        Assert.NotNull(GameObject.Find("Results/Panel/WinnerOwn"));
+        Assert.Equal(coins + 50, CurrencyManager.Instance.Coin);
+        Assert.Equal(new long[] { 40 }, Granted(CurrencyType.FAME));
+    }
+
+    [Fact]
+    public void OnTimeoutTheTeamWithMoreKillsWinsTheTwoOnTwoAndItsAchievement()
+    {
+        EnterMatch("Match_2x2");
+        RunUntilStarted();
+        Kill(Bots.First(b => b.team == 2));
+        Assert.True(Host.RunUntil(() => MatchFSM.state == MatchState.ENDED, 65), "no timeout");
+        Assert.Equal(0, MatchFSM.gameTime);
+        Host.RunSeconds(5);
+        Assert.NotNull(GameObject.Find("HUD/MatchHud/Victory"));
+        Assert.Equal(new long[] { 50 }, Granted(CurrencyType.FAME));
+        Assert.Equal(new long[] { 70 }, Granted(CurrencyType.COIN));
+        Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.Achievements.ContainsKey("achievement_win_2x2"));
     }
 }
