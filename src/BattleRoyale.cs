@@ -189,7 +189,7 @@ public class BattleRoyale : Photon.PunBehaviour
         yield return new WaitForSeconds(3f);
 
         resultsScreen.SetResults(multiplayerMatch.modeName + " VITÓRIA");
-        resultsScreen.SetupReward(Singleton<MetaData>.Instance.EXPRewardBR[0] + killValor, Singleton<MetaData>.Instance.goldRewardBR[0]);
+        resultsScreen.SetupReward(Singleton<MetaData>.Instance.goldRewardBR[0], Singleton<MetaData>.Instance.EXPRewardBR[0] + killValor);
         // Moves the player far off the map once the results show.
         MatchFSM.localPlayer.CharControler.ChangePosition(new Vector3(0, -1000, 1000));
         yield return new WaitForSeconds(1f);
@@ -242,7 +242,7 @@ public class BattleRoyale : Photon.PunBehaviour
             Singleton<CurrencyManager>.Instance.GrantCurrency(Singleton<MetaData>.Instance.defeatEXP + killValor, CurrencyType.FAME);
             rewardEXP = Singleton<MetaData>.Instance.defeatEXP + killValor;
         }
-        resultsScreen.SetupReward(rewardEXP, rewardGold);
+        resultsScreen.SetupReward(rewardGold, rewardEXP);
         GameServicesCheck.SendAllScores();
     }
 

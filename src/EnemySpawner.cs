@@ -93,7 +93,6 @@ public class EnemySpawner : PunBehaviour {
 						}
 					}
 
-					tick++;
 					yield return new WaitForSeconds(creature[tick].delayToNextSpawn);
 				}
 			}
@@ -114,7 +113,7 @@ public class EnemySpawner : PunBehaviour {
 		{
 			if (creature[i].timeFactor == time)
 			{
-				StartSpawnCycle(creatureTick);
+				StartCoroutine(StartSpawnCycle(creatureTick));
 
 			}
 				
@@ -182,7 +181,7 @@ public class EnemySpawner : PunBehaviour {
 					}
 				}
 				
-				for (int i = 0; i < spawnedZombies.Count; i++)
+				for (int i = spawnedZombies.Count - 1; i >= 0; i--)
 				{
 					// Destroyed enemies compare equal to null, and that is how removals from the
 					// population are detected.

@@ -23,6 +23,7 @@ public static class Match
         Host.Prefab("KillFeedback", KillFeedback);
         Host.RegisterScene(Modes[0], () => TeamDeathMatch("1x1", DeathMatch.DMType.x1, Players[0]));
         Host.RegisterScene(Modes[1], () => TeamDeathMatch("2x2", DeathMatch.DMType.x2, Players[1]));
+        Host.RegisterScene(Modes[2], () => BattleRoyale(Players[2]));
     }
 
     /// <summary>The main menu's online button and the mode selection's match buttons.</summary>
@@ -115,6 +116,22 @@ public static class Match
         deathMatch.ui = Object.FindObjectOfType<MultiplayerUI>();
         Results(Object.FindObjectOfType<HudManager>().transform, players / 2);
         Flow(match, mode, players, true);
+    }
+
+    /// <summary>Every one for himself, no respawn, in the closing gas, with zombies spawned online.</summary>
+    static void BattleRoyale(int players)
+    {
+        var match = Arena(players, false);
+        match.AddComponent<BattleRoyale>();
+        var gas = new GameObject("Gas").AddComponent<GasCloud>();
+        gas.cloudAnimators = new Animator[4];
+        for (int i = 0; i < gas.cloudAnimators.Length; i++)
+            gas.cloudAnimators[i] = Hero.Child("Cloud" + i, gas.transform, Quaternion.Euler(0, 90 * i, 0) * new Vector3(0, 0, 20)).AddComponent<Animator>();
+        RoyaleResults(Object.FindObjectOfType<HudManager>().transform);
+        Zombies();
+        var flow = Flow(match, "Battle Royale", players, false);
+        flow.respawnOnDeath = false;
+        flow.matchDuration = 180;
     }
 
     /// <summary>
@@ -257,6 +274,56 @@ public static class Match
         Button("Close", results.panel.transform).onClick.AddListener(results.CloseMatch);
         results.rewardPanel = Panel("Rewards", t, false);
         Button("Continue", results.rewardPanel.transform).onClick.AddListener(results.ShowAd);
+    }
+
+    /// <summary>
+    /// The online zombie spawners: a wave at the match start, a spawner keeping three alive and
+    /// one sending a zombie every ten seconds from five seconds into the match on.
+    /// </summary>
+    static void Zombies()
+    {
+        var wave = Hero.Child("ZombieWave", null, new Vector3(15, 0, 15)).AddComponent<SpawnZombieOnline>();
+        wave.auto = true;
+        wave.zombie = Resources.Load<GameObject>("Zombie");
+        wave.amount = 2;
+        wave.delaySpawn = 0.5f;
+        wave.spawnPoints = new[] { Hero.Child("Point0", wave.transform, new Vector3(2, 0, 0)).transform, Hero.Child("Point1", wave.transform, new Vector3(-2, 0, 0)).transform };
+        wave.photonView = wave.gameObject.AddComponent<PhotonView>();
+        var reach = wave.gameObject.AddComponent<SphereCollider>();
+        reach.isTrigger = true;
+        reach.radius = 4;
+        wave.collider = reach;
+
+        var kept = Spawner("ZombiesKept", new Vector3(-15, 0, 15), SpawnerType.REPEATED, 0.5f, 0);
+        kept.countZombiesToSpawn = 3;
+        kept.countToStartRespawn = 1;
+        Spawner("ZombiesLater", new Vector3(0, 0, -18), SpawnerType.PROGRESSIVE, 10, 175);
+    }
+
+    static EnemySpawner Spawner(string name, Vector3 position, SpawnerType type, float delay, int time)
+    {
+        var spawner = Hero.Child(name, null, position).AddComponent<EnemySpawner>();
+        spawner.gameObject.AddComponent<PhotonView>();
+        spawner.type = type;
+        spawner.creature = new[] { new SpawnMode { enemies = new[] { SpawnMode.Enemy.Zombie }, amount = 1, delayToNextSpawn = delay, timeFactor = time } };
+        return spawner;
+    }
+
+    /// <summary>The battle royale's own result: the player's name, kills, hero, place and rewards.</summary>
+    static void RoyaleResults(Transform hud)
+    {
+        var results = Panel("RoyaleResults", hud).AddComponent<RoyaleResults>();
+        results.panel = Panel("Panel", results.transform, false);
+        var t = results.panel.transform;
+        results.heroName = Label("Name", t);
+        results.heroKills = Label("Kills", t);
+        results.matchName = Label("Match", t);
+        results.playerIcon = Level.Icon("Hero", t);
+        Button("Close", t).onClick.AddListener(results.CloseMatch);
+        results.panelRewards = Panel("Rewards", results.transform, false);
+        results.expReward = Label("EXP", results.panelRewards.transform);
+        results.goldReward = Label("Gold", results.panelRewards.transform);
+        Button("Continue", results.panelRewards.transform).onClick.AddListener(results.ShowAd);
     }
 
     /// <summary>The emote picker beside the open button.</summary>

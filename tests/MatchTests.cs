@@ -105,4 +105,52 @@ public class MatchTests : MatchTest
         Assert.Equal(new long[] { 70 }, Granted(CurrencyType.COIN));
         Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.Achievements.ContainsKey("achievement_win_2x2"));
     }
+
+    [Fact]
+    public void InTheBattleRoyaleTheGasStartsEliminationsCountAndTheLastOneStandingWins()
+    {
+        EnterMatch("Match_BattleRoyale");
+        RunUntilStarted();
+        Assert.All(Find<GasCloud>().cloudAnimators, a => Assert.Equal("GasParticle", a.currentState));
+        foreach (var bot in Bots) Kill(bot);
+        Assert.Equal("Jogadores Restantes: 1", Shown("HUD/MatchHud/GamePanel/Corner"));
+        Host.RunSeconds(5);
+        Assert.Equal("Battle Royale VITÓRIA", Shown("RoyaleResults/Panel/Match"));
+        Assert.Equal("3", Shown("RoyaleResults/Panel/Kills"));
+        Click("RoyaleResults/Panel/Close");
+        Assert.Equal(new[] { "130", "200" }, new[] { Shown("RoyaleResults/Rewards/EXP"), Shown("RoyaleResults/Rewards/Gold") });
+        Assert.Equal(new long[] { 130 }, Granted(CurrencyType.FAME));
+        Assert.Equal(new long[] { 200 }, Granted(CurrencyType.COIN));
+        Assert.Contains("MATCH_RESULT", Keys("LogEventRequest"));
+    }
+
+    [Fact]
+    public void AnEliminatedPlayerIsRewardedByPlacement()
+    {
+        EnterMatch("Match_BattleRoyale");
+        RunUntilStarted();
+        Kill(Bots[0]);
+        Hero.health.Damage(Hero.health.hp, false, Bots[1]);
+        Host.RunSeconds(6);
+        Assert.NotNull(GameObject.Find("HUD/MatchHud/Defeat"));
+        Assert.Equal("Battle Royale" + "position: 3", Shown("RoyaleResults/Panel/Match"));
+        Assert.Equal(new long[] { 50 }, Granted(CurrencyType.FAME));
+        Assert.Equal(new long[] { 80 }, Granted(CurrencyType.COIN));
+        Assert.DoesNotContain("MATCH_RESULT", Keys("LogEventRequest"));
+    }
+
+    [Fact]
+    public void ZombiesAreSpawnedOnlineByTheirSpawners()
+    {
+        EnterMatch("Match_BattleRoyale");
+        System.Func<StateControlEnemy[]> zombies = () => Object.FindObjectsOfType<StateControlEnemy>();
+        Host.RunSeconds(2);
+        Assert.Equal(5, zombies().Length);
+        Assert.True(Host.RunUntil(() => MatchFSM.gameTime == 174, 10));
+        Assert.Equal(6, zombies().Length);
+        // Removed as their online death removes them.
+        foreach (var zombie in zombies()) PhotonNetwork.Destroy(zombie.gameObject);
+        Host.RunSeconds(3);
+        Assert.Equal(3, zombies().Length);
+    }
 }
