@@ -1,4 +1,5 @@
 using System.Linq;
+using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -152,5 +153,53 @@ public class MatchTests : MatchTest
         foreach (var zombie in zombies()) PhotonNetwork.Destroy(zombie.gameObject);
         Host.RunSeconds(3);
         Assert.Equal(3, zombies().Length);
+    }
+
+    [Fact]
+    public void ABotPatrolsLocksOntoTheHeroWhoShootsItDiesAndRespawns()
+    {
+        EnterMatch("Match_1x1");
+        RunUntilStarted();
+        var bot = Find<BotControl>();
+        Host.RunFrames(3);
+        Assert.True(bot.onAI);
+        Assert.Equal("BotPatrolState", bot.currentState.name);
+        Assert.Equal(4, bot.wayPointList.Count);
+
+        ReInput.SetAxis(0, "HorizontalAim", -1);
+        ReInput.SetAxis(0, "VerticalAim", -1);
+        Host.RunSeconds(1);
+        ReInput.SetAxis(0, "HorizontalAim", 0);
+        ReInput.SetAxis(0, "VerticalAim", 0);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(bot.charModel.health.maxHP - 12, bot.charModel.health.hp);
+        Assert.Equal("BotShotState", bot.currentState.name);
+        Assert.Same(Hero.transform, bot.charModel.targetedEnemy);
+        Assert.InRange(bot.transform.eulerAngles.y, 80, 100);
+
+        bot.charModel.health.Damage(bot.charModel.health.hp, false, Hero);
+        Host.RunSeconds(1);
+        Assert.Equal("BotDeadState", bot.currentState.name);
+        Assert.True(Host.RunUntil(() => bot.charModel.health.hp == bot.charModel.health.maxHP, 6), "no respawn");
+        Assert.Equal("BotPatrolState", bot.currentState.name);
+        Assert.Null(bot.charModel.targetedEnemy);
+        Assert.Contains(bot.transform.position, Find<SpawnHandler>().teamSpawns.Select(t => t.position));
+    }
+
+    [Fact]
+    public void AnEmotePickedOnTheHudShowsOverTheHeroForFiveSeconds()
+    {
+        EnterMatch("Match_1x1");
+        RunUntilStarted();
+        Click("HUD/GameHud/Emotions/Open");
+        Click("HUD/GameHud/Emotions/Picker/Emotion2");
+        var emote = Hero.GetComponent<EmotionManager>();
+        Assert.True(emote.emotionObj.activeSelf);
+        Assert.Equal("Emotion2", emote.sprite.sprite.name);
+        Assert.Null(GameObject.Find("HUD/GameHud/Emotions/Picker"));
+        Assert.Null(GameObject.Find("HUD/GameHud/Emotions/Open"));
+        Host.RunSeconds(5.1f);
+        Assert.False(emote.emotionObj.activeSelf);
+        Assert.NotNull(GameObject.Find("HUD/GameHud/Emotions/Open"));
     }
 }
