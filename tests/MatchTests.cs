@@ -202,4 +202,24 @@ public class MatchTests : MatchTest
         Assert.False(emote.emotionObj.activeSelf);
         Assert.NotNull(GameObject.Find("HUD/GameHud/Emotions/Open"));
     }
+
+    [Fact]
+    public void ASilentHostShowsTheHostPopupAndALostConnectionGoesBackToLoading()
+    {
+        EnterMatch("Match_1x1");
+        var host = PhotonNetwork.JoinRemotePlayer("Host");
+        Host.RunFrames(2);
+        // In the background the master hands the room to the other client, which then stays silent.
+        Host.SendToAll("OnApplicationPause", true);
+        Host.SendToAll("OnApplicationPause", false);
+        Host.RunFrames(2);
+        Assert.Same(host, PhotonNetwork.masterClient);
+        Assert.Null(GameObject.Find("HUD/HostPopup"));
+        Host.RunSeconds(2.5f);
+        Assert.NotNull(GameObject.Find("HUD/HostPopup"));
+
+        PhotonNetwork.Disconnect();
+        Host.RunFrames(3);
+        Assert.Equal("Loading", ActiveScene);
+    }
 }

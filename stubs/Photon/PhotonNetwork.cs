@@ -306,6 +306,18 @@ public static class PhotonNetwork
         return wasInside;
     }
 
+    /// <summary>
+    /// Not PUN's but the host's: another client joins this client's room (OnPhotonPlayerConnected
+    /// follows on a later frame). The loopback rebuilds no other client, so it never sends anything.
+    /// </summary>
+    public static PhotonPlayer JoinRemotePlayer(string name)
+    {
+        var remote = new PhotonPlayer(false, currentRoom.players.Max(p => p.ID) + 1, name);
+        currentRoom.players.Add(remote);
+        Host.Later(() => Host.SendToAll("OnPhotonPlayerConnected", remote));
+        return remote;
+    }
+
     /// <summary>Only in a room, by the master; the new master is announced with OnMasterClientSwitched on a later frame.</summary>
     public static bool SetMasterClient(PhotonPlayer masterClientPlayer)
     {
