@@ -24,6 +24,8 @@ public static class Match
         Host.RegisterScene(Modes[0], () => TeamDeathMatch("1x1", DeathMatch.DMType.x1, Players[0]));
         Host.RegisterScene(Modes[1], () => TeamDeathMatch("2x2", DeathMatch.DMType.x2, Players[1]));
         Host.RegisterScene(Modes[2], () => BattleRoyale(Players[2]));
+        Host.RegisterScene(Modes[3], () => CargoEscort(Players[3]));
+        Host.Prefab("Cargo", Cargo);
     }
 
     /// <summary>The main menu's online button and the mode selection's match buttons.</summary>
@@ -132,6 +134,66 @@ public static class Match
         var flow = Flow(match, "Battle Royale", players, false);
         flow.respawnOnDeath = false;
         flow.matchDuration = 180;
+    }
+
+    /// <summary>
+    /// Two teams each escort their cargo along its line; at its stop point the cargo waits for the
+    /// team to pay with the coins they pick up; the first cargo home wins.
+    /// </summary>
+    static void CargoEscort(int players)
+    {
+        var match = Arena(players, true);
+        var cargo = match.AddComponent<CargoMatch>();
+        cargo.waypointsLine1 = Line("Line1", new Vector3(10, 0, -4));
+        cargo.waypointsLine2 = Line("Line2", new Vector3(-10, 0, -4));
+        cargo.cargosSpawn = new[] { cargo.waypointsLine1[0], cargo.waypointsLine2[0] };
+        for (int i = 0; i < 3; i++)
+        {
+            var coin = Hero.Child("Coin" + i, null, new Vector3(12.4f + i, 1, -8 - i));
+            coin.AddComponent<PhotonView>();
+            var shape = coin.AddComponent<SphereCollider>();
+            shape.isTrigger = true;
+            shape.radius = 1.5f;
+            var pickup = coin.AddComponent<PickupCoin>();
+            pickup.PickupOnTrigger = true;
+            pickup.value = 1;
+        }
+        Results(Object.FindObjectOfType<HudManager>().transform, players / 2);
+        cargo.multiplayerMatch = Flow(match, "Cargo", players, true);
+        cargo.multiplayerMatch.isTimed = false;
+    }
+
+    /// <summary>A cargo's line: 16 units straight ahead of its start.</summary>
+    static Transform[] Line(string name, Vector3 start)
+    {
+        var line = new GameObject(name).transform;
+        return new[] { Hero.Child("Start", line, start).transform, Hero.Child("Middle", line, start + new Vector3(0, 0, 8)).transform, Hero.Child("End", line, start + new Vector3(0, 0, 16)).transform };
+    }
+
+    /// <summary>
+    /// The cargo: it creeps alone and goes faster with allies in reach; halfway it stops until its
+    /// price is paid by touching its price (a progressive debit of the coins carried).
+    /// </summary>
+    static GameObject Cargo()
+    {
+        var go = new GameObject("Cargo");
+        go.AddComponent<PhotonView>();
+        go.AddComponent<Cargo>();
+        var reach = go.AddComponent<SphereCollider>();
+        reach.isTrigger = true;
+        reach.radius = 4;
+        var train = go.AddComponent<TrainPath>();
+        train.speed = new[] { 0.04f, 0.08f, 0.12f };
+        train.stopPoint = new[] { 0.5f };
+        train.cargoMaterial = go.AddComponent<MeshRenderer>().material;
+        var debit = go.AddComponent<TouchDebitCoin>();
+        debit.price = 3;
+        debit.isProgressive = true;
+        debit.priceLabel = Hero.Child("Price", go.transform, new Vector3(0, 3, 0)).AddComponent<TMPro.TextMeshPro>();
+        train.debitCoin = debit;
+        var pay = Panel("Pay", go.transform).AddComponent<Button>();
+        pay.onClick.AddListener(debit.DoDebit);
+        return go;
     }
 
     /// <summary>

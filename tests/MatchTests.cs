@@ -222,4 +222,30 @@ public class MatchTests : MatchTest
         Host.RunFrames(3);
         Assert.Equal("Loading", ActiveScene);
     }
+
+    [Fact]
+    public void EachTeamsCargoFollowsItsLineFasterWithAlliesAndWaitsToBePaidWithTheCoinsCarried()
+    {
+        EnterMatch("Match_Cargo");
+        TrainPath[] cargos = null;
+        Assert.True(Host.RunUntil(() => (cargos = Object.FindObjectsOfType<TrainPath>().Where(c => c.team > 0).OrderBy(c => c.team).ToArray()).Length == 2, 10), "no cargos");
+        Host.RunFrames(2);
+        Assert.Equal(new[] { 2, 2 }, cargos.Select(c => c.charsOnRange.Count));
+        Assert.Equal(new[] { 10f, -10f }, cargos.Select(c => c.path[0].position.x));
+
+        // The hero leaves his cargo to pick up the coins: his team's cargo goes on slower.
+        ReInput.SetAxis(0, "Horizontal", 1);
+        Host.RunSeconds(1);
+        ReInput.SetAxis(0, "Horizontal", 0);
+        Host.RunSeconds(1);
+        Assert.Equal("3", Shown("HUD/MatchHud/GamePanel/Gold"));
+        Assert.True(cargos[1].transform.position.z > cargos[0].transform.position.z, "the cargo with more allies in reach is not ahead");
+
+        Assert.True(Host.RunUntil(() => cargos.All(c => c.debitCoin.debitEnabled), 15), "no stop");
+        var halted = cargos.Select(c => c.transform.position).ToArray();
+        Host.RunSeconds(1);
+        Assert.Equal(halted, cargos.Select(c => c.transform.position));
+        Assert.All(halted, at => Assert.InRange(at.z, 3.9f, 4.1f));
+        Assert.Equal("3", cargos[0].debitCoin.priceLabel.text);
+    }
 }
