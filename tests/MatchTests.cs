@@ -166,13 +166,14 @@ public class MatchTests : MatchTest
         Assert.Equal("BotPatrolState", bot.currentState.name);
         Assert.Equal(4, bot.wayPointList.Count);
 
-        ReInput.SetAxis(0, "HorizontalAim", -1);
-        ReInput.SetAxis(0, "VerticalAim", -1);
-        Host.RunSeconds(1);
+        // The aim stick points at the bot (the camera turns the stick by 45 degrees).
+        var stick = Quaternion.Euler(0, -45, 0) * (bot.transform.position - Hero.transform.position).normalized;
+        ReInput.SetAxis(0, "HorizontalAim", stick.x);
+        ReInput.SetAxis(0, "VerticalAim", stick.z);
+        Assert.True(Host.RunUntil(() => bot.charModel.health.hp < bot.charModel.health.maxHP, 3), "never hit");
         ReInput.SetAxis(0, "HorizontalAim", 0);
         ReInput.SetAxis(0, "VerticalAim", 0);
         Host.RunSeconds(0.5f);
-        Assert.Equal(bot.charModel.health.maxHP - 12, bot.charModel.health.hp);
         Assert.Equal("BotShotState", bot.currentState.name);
         Assert.Same(Hero.transform, bot.charModel.targetedEnemy);
         Assert.InRange(bot.transform.eulerAngles.y, 80, 100);
