@@ -7,8 +7,8 @@ using UnityEngine.UI;
 /// The engine's part of the online matches: the main menu's mode buttons, one match scene per
 /// mode (team spawns, waypoints, match HUD, lineup and result screens, host watch, and the mode's
 /// own pieces: gas and zombie spawners, cargo paths and coins), and the prefabs the multiplayer
-/// service instantiates by name (the bot with its state assets, the cargo, the coin). Only layout;
-/// the game's classes do the work.
+/// service instantiates by name (the bot with its state assets, the cargo). Only layout; the
+/// game's classes do the work.
 /// </summary>
 public static class Match
 {
@@ -88,11 +88,6 @@ public static class Match
         bot.remainState = State("RemainState");
         bot.eyeRef = go.transform.Find("Eye");
         bot.wayPointList = new List<Transform>();
-        bot.minDelayAction = 1;
-        bot.maxDelayAction = 3;
-        bot.shotAmount = 3;
-        bot.angleLimit = 1;
-        bot.chanceToFollow = 10;
         return go;
     }
 
@@ -149,7 +144,7 @@ public static class Match
         cargo.cargosSpawn = new[] { cargo.waypointsLine1[0], cargo.waypointsLine2[0] };
         for (int i = 0; i < 3; i++)
         {
-            var coin = Hero.Child("Coin" + i, null, new Vector3(12.4f + i, 1, -8 - i));
+            var coin = Hero.Child("Coin" + i, null, new Vector3(12.4f + i / 2f, 1, -8 - i / 2f));
             coin.AddComponent<PhotonView>();
             var shape = coin.AddComponent<SphereCollider>();
             shape.isTrigger = true;
@@ -265,7 +260,6 @@ public static class Match
         ui.gamePanel = Panel("GamePanel", t);
         ui.smilePanel = Panel("SmilePanel", t);
         ui.timeCounter = Label("Time", ui.gamePanel.transform);
-        ui.timerLabel = ui.timeCounter;
         ui.goldLabel = Label("Gold", ui.gamePanel.transform);
         ui.cornerText = Label("Corner", ui.gamePanel.transform);
         ui.waitingText = Label("Bottom", ui.gamePanel.transform);
@@ -275,7 +269,6 @@ public static class Match
         ui.killFeedbackPrefab = Host.Prefab("UI/KillMark", () => new GameObject("KillMark", typeof(Image)));
         ui.killFeedbackMarked = Resources.Load<Sprite>("UI/KillMarked");
         ui.killFeedbackUnmarked = Resources.Load<Sprite>("UI/KillUnmarked");
-        ui.t1KillFeedbacks = ui.t2KillFeedbacks = new Image[0];
         ui.doubleKillGO = Panel("DoubleKill", t, false);
         ui.tripleKillGO = Panel("TripleKill", t, false);
         ui.ultraKillGO = Panel("UltraKill", t, false);

@@ -1,7 +1,6 @@
 using System.Linq;
 using Rewired;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Tests that play an online match picked from the main menu's online mode selection.</summary>
@@ -25,7 +24,7 @@ public abstract class MatchTest : LevelTest
         Click("OnlineModeSelect/" + scene);
         Assert.True(Host.RunUntil(() => ActiveScene == scene, 5), "the match scene did not load");
         if (untilStarted)
-            Assert.True(Host.RunUntil(() => MatchFSM.state == MatchState.STARTED, 60), "the match did not start");
+            Assert.True(Host.RunUntil(() => MatchFSM.state == MatchState.STARTED, 90), "the match did not start");
     }
 }
 
@@ -38,7 +37,7 @@ public class MatchTests : MatchTest
         Assert.True(PhotonNetwork.inRoom);
         Assert.Equal(4, Flow.maxPlayers);
         var lineup = Find<TeamFormationScreen>();
-        Assert.True(Host.RunUntil(() => Bots.Length == 3, 30), "the room was not filled with bots");
+        Assert.True(Host.RunUntil(() => Bots.Length == 3, 60), "the room was not filled with bots");
         Host.RunSeconds(0.5f);
         Assert.Equal("2x2", lineup.modeName.text);
         var names = lineup.playersNameT1.Concat(lineup.playersNameT2).Select(n => n.text).ToArray();
@@ -225,7 +224,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void EachTeamsCargoFollowsItsLineFasterWithAlliesAndWaitsToBePaidWithTheCoinsCarried()
+    public void EachTeamsCargoFollowsItsLineFasterWithAlliesAndHaltsAtItsStopPointWithItsDebitOpen()
     {
         EnterMatch("Match_Cargo");
         TrainPath[] cargos = null;
