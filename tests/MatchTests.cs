@@ -1,0 +1,251 @@
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Tests that play an online match picked from the main menu's online mode selection.</summary>
+public abstract class MatchTest : LevelTest
+{
+    protected static MultiplayerMatch Flow { get { return Find<MultiplayerMatch>(); } }
+    /// <summary>The amounts of GRANT_CURRENCY sent for that currency.</summary>
+    protected static long[] Granted(CurrencyType currency)
+    {
+        return GameSparks.Core.GSBackend.Sent.Where(r => r.EventKey == "GRANT_CURRENCY" && System.Convert.ToInt64(r.Attributes["ID"]) == (int)currency + 1)
+            .Select(r => System.Convert.ToInt64(r.Attributes["AMOUNT"])).ToArray();
+    }
+
+    protected static CharModel[] Bots { get { return Object.FindObjectsOfType<BotControl>().Select(b => b.charModel).ToArray(); } }
+
+    /// <summary>Boots, opens the online modes, taps the mode's match button and waits for the match to start.</summary>
+    protected static void EnterMatch(string scene, bool untilStarted = true)
+    {
+        Boot();
+        Click("MainMenu/Online");
+        Click("OnlineModeSelect/" + scene);
+        Assert.True(Host.RunUntil(() => ActiveScene == scene, 5), "the match scene did not load");
+        if (untilStarted)
+            Assert.True(Host.RunUntil(() => MatchFSM.state == MatchState.STARTED, 90), "the match did not start");
+    }
+}
+
+public class MatchTests : MatchTest
+{
+    [Fact]
+    public void AJoinedRoomFillsWithBotsFormsTeamsCountsDownAndStarts()
+    {
+        EnterMatch("Match_2x2", false);
+        Assert.True(PhotonNetwork.inRoom);
+        Assert.Equal(4, Flow.maxPlayers);
+        var lineup = Find<TeamFormationScreen>();
+        Assert.True(Host.RunUntil(() => Bots.Length == 3, 60), "the room was not filled with bots");
+        Host.RunSeconds(0.5f);
+        Assert.Equal("2x2", lineup.modeName.text);
+        var names = lineup.playersNameT1.Concat(lineup.playersNameT2).Select(n => n.text).ToArray();
+        Assert.Contains("Survivor", lineup.playersNameT1.Take(2).Select(n => n.text));
+        Assert.All(Object.FindObjectsOfType<CharModel>(), c => Assert.Contains(c.NickName, names));
+
+        Assert.True(Host.RunUntil(() => MatchFSM.state == MatchState.STARTED, 15), "the match did not start");
+        Assert.False(PhotonNetwork.room.IsOpen || PhotonNetwork.room.IsVisible);
+        RunUntilStarted();
+        Assert.Equal("Ready", Find<StartUI>().spriteImage.sprite.name);
+        var spawns = Find<SpawnHandler>().teamSpawns;
+        foreach (var team in new[] { 1, 2 })
+        {
+            var members = Object.FindObjectsOfType<CharModel>().Where(c => c.team == team).ToArray();
+            Assert.Equal(2, members.Length);
+            Assert.All(members, c => Assert.InRange(Vector3.Distance(c.transform.position, spawns[team].position), 0, 2));
+        }
+        Assert.Equal(1, PhotonNetwork.player.GetTeam());
+    }
+
+    /// <summary>The hero's hit kills the character; the bots come back after their respawn.</summary>
+    static void Kill(CharModel target)
+    {
+        Assert.True(Host.RunUntil(() => target.health.hp == target.health.maxHP && target.CharControler.activeChar, 10), "not back");
+        target.health.Damage(target.health.hp, false, Hero);
+        Host.RunFrames(3);
+    }
+
+    [Fact]
+    public void TheHerosKillsAreCountedFedAndWinTheDeathmatchAtItsTargetWithItsRewards()
+    {
+        EnterMatch("Match_1x1");
+        RunUntilStarted();
+        var bot = Bots.Single();
+        int coins = CurrencyManager.Instance.Coin;
+        for (int i = 0; i < 4; i++) Kill(bot);
+        var feed = Object.FindObjectsOfType<KillFeedback>().Last();
+        Assert.Equal(new[] { "Survivor", bot.NickName }, new[] { feed.killerText.text, feed.killedText.text });
+        Assert.Equal("Survivor matou " + bot.NickName, Shown("HUD/MatchHud/GamePanel/Bottom"));
+        Assert.Equal(4, (int)PhotonNetwork.player.CustomProperties["Kills"]);
+        Assert.Equal(MatchState.STARTED, MatchFSM.state);
+
+        Kill(bot);
+        Host.RunFrames(5);
+        Assert.Equal(MatchState.ENDED, MatchFSM.state);
+        Assert.NotNull(GameObject.Find("HUD/MatchHud/Victory"));
+        Assert.Contains("MATCH_RESULT", Keys("LogEventRequest"));
+        Host.RunSeconds(5);
+        Assert.NotNull(GameObject.Find("Results/Panel/WinnerOwn"));
+        Assert.Equal(coins + 50, CurrencyManager.Instance.Coin);
+        Assert.Equal(new long[] { 40 }, Granted(CurrencyType.FAME));
+    }
+
+    [Fact]
+    public void OnTimeoutTheTeamWithMoreKillsWinsTheTwoOnTwoAndItsAchievement()
+    {
+        EnterMatch("Match_2x2");
+        RunUntilStarted();
+        Kill(Bots.First(b => b.team == 2));
+        Assert.True(Host.RunUntil(() => MatchFSM.state == MatchState.ENDED, 65), "no timeout");
+        Assert.Equal(0, MatchFSM.gameTime);
+        Host.RunSeconds(5);
+        Assert.NotNull(GameObject.Find("HUD/MatchHud/Victory"));
+        Assert.Equal(new long[] { 50 }, Granted(CurrencyType.FAME));
+        Assert.Equal(new long[] { 70 }, Granted(CurrencyType.COIN));
+        Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.Achievements.ContainsKey("achievement_win_2x2"));
+    }
+
+    [Fact]
+    public void InTheBattleRoyaleTheGasStartsEliminationsCountAndTheLastOneStandingWins()
+    {
+        EnterMatch("Match_BattleRoyale");
+        RunUntilStarted();
+        Assert.All(Find<GasCloud>().cloudAnimators, a => Assert.Equal("GasParticle", a.currentState));
+        foreach (var bot in Bots) Kill(bot);
+        Assert.Equal("Jogadores Restantes: 1", Shown("HUD/MatchHud/GamePanel/Corner"));
+        Host.RunSeconds(5);
+        Assert.Equal("Battle Royale VITÓRIA", Shown("RoyaleResults/Panel/Match"));
+        Assert.Equal("3", Shown("RoyaleResults/Panel/Kills"));
+        Click("RoyaleResults/Panel/Close");
+        Assert.Equal(new[] { "130", "200" }, new[] { Shown("RoyaleResults/Rewards/EXP"), Shown("RoyaleResults/Rewards/Gold") });
+        Assert.Equal(new long[] { 130 }, Granted(CurrencyType.FAME));
+        Assert.Equal(new long[] { 200 }, Granted(CurrencyType.COIN));
+        Assert.Contains("MATCH_RESULT", Keys("LogEventRequest"));
+    }
+
+    [Fact]
+    public void AnEliminatedPlayerIsRewardedByPlacement()
+    {
+        EnterMatch("Match_BattleRoyale");
+        RunUntilStarted();
+        Kill(Bots[0]);
+        Hero.health.Damage(Hero.health.hp, false, Bots[1]);
+        Host.RunSeconds(6);
+        Assert.NotNull(GameObject.Find("HUD/MatchHud/Defeat"));
+        Assert.Equal("Battle Royale" + "position: 3", Shown("RoyaleResults/Panel/Match"));
+        Assert.Equal(new long[] { 50 }, Granted(CurrencyType.FAME));
+        Assert.Equal(new long[] { 80 }, Granted(CurrencyType.COIN));
+        Assert.DoesNotContain("MATCH_RESULT", Keys("LogEventRequest"));
+    }
+
+    [Fact]
+    public void ZombiesAreSpawnedOnlineByTheirSpawners()
+    {
+        EnterMatch("Match_BattleRoyale");
+        System.Func<StateControlEnemy[]> zombies = () => Object.FindObjectsOfType<StateControlEnemy>();
+        Host.RunSeconds(2);
+        Assert.Equal(5, zombies().Length);
+        Assert.True(Host.RunUntil(() => MatchFSM.gameTime == 174, 10));
+        Assert.Equal(6, zombies().Length);
+        // Removed as their online death removes them.
+        foreach (var zombie in zombies()) PhotonNetwork.Destroy(zombie.gameObject);
+        Host.RunSeconds(3);
+        Assert.Equal(3, zombies().Length);
+    }
+
+    [Fact]
+    public void ABotPatrolsLocksOntoTheHeroWhoShootsItDiesAndRespawns()
+    {
+        EnterMatch("Match_1x1");
+        RunUntilStarted();
+        var bot = Find<BotControl>();
+        Host.RunFrames(3);
+        Assert.True(bot.onAI);
+        Assert.Equal("BotPatrolState", bot.currentState.name);
+        Assert.Equal(4, bot.wayPointList.Count);
+
+        // The aim stick points at the bot (the camera turns the stick by 45 degrees).
+        var stick = Quaternion.Euler(0, -45, 0) * (bot.transform.position - Hero.transform.position).normalized;
+        ReInput.SetAxis(0, "HorizontalAim", stick.x);
+        ReInput.SetAxis(0, "VerticalAim", stick.z);
+        Assert.True(Host.RunUntil(() => bot.charModel.health.hp < bot.charModel.health.maxHP, 3), "never hit");
+        ReInput.SetAxis(0, "HorizontalAim", 0);
+        ReInput.SetAxis(0, "VerticalAim", 0);
+        Host.RunSeconds(0.5f);
+        Assert.Equal("BotShotState", bot.currentState.name);
+        Assert.Same(Hero.transform, bot.charModel.targetedEnemy);
+        Assert.InRange(bot.transform.eulerAngles.y, 80, 100);
+
+        bot.charModel.health.Damage(bot.charModel.health.hp, false, Hero);
+        Host.RunSeconds(1);
+        Assert.Equal("BotDeadState", bot.currentState.name);
+        Assert.True(Host.RunUntil(() => bot.charModel.health.hp == bot.charModel.health.maxHP, 6), "no respawn");
+        Assert.Equal("BotPatrolState", bot.currentState.name);
+        Assert.Null(bot.charModel.targetedEnemy);
+        Assert.Contains(bot.transform.position, Find<SpawnHandler>().teamSpawns.Select(t => t.position));
+    }
+
+    [Fact]
+    public void AnEmotePickedOnTheHudShowsOverTheHeroForFiveSeconds()
+    {
+        EnterMatch("Match_1x1");
+        RunUntilStarted();
+        Click("HUD/GameHud/Emotions/Open");
+        Click("HUD/GameHud/Emotions/Picker/Emotion2");
+        var emote = Hero.GetComponent<EmotionManager>();
+        Assert.True(emote.emotionObj.activeSelf);
+        Assert.Equal("Emotion2", emote.sprite.sprite.name);
+        Assert.Null(GameObject.Find("HUD/GameHud/Emotions/Picker"));
+        Assert.Null(GameObject.Find("HUD/GameHud/Emotions/Open"));
+        Host.RunSeconds(5.1f);
+        Assert.False(emote.emotionObj.activeSelf);
+        Assert.NotNull(GameObject.Find("HUD/GameHud/Emotions/Open"));
+    }
+
+    [Fact]
+    public void ASilentHostShowsTheHostPopupAndALostConnectionGoesBackToLoading()
+    {
+        EnterMatch("Match_1x1");
+        var host = PhotonNetwork.JoinRemotePlayer("Host");
+        Host.RunFrames(2);
+        // In the background the master hands the room to the other client, which then stays silent.
+        Host.SendToAll("OnApplicationPause", true);
+        Host.SendToAll("OnApplicationPause", false);
+        Host.RunFrames(2);
+        Assert.Same(host, PhotonNetwork.masterClient);
+        Assert.Null(GameObject.Find("HUD/HostPopup"));
+        Host.RunSeconds(2.5f);
+        Assert.NotNull(GameObject.Find("HUD/HostPopup"));
+
+        PhotonNetwork.Disconnect();
+        Host.RunFrames(3);
+        Assert.Equal("Loading", ActiveScene);
+    }
+
+    [Fact]
+    public void EachTeamsCargoFollowsItsLineFasterWithAlliesAndHaltsAtItsStopPointWithItsDebitOpen()
+    {
+        EnterMatch("Match_Cargo");
+        TrainPath[] cargos = null;
+        Assert.True(Host.RunUntil(() => (cargos = Object.FindObjectsOfType<TrainPath>().Where(c => c.team > 0).OrderBy(c => c.team).ToArray()).Length == 2, 10), "no cargos");
+        Host.RunFrames(2);
+        Assert.Equal(new[] { 2, 2 }, cargos.Select(c => c.charsOnRange.Count));
+        Assert.Equal(new[] { 10f, -10f }, cargos.Select(c => c.path[0].position.x));
+
+        // The hero leaves his cargo to pick up the coins: his team's cargo goes on slower.
+        ReInput.SetAxis(0, "Horizontal", 1);
+        Host.RunSeconds(1);
+        ReInput.SetAxis(0, "Horizontal", 0);
+        Host.RunSeconds(1);
+        Assert.Equal("3", Shown("HUD/MatchHud/GamePanel/Gold"));
+        Assert.True(cargos[1].transform.position.z > cargos[0].transform.position.z, "the cargo with more allies in reach is not ahead");
+
+        Assert.True(Host.RunUntil(() => cargos.All(c => c.debitCoin.debitEnabled), 15), "no stop");
+        var halted = cargos.Select(c => c.transform.position).ToArray();
+        Host.RunSeconds(1);
+        Assert.Equal(halted, cargos.Select(c => c.transform.position));
+        Assert.All(halted, at => Assert.InRange(at.z, 3.9f, 4.1f));
+        Assert.Equal("3", cargos[0].debitCoin.priceLabel.text);
+    }
+}
