@@ -86,6 +86,7 @@ public class TouchDebitCoin : MonoBehaviour
 	
 	public void DoDebit()
 	{
+		if (!PhotonNetwork.offlineMode) coinManager.currentCoin = MatchFSM.localPlayer.Coins;
 		if (isProgressive)
 		{
 			if (coinManager.currentCoin >= debit)
@@ -111,6 +112,7 @@ public class TouchDebitCoin : MonoBehaviour
 			}
 			
 		}
+		if (!PhotonNetwork.offlineMode) MatchFSM.localPlayer.Coins = coinManager.currentCoin;
 		
 		
 		

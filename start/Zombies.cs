@@ -328,6 +328,7 @@ public static class Zombies
             shape.isTrigger = true;
             shape.radius = 0.5f;
             go.AddComponent<PickupCoin>().value = 1;
+            go.GetComponent<PickupCoin>().PickupOnTrigger = true;
             return go;
         });
     }

@@ -224,7 +224,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void EachTeamsCargoFollowsItsLineFasterWithAlliesAndHaltsAtItsStopPointWithItsDebitOpen()
+    public void EachTeamsCargoFollowsItsLineFasterWithAlliesHaltsUntilPaidWithTheCarriedCoinsAndTheFirstHomeWins()
     {
         EnterMatch("Match_Cargo");
         TrainPath[] cargos = null;
@@ -247,5 +247,16 @@ public class MatchTests : MatchTest
         Assert.Equal(halted, cargos.Select(c => c.transform.position));
         Assert.All(halted, at => Assert.InRange(at.z, 3.9f, 4.1f));
         Assert.Equal("3", cargos[0].debitCoin.priceLabel.text);
+
+        // The hero pays with the coins he carried: his cargo goes on and comes home first.
+        cargos[0].transform.Find("Pay").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+        Host.RunFrames(2);
+        Assert.Equal("0", Shown("HUD/MatchHud/GamePanel/Gold"));
+        Assert.True(Host.RunUntil(() => MatchFSM.state == MatchState.ENDED, 20), "no winner");
+        Assert.Equal(halted[1], cargos[1].transform.position);
+        Assert.NotNull(GameObject.Find("HUD/MatchHud/Victory"));
+        Assert.Contains("MATCH_RESULT", Keys("LogEventRequest"));
+        Host.RunSeconds(5);
+        Assert.Equal(new long[] { 15 }, Granted(CurrencyType.COIN));
     }
 }
