@@ -232,7 +232,8 @@ public class ZombieTests : LevelTest
         Assert.Equal(zombie.hpZombieInicial - 1, zombie.hpZombie);
         Assert.True(zombie.hpObj.activeSelf);
         Assert.Equal(zombie.hpZombie / zombie.hpZombieInicial, zombie.zombieHP._liveBar.transform.localScale.x, 3);
-        for (int i = 0; i < 50 && !zombie.deathZombie; i++) { Click("Canvas/HUD/GameHud/Melee"); Host.RunSeconds(0.6f); }
+        // each swing dashes the hero 1.5 m on, away from the zombie behind it: a second lets the zombie (2 m/s) catch up for the next hit
+        for (int i = 0; i < 50 && !zombie.deathZombie; i++) { Click("Canvas/HUD/GameHud/Melee"); Host.RunSeconds(1); }
         Assert.Contains(zombie._animaZombie.currentState, zombie.deathAnimation);
         hp = Hero.health.hp;
         Host.RunSeconds(10);
