@@ -8,10 +8,12 @@ public class OpenMatchButton : UnityEngine.MonoBehaviour
 {
     public string sceneName;
     public byte maxPlayers;
+    public int modeId;
     AsyncOperation asyncLevel;
 
     public void OpenMatch()
     {
+        DataModels.MatchData.SetCurrentMatchType(modeId);
         StartCoroutine(CheckSceneLoaded());
     }
 

@@ -39,6 +39,7 @@ public static class Match
             var open = button.gameObject.AddComponent<OpenMatchButton>();
             open.sceneName = Modes[i];
             open.maxPlayers = Players[i];
+            open.modeId = i + 1;
             button.onClick.AddListener(open.OpenMatch);
         }
     }

@@ -121,7 +121,7 @@ public class MatchTests : MatchTest
         Assert.Equal(new[] { "130", "200" }, new[] { Shown("RoyaleResults/Rewards/EXP"), Shown("RoyaleResults/Rewards/Gold") });
         Assert.Equal(new long[] { 130 }, Granted(CurrencyType.FAME));
         Assert.Equal(new long[] { 200 }, Granted(CurrencyType.COIN));
-        Assert.Contains("MATCH_RESULT", Keys("LogEventRequest"));
+        Assert.Equal("BattleRoyale", GameSparks.Core.GSBackend.Sent.Single(r => r.EventKey == "MATCH_RESULT").Attributes["matchType"]);
     }
 
     [Fact]
