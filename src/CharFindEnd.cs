@@ -50,9 +50,8 @@ public class CharFindEnd : MonoBehaviour
     {
         Vector3 p = missionsManager.completePoint.position;
 
-        // LookRotation uses the exit's world position as a direction from the origin, not from the
-        // hero. The 90 degree tilt lays the arrow flat.
-        findEndObj.transform.rotation = Quaternion.LookRotation(p);
+        // The 90 degree tilt lays the arrow flat.
+        findEndObj.transform.rotation = Quaternion.LookRotation(p - transform.position);
         findEndObj.transform.Rotate(90, 0, 0);
     }
 }

@@ -44,19 +44,15 @@ public class CoinManager : MonoBehaviour
         {
             textCoin.text = currentCoin.ToString();
         }
-
-        // Each pickup also grants one coin straight away, whatever the coinValor is.
-        Singleton<CurrencyManager>.Instance.GrantCurrency(1, CurrencyType.COIN);
     }
 
     public void CoinDelivery()
     {
-        // Payout happens only when the load-ended callback is set; otherwise currentCoin is not
-        // granted.
+        // Closes the loading opened at the level's end once the granted coins are in, once.
+        Singleton<CurrencyManager>.Instance.onCurrencyUpdated -= CoinDelivery;
         if(Singleton<Modals>.Instance.onLoadEnded != null)
         {
             Singleton<Modals>.Instance.onLoadEnded();
-            Singleton<CurrencyManager>.Instance.GrantCurrency(currentCoin, CurrencyType.COIN);
         }
     }
 }

@@ -105,6 +105,7 @@ public class HudManager : MonoBehaviour
         specialUI = GetComponent<SpecialUI>();
         missionUI = GetComponent<MissionUI>();
         trialUI = GetComponent<TrialUI>();
+        videoTimeUI = GetComponent<VideoTimeUI>();
         gameOverUI = GetComponent<GameOverUI>();
         playerAward = GetComponent<PlayerRewards>();
         bloodFadeUI = GetComponent<BloodFadeUI>();

@@ -29,19 +29,17 @@ public class MissionObjective : MonoBehaviour
         {
             for (int i = 0; i < tickBonus; i++)
             {
-                // All three conditions check only the main mission, so secondary ticks are added
-                // only when the main mission is running.
                 if (missionManager.mainMission == MissionState.RUNNING && missionType == MissionType.MAIN)
                 {
                     OnTick += missionManager.Tick;
                 }
 
-                if (missionManager.mainMission == MissionState.RUNNING && missionType == MissionType.MAIN)
+                if (missionManager.mainMission == MissionState.RUNNING && missionType == MissionType.SECONDARY1)
                 {
                     OnTick += missionManager.TickSecondary1;
                 }
 
-                if (missionManager.mainMission == MissionState.RUNNING && missionType == MissionType.MAIN)
+                if (missionManager.mainMission == MissionState.RUNNING && missionType == MissionType.SECONDARY2)
                 {
                     OnTick += missionManager.TickSecondary2;
                 }

@@ -85,6 +85,7 @@ public class MissionUI : MonoBehaviour
             missionsManager.OnTickTrial += UpdateMissionText;
 
             missionsManager.OnMissionComplete += FinishMap;
+            missionsManager.OnMissionComplete += EndMission;
         }
 
         // Subscribed even when no MissionsManager is found, but UpdateMissionText on the next line
@@ -228,10 +229,12 @@ public class MissionUI : MonoBehaviour
         if (hudManager.charModel.health.hp > 0)
         {
             CompleteMission();
+            if (hudManager.tutorial) Singleton<AccountData>.Instance.SaveData("tutorialCompleted", "true");
 
             if(hudManager.missionManager.night == 0)
             {
                 hudManager.endingScreen.SetActive(true);
+                hudManager.endingScreen.GetComponentInChildren<GameChest>().SetupVisuals(hudManager.coinManager.currentCoin, 0);
             }
             else
             {

@@ -61,8 +61,9 @@ public class MissionsManager : MonoBehaviour
     private float missionTime;
 
     /// <summary>
-    /// Read in Awake, so objectives and the HUD find the missions set when they start. Online, or
-    /// with no level chosen, no mission runs.
+    /// Read in Awake, so objectives and the HUD find the missions set when they start. Online no
+    /// mission runs. Booted straight into the tutorial level, no level was chosen: it is the first
+    /// campaign's first level.
     /// </summary>
     private void Awake()
     {
@@ -76,7 +77,8 @@ public class MissionsManager : MonoBehaviour
 
         if (Singleton<PlayerData>.Instance.levelToStart == null)
         {
-            return;
+            GSData first = Singleton<PlayerData>.Instance.campaignData[0];
+            Singleton<PlayerData>.Instance.levelToStart = new LevelData { campaignID = first.GetGSData("_id").GetString("$oid"), campaignPrefix = first.GetString("prefix") };
         }
 
         GSData level = Singleton<PlayerData>.Instance.GetLevelToStartCampaign();
@@ -113,7 +115,8 @@ public class MissionsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs the clocks and checks the time and distance objectives every frame of the mission.
+    /// Runs the clocks, checks the time and distance objectives and redraws their texts every
+    /// frame of the mission.
     /// </summary>
     private void Update()
     {
@@ -129,6 +132,7 @@ public class MissionsManager : MonoBehaviour
         }
 
         CheckMissionCompletion();
+        hudManager.missionUI.UpdateTimeText();
     }
 
     ObjectiveType ReadType(GSData mission)
@@ -141,9 +145,14 @@ public class MissionsManager : MonoBehaviour
         startMission = mainMission == MissionState.RUNNING || trialMission == MissionState.RUNNING;
     }
 
+    /// <summary>
+    /// Once the HUD has the hero: the trial screen and the mission HUD are set up.
+    /// </summary>
     private void WatchHero()
     {
         hudManager.charModel.health.onDeath += HeroDied;
+        hudManager.trialUI.StartSetup(hudManager);
+        hudManager.missionUI.SetUp();
     }
 
     /// <summary>

@@ -118,6 +118,7 @@ public static class Hero
         control.fowardAnchor = Child("FowardAnchor", control.rotateAnchor, new Vector3(0, 0, 2)).transform;
         control.deathZoneControl = 0.2f;
         Zombies.Anchor(control);
+        Missions.Arrow(t);
 
         var view = go.AddComponent<CharView>();
         view.body = Child("Body", t, Vector3.zero);

@@ -58,6 +58,7 @@ public static class Level
         Abilities.Zones();
         Scenes.Popups(canvas);
         Zombies.Layout(canvas);
+        Missions.Layout(canvas);
     }
 
     /// <summary>The HUD object: the HUD manager with the parts it finds beside it, and its screens.</summary>
