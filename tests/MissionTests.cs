@@ -83,4 +83,47 @@ public class MissionTests : LevelTest
         }
         Assert.Equal("Kill 3/60 Zombies", Shown("HUD/GameHud/Missions/Secondary/Text"));
     }
+
+    [Fact]
+    public void CompletionSavesTheStarsGrantsTheCoinsOnceShowsTheEndAndMarksTheTutorialCompleted()
+    {
+        EnterLevel();
+        AccountData.Instance.SaveData("tutorialCompleted", "false");
+        PickCoins(2);
+        foreach (var supply in Object.FindObjectsOfType<MissionObjective>().Where(o => o.name == "Supply").ToArray()) Move(supply.transform.position);
+        Complete();
+
+        Assert.True(GameObject.Find("HUD/Ending").activeSelf);
+        Assert.Equal(new[] { "StarFilled", "StarEmpty", "StarFilled" }, Hud.missionUI.stars.Select(s => s.sprite.name));
+        Assert.Equal(new[] { "2", "Kill 20/20 Zombies", "Survival 0/90 Seconds", "Collect 3/3 Objects" }, new[] { "Gold", "Mission1", "Mission2", "Mission3" }.Select(l => Shown("HUD/Ending/" + l)));
+        var beat = Sent("BEAT_LEVEL").Single().Attributes;
+        Assert.Equal(new object[] { Maldonado, 0L, "True", "False", "True" }, new[] { "CAMPAIGN_ID", "LEVEL_ID", "STAR_1", "STAR_2", "STAR_3" }.Select(k => beat[k]));
+        Host.RunSeconds(1);
+        Assert.Equal(2L, Sent("GRANT_CURRENCY").Single().Attributes["AMOUNT"]);
+        Assert.Equal(1002, CurrencyManager.Instance.Coin);
+        Assert.Null(GameObject.Find("Modals/LoadingPopup"));
+
+        Click("HUD/Ending/MainMenu");
+        Assert.True(Host.RunUntil(() => ActiveScene == "MainMenu", 30));
+        Assert.True(AccountData.Instance.tutorialCompleted);
+        Host.RunFrames(3);
+        Click("MainMenu/CampaignGrid/CampaignButton(Clone)");
+        var levels = Object.FindObjectsOfType<LevelButton>();
+        Assert.Equal("StarFilled", levels[0].stars[2].sprite.name);
+        Assert.True(levels[1].button.interactable);
+    }
+
+    [Fact]
+    public void BootedStraightIntoTheTutorialTheLevelPlaysAndSavesTheFirstCampaignLevel()
+    {
+        Boot();
+        AccountData.Instance.SaveData("tutorialCompleted", "false");
+        Host.RunFrames(5);
+        Boot("cid_mald_0");
+        RunUntilStarted();
+        Assert.Equal("Kill 0/20 Zombies", Shown("HUD/GameHud/Missions/Main"));
+        Complete();
+        Assert.Equal(Maldonado, Sent("BEAT_LEVEL").Single().Attributes["CAMPAIGN_ID"]);
+        Assert.Equal("true", Sent("SAVE_TO_ACCOUNT").Last().Attributes["VALUE"]);
+    }
 }
