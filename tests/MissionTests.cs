@@ -11,11 +11,11 @@ public class MissionTests : LevelTest
 
     static MissionsManager Missions { get { return Find<MissionsManager>(); } }
 
-    /// <summary>Opens that level of that campaign from the main menu, the levels before it beaten with all stars.</summary>
+    /// <summary>Opens that level of that campaign from the main menu, the first campaign's levels up to it beaten with all stars.</summary>
     static void Play(int campaign, int level, string button = "PreLevelMenu/Play")
     {
         Boot();
-        for (int i = 0; i < level; i++) PlayerData.Instance.BeatLevel(Maldonado, i, 1, true, true, true);
+        for (int i = 0; i <= level; i++) PlayerData.Instance.BeatLevel(Maldonado, i, 1, true, true, true);
         Host.RunFrames(3);
         SceneManager.LoadScene("MainMenu");
         Host.RunFrames(3);
@@ -125,5 +125,73 @@ public class MissionTests : LevelTest
         Complete();
         Assert.Equal(Maldonado, Sent("BEAT_LEVEL").Single().Attributes["CAMPAIGN_ID"]);
         Assert.Equal("true", Sent("SAVE_TO_ACCOUNT").Last().Attributes["VALUE"]);
+    }
+
+    [Fact]
+    public void TheHerosDeathFailsTheMissionAndOpensTheReviveScreenWithItsCountdownAndNoMoneyReviveUnder100Gold()
+    {
+        EnterLevel();
+        Hero.health.Damage(Hero.health.hp, false, null);
+        Assert.False(Missions.startMission);
+        Host.RunSeconds(2.6f);
+        Assert.Equal("Falhou", Shown("HUD/Failed/Result"));
+        var revive = Hud.videoTimeUI;
+        Assert.True(GameObject.Find("HUD/DeathTime").activeSelf);
+        Assert.False(revive.moneyReviveButton.interactable);
+        Host.RunSeconds(2.5f);
+        Assert.Equal(0.5f, revive.deathBar.fillAmount, 1);
+        Host.RunSeconds(2.6f);
+        Assert.Null(GameObject.Find("HUD/DeathTime"));
+        Assert.NotNull(GameObject.Find("HUD/Failed"));
+    }
+
+    [Fact]
+    public void ATimeTrialKeepsTheBestTimeThePreLevelPanelShows()
+    {
+        Play(0, 1, "PreLevelMenu/Night");
+        Assert.Equal("Rescue 0/2 Survivals", Shown("HUD/GameHud/Missions/Main"));
+        Host.RunSeconds(2);
+        foreach (var survivor in Object.FindObjectsOfType<MissionObjective>().Where(o => o.name == "Survivor").ToArray()) Move(survivor.transform.position);
+        float time = Missions.currentTimeTrial;
+        Host.RunSeconds(5.6f);
+        Assert.True(GameObject.Find("HUD/Trial/Record").activeSelf);
+        Assert.Equal(time, PlayerPrefs.GetFloat("bestTimeTrial1"));
+
+        Click("HUD/Trial/MainMenu");
+        Assert.True(Host.RunUntil(() => ActiveScene == "MainMenu", 30));
+        Host.RunFrames(3);
+        Click("MainMenu/CampaignGrid/CampaignButton(Clone)");
+        Object.FindObjectsOfType<LevelButton>()[1].button.OnPointerClick(null);
+        Assert.Equal("0:02", Shown("PreLevelMenu/Record"));
+    }
+
+    [Fact]
+    public void TheEndChestDoublesItsCoinsThroughARewardedAd()
+    {
+        EnterLevel();
+        PickCoins(3);
+        Complete();
+        Assert.Equal("3", Shown("HUD/Ending/Chest/Coin"));
+        Click("HUD/Ending/Chest/Double");
+        Host.RunSeconds(1);
+        Assert.Null(GameObject.Find("HUD/Ending/Chest"));
+        Assert.Equal(new object[] { 3L, 3L, 0L }, Sent("GRANT_CURRENCY").Select(r => r.Attributes["AMOUNT"]));
+        Assert.Equal(1006, CurrencyManager.Instance.Coin);
+    }
+
+    [Fact]
+    public void TheExitArrowPointsAtTheCompletionPointAndReachingItEndsTheDistanceMission()
+    {
+        Play(1, 0);
+        var point = Missions.completePoint.position;
+        var arrow = Hero.GetComponentInChildren<CharFindEnd>().findEndObj.transform;
+        Host.RunFrame();
+        Assert.Equal("Specific point 40 m", Shown("HUD/GameHud/Missions/Main"));
+        Move(new Vector3(10, 0, 30));
+        Assert.Equal("Specific point 15 m", Shown("HUD/GameHud/Missions/Main"));
+        Assert.True(Vector3.Distance((point - Hero.transform.position).normalized, arrow.up) < 0.01f);
+        Move(point + new Vector3(0, 0, -2));
+        Assert.False(Missions.startMission);
+        Assert.True(Missions.star1Complete);
     }
 }
