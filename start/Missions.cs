@@ -6,9 +6,9 @@ using UnityEngine.UI;
 /// The engine's part of the offline missions: the missions manager on the level's "Canvas", the
 /// mission HUD beside the HUD manager (mission lines, end screen with stars, texts and the end
 /// chest, failure text, revive countdown, trial screen), each level's objectives for its missions
-/// (kill objectives in a far yard, crates to shoot, supplies and survivors to reach, the survival
-/// waves' end panel, the exit of the distance mission) and the hero's arrow to that exit. Only layout; the game's
-/// classes do the work.
+/// (zombies to kill in a far yard, crates to shoot, supplies and survivors to reach, the survival
+/// waves' end panel, the exit of the distance mission) and the hero's arrow to that exit. Only
+/// layout; the game's classes do the work.
 /// </summary>
 public static class Missions
 {
@@ -25,12 +25,12 @@ public static class Missions
         hud.tutorial = level == Level.Names[0];
         if (level == Level.Names[0])
         {
-            Horde("Zombie", MissionType.MAIN, 20, 1);
+            Horde("Zombie", MissionType.MAIN, 20, 1, Yard);
             Reach("Supply", MissionType.SECONDARY2, new Vector3(-20, 0, 0), 3);
         }
         if (level == Level.Names[1])
         {
-            // The arena's zombies are all the zombies there.
+            // No yard: the arena's zombies are the level's only zombies.
             Reach("Survivor", MissionType.MAIN, new Vector3(-20, 0, 20), 2);
         }
         if (level == Level.Names[2])
@@ -41,14 +41,14 @@ public static class Missions
         }
         if (level == Level.Names[3] || level == Level.Names[6])
         {
-            Horde("BodyBuilderZombie", MissionType.MAIN, 1, 1);
-            Horde("Zombie", MissionType.SECONDARY1, 10, level == Level.Names[3] ? 8 : 10);
+            Horde("BodyBuilderZombie", MissionType.MAIN, 1, 1, Yard + new Vector3(0, 0, 15));
+            Horde("Zombie", MissionType.SECONDARY1, 10, level == Level.Names[3] ? 8 : 10, Yard);
         }
         if (level == Level.Names[4])
         {
             manager.completePoint = Scenes.Panel("CompletePoint", null).transform;
             manager.completePoint.position = new Vector3(0, 0, 40);
-            Horde("Zombie", MissionType.SECONDARY1, 10, 6);
+            Horde("Zombie", MissionType.SECONDARY1, 10, 6, Yard);
             Reach("Supply", MissionType.SECONDARY2, new Vector3(-20, 0, 0), 5);
         }
         if (level == Level.Names[5])
@@ -74,19 +74,19 @@ public static class Missions
         return objective;
     }
 
-    /// <summary>Zombies of that kind standing in the yard, each counting bonus kills.</summary>
-    static void Horde(string kind, MissionType type, int count, int bonus)
+    /// <summary>Zombies of that kind standing in rows from there, each counting bonus kills.</summary>
+    static void Horde(string kind, MissionType type, int count, int bonus, Vector3 at)
     {
         for (int i = 0; i < count; i++)
         {
-            var zombie = Object.Instantiate(Resources.Load<GameObject>(kind), Yard + new Vector3(3 * (i % 10), 0, -3 * (i / 10)), Quaternion.identity);
+            var zombie = Object.Instantiate(Resources.Load<GameObject>(kind), at + new Vector3(3 * (i % 10), 0, -3 * (i / 10)), Quaternion.identity);
             Objective(zombie, MissionObjectiveType.KILLS, type, bonus);
         }
     }
 
     /// <summary>
     /// Things the hero reaches in a row from there; a secondary one goes with a flash when touched
-    /// (and is not laid out in a time trial), a main one stays for the trial.
+    /// (and is gone in a time trial), a main one stays for the trial.
     /// </summary>
     static void Reach(string name, MissionType type, Vector3 from, int count)
     {
@@ -144,7 +144,8 @@ public static class Missions
         ui.mission2Text = Scenes.Label("Mission2", end);
         ui.mission3Text = Scenes.Label("Mission3", end);
         ui.missionCompleteText = Scenes.Label("Result", end);
-        go.GetComponent<GameOverUI>().textEndGold = Scenes.Label("Gold", end);
+        var gameOver = go.GetComponent<GameOverUI>();
+        gameOver.textEndGold = Scenes.Label("Gold", end);
         ui.buttonMenu = end.Find("MainMenu").gameObject;
         ui.buttonRestart = end.Find("Restart").gameObject;
         ui.missionCompleteText2 = Scenes.Label("Result", hud.faliedScreen.transform);
@@ -156,7 +157,6 @@ public static class Missions
         Scenes.Panel("Close", chest.transform).AddComponent<Button>().onClick.AddListener(chest.ClosePopup);
 
         var video = go.AddComponent<VideoTimeUI>();
-        var gameOver = go.GetComponent<GameOverUI>();
         video.deathBar = gameOver.deathBar;
         video.moneyReviveButton = gameOver.moneyReviveButton;
         video.delayDeathHud = 5;

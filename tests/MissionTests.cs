@@ -28,6 +28,7 @@ public class MissionTests : LevelTest
 
     static void Move(Vector3 to) { Hero.CharControler.agent.Warp(to); Host.RunFrames(2); }
 
+    /// <summary>The kill objectives: the yard's zombies, or the crates.</summary>
     static Health[] Yard()
     {
         return Object.FindObjectsOfType<MissionObjective>().Where(o => o.objectiveType == MissionObjectiveType.KILLS).Select(o => o.GetComponent<Health>()).ToArray();
