@@ -174,60 +174,38 @@ public class MissionsManager : MonoBehaviour
 
     public void Tick()
     {
-        if (mainMission != MissionState.RUNNING)
-        {
-            return;
-        }
-
-        mainCount++;
-        if (OnTick != null)
-        {
-            OnTick();
-        }
-        CheckMissionCompletion();
+        TickObjective(mainMission, ref mainCount, OnTick);
     }
 
     public void TickSecondary1()
     {
-        if (secondary1State != MissionState.RUNNING)
-        {
-            return;
-        }
-
-        secondary1Count++;
-        if (OnTickSecondary1 != null)
-        {
-            OnTickSecondary1();
-        }
-        CheckMissionCompletion();
+        TickObjective(secondary1State, ref secondary1Count, OnTickSecondary1);
     }
 
     public void TickSecondary2()
     {
-        if (secondary2State != MissionState.RUNNING)
-        {
-            return;
-        }
-
-        secondary2Count++;
-        if (OnTickSecondary2 != null)
-        {
-            OnTickSecondary2();
-        }
-        CheckMissionCompletion();
+        TickObjective(secondary2State, ref secondary2Count, OnTickSecondary2);
     }
 
     public void TickTrial()
     {
-        if (trialMission != MissionState.RUNNING)
+        TickObjective(trialMission, ref trialCount, OnTickTrial);
+    }
+
+    /// <summary>
+    /// Counts one tick of an objective still running, tells its listeners and settles the missions.
+    /// </summary>
+    void TickObjective(MissionState state, ref int count, Action onTick)
+    {
+        if (state != MissionState.RUNNING)
         {
             return;
         }
 
-        trialCount++;
-        if (OnTickTrial != null)
+        count++;
+        if (onTick != null)
         {
-            OnTickTrial();
+            onTick();
         }
         CheckMissionCompletion();
     }
