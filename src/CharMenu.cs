@@ -60,6 +60,7 @@ public class CharMenu : MonoBehaviour
     private bool firtConfirm;
 
     GameObject body;
+    string oldHeroId;
 
     /// <summary>
     /// Selection is reset on every enable, so SelectChar reloads skins even for the hero picked
@@ -377,6 +378,7 @@ public class CharMenu : MonoBehaviour
                     // Subscribed before EquipItem so the refresh runs when player data reloads
                     // after equipping.
                     Singleton<PlayerData>.Instance.OnDataLoaded += OnSkinEquipped;
+                    oldHeroId = Singleton<PlayerData>.Instance.equippedHero;
                     Singleton<PlayerData>.Instance.EquipItem("NULL", "NULL", chosenChar.id, chosenSkin.id);
                     Singleton<CurrencyManager>.Instance.UpdateCurrency();
 
@@ -410,8 +412,7 @@ public class CharMenu : MonoBehaviour
         SelectChar(chosenChar);
         // false marks this as not a first-hero purchase for later price and currency wording.
         SelectSkin(chosenSkin, false);
-        // Empty old id means no hero button is unlocked; only the new one is marked selected.
-        ChangeSelectedButton(chosenChar.id, string.Empty);
+        ChangeSelectedButton(chosenChar.id, oldHeroId);
 
         if (Singleton<Modals>.Instance.onLoadEnded != null)
             Singleton<Modals>.Instance.onLoadEnded();

@@ -71,6 +71,7 @@ public class PickupCoin : Photon.MonoBehaviour
 		{
 			PhotonNetwork.InstantiateSceneObject("Coin", MatchFSM.players[PhotonNetwork.player].transform.position, Quaternion.identity, 0, null);
 		}
+		MatchFSM.players[PhotonNetwork.player].Coins = 0;
 	}
 
 	[PunRPC]

@@ -238,6 +238,7 @@ public class PlayerData : Singleton<PlayerData>
         }
         else{
             Debug.Log("Reward triggered sucessfully!");
+            Singleton<MetaData>.Instance.requestDailyReward = false;
             Singleton<CurrencyManager>.Instance.UpdateCurrency();
         }
 

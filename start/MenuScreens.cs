@@ -14,6 +14,9 @@ public static class MenuScreens
     // The items each menu's buttons stand for (set in the inspector, as the scene does).
     static readonly string[] Heroes = { "5c0a1f0000000000a1000001", "5c0a1f0000000000a1000002", "5c0a1f0000000000a1000003" };
     static readonly string[] Weapons = { "5c0a1f0000000000c1000001", "5c0a1f0000000000c1000002", "5c0a1f0000000000c1000003" };
+    static readonly string[] WeaponSkins = { "5c0a1f0000000000d1000101", "5c0a1f0000000000d1000102", "5c0a1f0000000000d1000103",
+        "5c0a1f0000000000d1000201", "5c0a1f0000000000d1000202", "5c0a1f0000000000d1000203",
+        "5c0a1f0000000000d1000301", "5c0a1f0000000000d1000302", "5c0a1f0000000000d1000303" };
 
     static readonly Color Locked = new Color(0.3f, 0.3f, 0.3f), Unlocked = new Color(1, 1, 1), Chosen = new Color(1, 0.8f, 0);
 
@@ -175,7 +178,7 @@ public static class MenuScreens
         menu.meshFilter = menu.renderWEAPON.AddComponent<MeshFilter>();
         menu.meshRenderer = menu.renderWEAPON.AddComponent<MeshRenderer>();
         menu.renderWEAPON.AddComponent<RotateOnTouch>().speed = 1;
-        menu.iconManager = Icon(Scenes.Panel("Icon", t));
+        menu.iconManager = ItemIcons("Icon", t, WeaponSkins);
 
         var list = Scenes.Panel("Weapons", t).transform;
         menu.weapons = new WeaponData[Weapons.Length];
@@ -205,6 +208,19 @@ public static class MenuScreens
             Colors(button);
             Click(go, button.ChangeSkin);
         }
+
+        // The preview models: a mesh and materials per skin, where the menu loads them.
+        foreach (var weapon in Hero.Weapons)
+            for (int i = 1; i < weapon.Value.Length; i++)
+                Host.Prefab("Weapon_Skins/" + weapon.Key + "/" + weapon.Value[i], () => WeaponModel(weapon.Value[i]));
+    }
+
+    static GameObject WeaponModel(string name)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name };
+        go.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material { name = name } };
+        return go;
     }
 
     static void Store(GameObject hud, ResourcesFeedback feedback)

@@ -39,6 +39,10 @@ public class DailyTests : MenuTest
         Assert.Contains("TRIGGER_DAILY_REWARD", Keys("LogEventRequest"));
         Assert.Equal("1100", Shown("TopBar/Coin"));
         Assert.Null(GameObject.Find("DailyRewardPopup"));
+        Tap("MainMenu/CrateButton");
+        for (int i = 0; i < 5; i++) Tap("CratePanel/Open", 10);
+        Assert.Equal("MainMenu", ActiveScene);
+        Assert.Null(GameObject.Find("DailyRewardPopup/Window"));
 
         Boot();
         Assert.Null(GameObject.Find("DailyRewardPopup/Window"));

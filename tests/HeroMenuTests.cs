@@ -33,5 +33,11 @@ public class HeroMenuTests : MenuTest
         Host.RunSeconds(0.6f);
         Tap("PopupQuestion/Yes");
         Assert.NotNull(UnityEngine.GameObject.Find("LojaMenu"));
+
+        CurrencyManager.Instance.GrantCurrency(1500, CurrencyType.COIN);
+        Open("CharsMenu");
+        Tap("CharsMenu/Heroes/Hero1");
+        Equip("CharsMenu", 0);
+        Assert.Equal(new[] { false, true, false }, buttons.Select(b => b.buttonBG.color.Equals(b.chosenColor)));
     }
 }

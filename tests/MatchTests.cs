@@ -234,11 +234,7 @@ public class MatchTests : MatchTest
         Assert.Equal(new[] { 10f, -10f }, cargos.Select(c => c.path[0].position.x));
 
         // The hero leaves his cargo to pick up the coins: his team's cargo goes on slower.
-        ReInput.SetAxis(0, "Horizontal", 1);
-        Host.RunSeconds(1);
-        ReInput.SetAxis(0, "Horizontal", 0);
-        Host.RunSeconds(1);
-        Assert.Equal("3", Shown("HUD/MatchHud/GamePanel/Gold"));
+        PickUpTheCoins();
         Assert.True(cargos[1].transform.position.z > cargos[0].transform.position.z, "the cargo with more allies in reach is not ahead");
 
         Assert.True(Host.RunUntil(() => cargos.All(c => c.debitCoin.debitEnabled), 15), "no stop");
@@ -258,5 +254,27 @@ public class MatchTests : MatchTest
         Assert.Contains("MATCH_RESULT", Keys("LogEventRequest"));
         Host.RunSeconds(5);
         Assert.Equal(new long[] { 15 }, Granted(CurrencyType.COIN));
+    }
+
+    /// <summary>The hero walks from his spawn over the three coins of the cargo match.</summary>
+    static void PickUpTheCoins()
+    {
+        ReInput.SetAxis(0, "Horizontal", 1);
+        Host.RunSeconds(1);
+        ReInput.SetAxis(0, "Horizontal", 0);
+        Host.RunSeconds(1);
+        Assert.Equal("3", Shown("HUD/MatchHud/GamePanel/Gold"));
+    }
+
+    [Fact]
+    public void AHeroWhoDiesInTheCargoMatchLeavesTheCoinsHeCarriedOnTheGround()
+    {
+        EnterMatch("Match_Cargo");
+        RunUntilStarted();
+        PickUpTheCoins();
+        Hero.health.Damage(Hero.health.hp, false, Bots.First(b => b.team == 2));
+        Host.RunFrames(3);
+        Assert.Equal("0", Shown("HUD/MatchHud/GamePanel/Gold"));
+        Assert.Equal(3, Object.FindObjectsOfType<PickupCoin>().Count(c => c.transform.position == Hero.transform.position));
     }
 }

@@ -22,6 +22,8 @@ public class WeaponMenuTests : MenuTest
         Assert.Equal(new[] { "Equipped", "Buy", "levelRequired: 4" }, SkinStates("ArmasMenu"));
 
         Assert.Equal("DoBuy Pistol skin \nPistol_Gold for: 40 tape?", Equip("ArmasMenu", 1));
+        var menu = Find<WeaponMenu>();
+        Assert.Equal(new[] { "Pistol_Gold", "Pistol_Gold", Gold }, new[] { menu.meshFilter.mesh.name, menu.meshRenderer.materials[0].name, menu.iconManager.icon.sprite.name });
         Assert.Equal(Gold, PlayerData.Instance.equippedWeaponSkin);
         Assert.Equal("10", Shown("TopBar/Cartridge"));
         Assert.Equal(new[] { "Equip", "Equipped", "levelRequired: 4" }, SkinStates("ArmasMenu"));

@@ -124,8 +124,8 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>
-        /// What the host registered under the path, else a text file shipped in the game's
-        /// Resources folder, else a blank placeholder of the type.
+        /// What the host registered under the path (for a component type, its root's component),
+        /// else a text file shipped in the game's Resources folder, else a blank placeholder of the type.
         /// </summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -144,7 +144,10 @@ namespace UnityEngine
                 return go;
             }
             if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-                return ((GameObject)Load(path, typeof(GameObject))).AddComponent(systemTypeInstance);
+            {
+                var holder = (GameObject)Load(path, typeof(GameObject));
+                return holder.GetComponent(systemTypeInstance) ?? holder.AddComponent(systemTypeInstance);
+            }
             var blank = (Object)Activator.CreateInstance(systemTypeInstance, true);
             blank.name = path.Split('/').Last();
             return blank;
