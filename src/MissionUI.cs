@@ -91,6 +91,7 @@ public class MissionUI : MonoBehaviour
         // Subscribed even when no MissionsManager is found, but UpdateMissionText on the next line
         // still reads it.
         hudManager.charModel.health.onDeath += MissionFalied;
+        hudManager.onKillZombies += GetComponent<DailyMissionManager>().SaveTick;
 
         UpdateMissionText();
     }
@@ -229,6 +230,7 @@ public class MissionUI : MonoBehaviour
         if (hudManager.charModel.health.hp > 0)
         {
             CompleteMission();
+            GetComponent<DailyMissionManager>().SaveFinishLevel();
             if (hudManager.tutorial) Singleton<AccountData>.Instance.SaveData("tutorialCompleted", "true");
 
             if(hudManager.missionManager.night == 0)

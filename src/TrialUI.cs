@@ -35,6 +35,7 @@ public class TrialUI : MonoBehaviour
     public void CompleteTrial()
     {
         hudManager.trialScreen.SetActive(true);
+        UpdateTrialTimeEnd();
         // Marks the trial as done for this level, whether or not the record is beaten.
         PlayerPrefs.SetInt("TimeTrial" + levelID, 1);
 

@@ -275,6 +275,28 @@ public static class MenuScreens
         return new DailyMissions.Missions { missionID = id, missionName = name, missionInfo = info, missionInfo2 = name + "_info", totalTick = ticks, reward1 = coin, reward2 = cartridge };
     }
 
+    /// <summary>The daily missions: a finished level counts for id 1, a zombie killed for ids 3 to 5.</summary>
+    static DailyMissions.Missions[] DailyMissionList()
+    {
+        return new[]
+        {
+            Mission(1, "mission_finish_levels", "Finish 3 levels", 3, 150, 5),
+            Mission(2, "mission_win_matches", "Win 2 matches", 2, 200, 5),
+            Mission(3, "mission_kill_zombies", "Kill 100 zombies", 100, 150, 10),
+            Mission(4, "mission_kill_zombies_25", "Kill 25 zombies", 25, 100, 5),
+            Mission(5, "mission_kill_zombies_250", "Kill 250 zombies", 250, 250, 10),
+            Mission(6, "mission_rescue", "Rescue 5 survivors", 5, 300, 15),
+        };
+    }
+
+    /// <summary>The mission tracker's names, in the menu and in the levels: the missions by their ids (1-based: entry 0 is none).</summary>
+    public static string[] DailyMissionNames()
+    {
+        var names = new List<string> { "" };
+        foreach (var m in DailyMissionList()) names.Add(m.missionName);
+        return names.ToArray();
+    }
+
     static void Missions(GameObject hud)
     {
         var go = Scenes.Panel("Missions", hud.transform);
@@ -282,19 +304,8 @@ public static class MenuScreens
         missions.dailyMissionsData = go.AddComponent<DailyMissionData>();
         missions.popUpReward = Scenes.Panel("RewardPopup", go.transform, false);
         missions.listMissions = new List<DailyMissions.Missions>();
-        missions.missions = new[]
-        {
-            Mission(1, "mission_finish_levels", "Finish 3 levels", 3, 150, 5),
-            Mission(2, "mission_win_matches", "Win 2 matches", 2, 200, 5),
-            Mission(3, "mission_kill_zombies", "Kill 100 zombies", 100, 150, 10),
-            Mission(4, "mission_kill_bosses", "Kill 3 bosses", 3, 250, 10),
-            Mission(5, "mission_collect_coins", "Collect 50 coins", 50, 100, 5),
-            Mission(6, "mission_rescue", "Rescue 5 survivors", 5, 300, 15),
-        };
-        // The mission tracker names the missions by their ids (1-based: entry 0 is none).
-        var names = new List<string> { "" };
-        foreach (var m in missions.missions) names.Add(m.missionName);
-        go.AddComponent<DailyMissionManager>().missionNames = names.ToArray();
+        missions.missions = DailyMissionList();
+        go.AddComponent<DailyMissionManager>().missionNames = DailyMissionNames();
 
         missions.dailyMissionCards = new DailyMissionCard[3];
         for (int i = 0; i < 3; i++)

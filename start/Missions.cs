@@ -30,8 +30,8 @@ public static class Missions
         }
         if (level == Level.Names[1])
         {
-            // No yard: the arena's zombies are the level's only zombies.
             Reach("Survivor", MissionType.MAIN, new Vector3(-20, 0, 20), 2);
+            Horde("Zombie", MissionType.SECONDARY1, 10, 4, Yard);
         }
         if (level == Level.Names[2])
         {
@@ -85,8 +85,8 @@ public static class Missions
     }
 
     /// <summary>
-    /// Things the hero reaches in a row from there; a secondary one goes with a flash when touched
-    /// (and is gone in a time trial), a main one stays for the trial.
+    /// Things the hero reaches in a row from there, each gone once touched so it counts once; a
+    /// secondary one goes with a flash (and is gone in a time trial), a main one stays for the trial.
     /// </summary>
     static void Reach(string name, MissionType type, Vector3 from, int count)
     {
@@ -99,6 +99,7 @@ public static class Missions
             var objective = Objective(box.gameObject, MissionObjectiveType.PLAYER_COLLISION, type, 1);
             objective.destroyOnTick = type != MissionType.MAIN;
             objective.particleName = "Impact";
+            box.gameObject.AddComponent<DestroyCollider>();
         }
     }
 
@@ -155,6 +156,8 @@ public static class Missions
         Host.Set(chest, "cartridgeText", Scenes.Label("Cartridge", chest.transform));
         Scenes.Panel("Double", chest.transform).AddComponent<Button>().onClick.AddListener(chest.OnClickDuplicateReward);
         Scenes.Panel("Close", chest.transform).AddComponent<Button>().onClick.AddListener(chest.ClosePopup);
+
+        go.AddComponent<DailyMissionManager>().missionNames = MenuScreens.DailyMissionNames();
 
         var video = go.AddComponent<VideoTimeUI>();
         video.deathBar = gameOver.deathBar;

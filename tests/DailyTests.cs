@@ -64,7 +64,7 @@ public class DailyTests : MenuTest
     }
 
     [Fact]
-    public void DailyMissionsAreDrawnKeptAndShowTheirProgress()
+    public void DailyMissionsAreDrawnKeptAndAdvanceWithAFinishedLevelAndItsZombieKills()
     {
         Boot();
         Open("MissoesMenu");
@@ -74,13 +74,20 @@ public class DailyTests : MenuTest
         var first = missions[drawn[0] - 1];
         Assert.Equal("0/" + first.totalTick, Shown("MissoesMenu/Missions/Mission0/Ticks"));
 
-        PlayerPrefs.SetInt(first.missionName, 2);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
-        Host.RunFrames(2);
+        Open("MainMenu");
+        Tap("MainMenu/CampaignGrid/CampaignButton(Clone)");
+        Find<LevelButton>().button.OnPointerClick(null);
+        Tap("PreLevelMenu/Play");
+        Assert.True(Host.RunUntil(() => Find<CharModel>() != null && Find<CharModel>().CharControler.activeChar, 10));
+        foreach (var zombie in Object.FindObjectsOfType<MissionObjective>().Where(o => o.objectiveType == MissionObjectiveType.KILLS).ToArray())
+            zombie.GetComponent<Health>().Damage(100, false, Find<CharModel>());
+        Host.RunSeconds(5.6f);
+        Tap("HUD/Ending/MainMenu");
+        Assert.True(Host.RunUntil(() => ActiveScene == "MainMenu", 30));
         Open("MissoesMenu");
         Assert.Equal(drawn, new[] { PlayerPrefs.GetInt("Mission1"), PlayerPrefs.GetInt("Mission2"), PlayerPrefs.GetInt("Mission3") });
-        Assert.Equal("2/" + first.totalTick, Shown("MissoesMenu/Missions/Mission0/Ticks"));
-        Assert.Equal(2, Find<DailyMissionManager>().tick1);
+        Assert.Equal(new[] { "mission_win_matches", "mission_finish_levels", "mission_kill_zombies" }, Texts("MissoesMenu/Missions/Mission", "Title"));
+        Assert.Equal(new[] { "0/2", "1/3", "20/100" }, Texts("MissoesMenu/Missions/Mission", "Ticks"));
     }
 
     static string[] Texts(string card, string text)

@@ -59,7 +59,7 @@ public class MissionTests : LevelTest
     static GSBackend.SentRequest[] Sent(string key) { return GSBackend.Sent.Where(r => r.EventKey == key).ToArray(); }
 
     [Fact]
-    public void KillsSuppliesTimeAndTheSurvivalWavesTickTheirObjectivesAndTheTextsFollow()
+    public void KillsSuppliesSurvivorsTimeAndTheSurvivalWavesTickTheirObjectivesAndTheTextsFollow()
     {
         EnterLevel();
         Assert.Equal("Kill 0/20 Zombies", Shown("HUD/GameHud/Missions/Main"));
@@ -70,6 +70,15 @@ public class MissionTests : LevelTest
         Assert.Equal(2, Object.FindObjectsOfType<MissionObjective>().Count(o => o.name == "Supply"));
         Host.RunSeconds(3);
         Assert.Equal("Survival 3/90 Seconds", Shown("HUD/GameHud/Missions/Secondary/Text"));
+
+        Play(0, 1);
+        Kill(Yard()[0]);
+        Assert.Equal("Kill 4/40 Zombies", Shown("HUD/GameHud/Missions/Secondary/Text"));
+        var survivor = GameObject.Find("Survivor").transform.position;
+        Move(survivor);
+        Move(Vector3.zero);
+        Move(survivor);
+        Assert.Equal("Rescue 1/2 Survivals", Shown("HUD/GameHud/Missions/Main"));
 
         Play(0, 2);
         Kill(Yard()[0]);
@@ -147,7 +156,7 @@ public class MissionTests : LevelTest
     }
 
     [Fact]
-    public void ATimeTrialKeepsTheBestTimeThePreLevelPanelShows()
+    public void ATimeTrialShowsItsTimeKeepsTheBestTimeThePreLevelPanelShowsAndTheLevelsStars()
     {
         Play(0, 1, "PreLevelMenu/Night");
         Assert.Equal("Rescue 0/2 Survivals", Shown("HUD/GameHud/Missions/Main"));
@@ -156,14 +165,18 @@ public class MissionTests : LevelTest
         float time = Missions.currentTimeTrial;
         Host.RunSeconds(5.6f);
         Assert.True(GameObject.Find("HUD/Trial/Record").activeSelf);
+        Assert.Equal("0:02", Shown("HUD/Trial/Time"));
         Assert.Equal(time, PlayerPrefs.GetFloat("bestTimeTrial1"));
 
         Click("HUD/Trial/MainMenu");
         Assert.True(Host.RunUntil(() => ActiveScene == "MainMenu", 30));
         Host.RunFrames(3);
         Click("MainMenu/CampaignGrid/CampaignButton(Clone)");
-        Object.FindObjectsOfType<LevelButton>()[1].button.OnPointerClick(null);
+        var level = Object.FindObjectsOfType<LevelButton>()[1];
+        Assert.Equal("StarFilled", level.stars[2].sprite.name);
+        level.button.OnPointerClick(null);
         Assert.Equal("0:02", Shown("PreLevelMenu/Record"));
+        Assert.True(GameObject.Find("PreLevelMenu/Night").GetComponent<UnityEngine.UI.Button>().interactable);
     }
 
     [Fact]

@@ -38,6 +38,9 @@ public class ZombieTests : LevelTest
         return values.TryGetValue(name, out var value) && (bool)value;
     }
 
+    /// <summary>The zombies spawned in play, not the mission yard's.</summary>
+    static StateControlEnemy[] Spawned() { return Object.FindObjectsOfType<StateControlEnemy>().Where(z => z.GetComponent<MissionObjective>() == null).ToArray(); }
+
     static void Kill(StateControlEnemy zombie) { zombie.health.Damage(zombie.health.hp, false, Hero); }
 
     static void Move(Vector3 to) { Hero.CharControler.agent.Warp(to); Host.RunFrames(2); }
@@ -257,9 +260,9 @@ public class ZombieTests : LevelTest
         var gate = GameObject.Find("GateExit").GetComponent<Gate>();
         Assert.Equal("2", gate._textInfo.text);
         Move(new Vector3(36, 0, 0));
-        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<StateControlEnemy>().Length == 4, 6));
+        Assert.True(Host.RunUntil(() => Spawned().Length == 4, 6));
         Assert.Null(GameObject.Find("Arrow"));
-        var zombies = Object.FindObjectsOfType<StateControlEnemy>();
+        var zombies = Spawned();
         Assert.All(zombies, z => Assert.Equal("ZombieFast", z.zombieName));
         Kill(zombies[0]);
         Assert.Equal("1", gate._textInfo.text);
@@ -279,8 +282,8 @@ public class ZombieTests : LevelTest
         Click("Canvas/OutroHUD/More");
         Assert.Equal("2", Shown("Canvas/OutroHUD/Count"));
         Click("Canvas/OutroHUD/ZombieDog");
-        Assert.Equal(2, Object.FindObjectsOfType<StateControlEnemy>().Length);
-        Assert.All(Object.FindObjectsOfType<StateControlEnemy>(), z => Assert.Equal("ZombieDog", z.zombieName));
+        Assert.Equal(2, Spawned().Length);
+        Assert.All(Spawned(), z => Assert.Equal("ZombieDog", z.zombieName));
     }
 
     [Fact]

@@ -275,19 +275,22 @@ namespace GameSparks.Core
             return Reply("reward", reward);
         }
 
-        /// <summary>Keeps the latest result per level; "Score" is the stars joined as "True,False,True".</summary>
+        /// <summary>Keeps the latest result per level with every star once earned; "Score" is the stars joined as "True,False,True".</summary>
         static GSData BeatLevel(GSData player, string campaignId, long levelId, string difficulty, string star1, string star2, string star3)
         {
             GSData campaign = db.GetGSData("collections").GetGSData("campaignData").GetGSDataList("campaign")
                 .FirstOrDefault(c => c.GetGSData("_id").GetString("$oid") == campaignId);
             if (campaign == null || levelId < 0 || levelId >= campaign.GetGSDataList("level").Count) return Error("UNKNOWN_LEVEL");
             var levels = (List<object>)player.BaseData["beatenLevels"];
-            levels.RemoveAll(o => ((GSData)o).GetString("CampaignID") == campaignId && ((GSData)o).GetLong("LevelID") == levelId);
-            star1 = star1 ?? "False"; star2 = star2 ?? "False"; star3 = star3 ?? "False";
+            var old = levels.Cast<GSData>().FirstOrDefault(o => o.GetString("CampaignID") == campaignId && o.GetLong("LevelID") == levelId);
+            levels.Remove(old);
+            star1 = Kept(old, "STAR_1", star1); star2 = Kept(old, "STAR_2", star2); star3 = Kept(old, "STAR_3", star3);
             levels.Add(GSData.Of("CampaignID", campaignId, "LevelID", levelId, "DIFFICULTY_BEAT", difficulty,
                 "STAR_1", star1, "STAR_2", star2, "STAR_3", star3, "Score", star1 + "," + star2 + "," + star3));
             return new GSData();
         }
+
+        static string Kept(GSData old, string star, string now) { return old?.GetString(star) == "True" ? "True" : now ?? "False"; }
 
         static GSData CollectQuest(GSData player, long index)
         {
