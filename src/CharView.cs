@@ -556,6 +556,7 @@ public class CharView : MonoBehaviour
     {
         AnimaMeleeStart();
         weaponAppearence.SetActive(false);
+        meleeAppearence.SetActive(true);
 
         charModel.enemyInMeleeRange = true;
 

@@ -10,6 +10,9 @@ public class Melee_Set : MonoBehaviour
     void Start()
     {
         hudManager = FindObjectOfType<HudManager>();
+        // The hero menu shows the same body, with no HudManager.
+        if (hudManager == null)
+            return;
         // Fields stay null until gameStart fires; SetMelee before then throws.
         hudManager.gameStart += SetUp;
     }

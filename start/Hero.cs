@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Ez.Pooly;
 using UnityEngine;
 using UnityEngine.AI;
@@ -50,6 +51,15 @@ public static class Hero
         var go = new GameObject(name);
         go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name };
         return go;
+    }
+
+    /// <summary>Adds a state's clip with its animation events (function, time) to the object's animator; the first clip is the default state's.</summary>
+    public static void Clip(GameObject go, string state, params (string function, float time)[] events)
+    {
+        var animator = go.GetComponent<Animator>();
+        if (animator.runtimeAnimatorController == null) animator.runtimeAnimatorController = new RuntimeAnimatorController { name = go.name };
+        var clip = new AnimationClip { name = state, events = events.Select(e => new AnimationEvent { functionName = e.function, time = e.time }).ToArray() };
+        animator.runtimeAnimatorController.animationClips = animator.runtimeAnimatorController.animationClips.Append(clip).ToArray();
     }
 
     public static GameObject Child(string name, Transform parent, Vector3 position, bool active = true)
@@ -129,8 +139,6 @@ public static class Hero
         Host.Set(view, "weaponsNameAnimation", new[] { "Idle", "Walk", "ShootLightGun", "ShootShotgun", "ShootRifle", "ShootSubMachine", "ShootMachineGun", "ShootBazooka" });
         Host.Set(view, "damageNameAnimation", new[] { "Damage01", "Damage02" });
 
-        go.AddComponent<Melee_Set>();
-
         var physics = go.AddComponent<CharPhysics>();
         physics.mask = 1 << LayerMask.NameToLayer("Zombie");
         physics.rangeFoV = 8;
@@ -171,6 +179,10 @@ public static class Hero
             var t = go.transform;
             go.AddComponent<PhotonView>();
             go.AddComponent<Animator>();
+            // The animator sits on the body, so its clips' events reach Melee_Set: the melee swing's puts the gun back before the swing ends.
+            Clip(go, "Idle");
+            Clip(go, "Melee", ("SetMelee", 0.35f));
+            go.AddComponent<Melee_Set>();
             var body = go.AddComponent<CharCustomization>();
             body.aimIk = go.AddComponent<AimIK>();
             body.aimIk.chest = Child("Chest", t, new Vector3(0, 1.3f, 0)).transform;

@@ -192,6 +192,7 @@ public static class Zombies
             sound.maxVolume = sound.maxPitch = 1.2f;
             sound.playSoundDelay = 3;
             go.AddComponent<EnemyEventStart>().crack = Hero.Child("Crack", t, Vector3.zero, false);
+            Hero.Clip(go, "Rise", ("EnabledCrack", 0), ("DisableCrack", 1));
 
             var bar = Hero.Child("HealthBar", t, new Vector3(0, 2.3f, 0)).AddComponent<HealthBar>();
             bar.liveBarObj = bar.gameObject;
@@ -260,16 +261,17 @@ public static class Zombies
         return new[] { Resources.Load<AudioClip>("Sounds/" + zombie + "/" + kind + "01"), Resources.Load<AudioClip>("Sounds/" + zombie + "/" + kind + "02") };
     }
 
-    /// <summary>The fat zombie's vomit: a particle stream that hurts the hero it touches, started by an animation event.</summary>
+    /// <summary>The fat zombie's vomit: a particle stream that hurts the hero it touches, started by its attack's animation event.</summary>
     static void Vomit(GameObject go)
     {
         var vomit = go.AddComponent<VomitingAction>();
         vomit.particule = Hero.Child("Vomit", go.transform, new Vector3(0, 1.5f, 0.5f), false);
         vomit.system = vomit.particule.AddComponent<ParticleSystem>();
         vomit.particule.AddComponent<ParticleCollisionDamage>().damage = 5;
+        Hero.Clip(go, "Attack", ("StartVomiting", 0.3f));
     }
 
-    /// <summary>The thrower's held ball and its muzzle; the animation events show it and throw it.</summary>
+    /// <summary>The thrower's held ball and its muzzle; its attack's animation events show it and throw it.</summary>
     static void Thrower(GameObject go)
     {
         var ball = go.AddComponent<EnemyEventBall>();
@@ -279,6 +281,7 @@ public static class Zombies
         ball.damage = 12;
         ball.speed = 25;
         ball.range = 30;
+        Hero.Clip(go, "Attack", ("CreateBall", 0.2f), ("RemoveBall", 0.6f));
     }
 
     /// <summary>The time bomb strapped to the zombie, blinking red while the fuse burns.</summary>

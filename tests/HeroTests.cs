@@ -98,8 +98,11 @@ public class HeroTests : LevelTest
         Assert.Equal(75, zombie.GetComponent<Health>().hp);
         Assert.Equal("Damage", zombie.GetComponent<DamageMaterial>().skinnedMesh.material.name);
         Assert.True(Hero.melee.hiting);
+        Assert.False(Hero.CharView.weaponAppearence.activeSelf);
+        Host.RunSeconds(0.4f);
+        Assert.True(Hero.melee.hiting && Hero.CharView.weaponAppearence.activeSelf, "the swing clip's event puts the gun back");
 
-        Host.RunSeconds(1);
+        Host.RunSeconds(0.6f);
         Assert.True(zombie.position.z > 2.5f, "knocked back to " + zombie.position);
         Assert.False(Hero.melee.hiting);
         Assert.True(Hero.CharControler.agent.enabled);

@@ -107,20 +107,17 @@ public class ZombieTests : LevelTest
     {
         EnterLevel();
         var thrower = Spawn("ZombieThrower", new Vector3(0, 0, 9));
-        Assert.True(Host.RunUntil(() => Bool(thrower, "Attack"), 5));
-        var ball = thrower.GetComponent<EnemyEventBall>(); // the throw animation's events
-        ball.CreateBall();
-        Assert.True(ball.ballThrow.activeSelf);
-        ball.RemoveBall();
-        Assert.False(ball.ballThrow.activeSelf);
+        var ball = thrower.GetComponent<EnemyEventBall>(); // the attack clip's events show the ball, then throw it
+        Assert.True(Host.RunUntil(() => ball.ballThrow.activeSelf, 5));
+        Assert.True(Bool(thrower, "Attack"));
         Assert.True(Host.RunUntil(() => Hero.health.hp == 88, 1));
+        Assert.False(ball.ballThrow.activeSelf);
         Pooly.Despawn(thrower.transform);
 
         var fat = Spawn("FatZombie", new Vector3(0, 0, 6));
-        var vomit = fat.GetComponent<VomitingAction>();
-        vomit.StartVomiting();
+        var vomit = fat.GetComponent<VomitingAction>(); // the attack clip's event
+        Assert.True(Host.RunUntil(() => vomit.particule.activeSelf && vomit.system.isPlaying, 5));
         Host.RunFrame();
-        Assert.True(vomit.particule.activeSelf && vomit.system.isPlaying);
         Host.ParticleCollision(vomit.system, Hero.gameObject, Hero.transform.position + new Vector3(0, 1, 0.6f), Vector3.forward);
         Assert.Equal(83, Hero.health.hp);
         Assert.True(Until(fat, "Chase", 2));
@@ -179,6 +176,9 @@ public class ZombieTests : LevelTest
         EnterLevel();
         var walker = Spawn("ZombieFast", new Vector3(0, 0, 20));
         var target = Spawn("Zombie", new Vector3(0, 0, 6));
+        var crack = target.GetComponent<EnemyEventStart>().crack; // the rise clip's events show it, then hide it
+        Host.RunFrame();
+        Assert.True(crack.activeSelf);
         Host.RunSeconds(0.5f);
         Assert.True(Bool(walker, "Patrol"));
         Assert.Equal(1, walker.enemyAnimator.animaZombie.GetFloat("WalkSpeed"), 3);
@@ -199,13 +199,7 @@ public class ZombieTests : LevelTest
         Host.RunFrame();
         Assert.True(Bool(hunter, "Chase") && !Bool(hunter, "Patrol") && hunter.explodeZombie);
         Assert.Same(target.transform, hunter.GetComponent<SpriteSelect>()._followPoint);
-
-        var start = target.GetComponent<EnemyEventStart>(); // the rise animation's events
-        start.EnabledCrack();
-        Assert.True(start.crack.activeSelf);
-        start.DisableCrack();
-        Host.RunSeconds(0.6f);
-        Assert.False(start.crack.activeSelf);
+        Assert.False(crack.activeSelf);
     }
 
     [Fact]

@@ -1,7 +1,8 @@
 // Stand-in for the game engine's graphics and effects objects (Color32, Gradient, Mesh, Texture,
 // MeshFilter, SpriteRenderer, LineRenderer, ParticleSystem, ParticleCollisionEvent, Gizmos,
-// Canvas, DepthTextureMode): they hold their values and draw nothing. Particles are not
-// simulated; the host reports a particle hit with Host.ParticleCollision.
+// Canvas, DepthTextureMode; animator controllers and their clips' events, as data): they hold
+// their values and draw nothing. Particles are not simulated; the host reports a particle hit
+// with Host.ParticleCollision.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -31,7 +32,23 @@ namespace UnityEngine
 
     public class Texture : Object { }
 
-    public class RuntimeAnimatorController : Object { }
+    /// <summary>The states' clips; the first is the default state's, entered when the animator is enabled.</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips = new AnimationClip[0];
+    }
+
+    /// <summary>A state's clip, named as its state, with its events in time order.</summary>
+    public class AnimationClip : Object
+    {
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    public class AnimationEvent
+    {
+        public string functionName;
+        public float time;
+    }
 
     [System.Flags]
     public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }

@@ -1,6 +1,6 @@
 // Stand-in for the game engine's runtime services: time, logging, application, input, settings
 // kept for the run, registered assets, JSON, attributes and the media components that only hold
-// their values (no sound, no rendering).
+// their values (no sound, no rendering); the animator also sends its clips' animation events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -232,10 +232,19 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip shot, float volumeScale = 1) { lastPlayedShot = shot; }
     }
 
+    /// <summary>
+    /// Holds its parameters and the state last played. Entering a state (Play, its trigger or bool
+    /// turning on, the default state when enabled) plays the controller's clip of that name; as the
+    /// frame loop passes the clip's event times, each event goes by name to the animator's object.
+    /// A bool turning off leaves its clip.
+    /// </summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+        AnimationClip clip;
+        float clipTime;
+        int nextEvent;
         public string currentState { get; private set; }
         public float speed = 1;
         public RuntimeAnimatorController runtimeAnimatorController;
@@ -243,12 +252,45 @@ namespace UnityEngine
         public bool isInitialized { get { return awoken && isActiveAndEnabled; } }
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
         public float GetLayerWeight(int layerIndex) { return layerWeights.TryGetValue(layerIndex, out var w) ? w : layerIndex == 0 ? 1 : 0; }
-        public void Play(string stateName) { currentState = stateName; }
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public void Play(string stateName) { currentState = stateName; Enter(Clip(stateName)); }
+        public void SetTrigger(string name) { parameters[name] = true; if (Clip(name) != null) Enter(Clip(name)); }
+        public void SetBool(string name, bool value)
+        {
+            bool was = parameters.TryGetValue(name, out var v) && v is true;
+            parameters[name] = value;
+            if (value && !was && Clip(name) != null) Enter(Clip(name));
+            if (!value && clip != null && clip.name == name) clip = null;
+        }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0; }
+
+        AnimationClip Clip(string state) { return runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == state); }
+
+        void Enter(AnimationClip state) { clip = state; clipTime = 0; nextEvent = 0; }
+
+        internal void EnterDefault() { Enter(runtimeAnimatorController?.animationClips.FirstOrDefault()); }
+
+        /// <summary>Run by the host once per frame, after Update: every enabled animator on an active object plays on.</summary>
+        internal static void StepAll()
+        {
+            foreach (var go in Host.Objects.ToList())
+                if (!go.destroyed && go.activeInHierarchy)
+                    foreach (var animator in go.components.OfType<Animator>().ToList())
+                        if (!animator.destroyed && animator.enabled) animator.Step();
+        }
+
+        void Step()
+        {
+            if (clip == null) return;
+            clipTime += Time.deltaTime * speed;
+            while (clip != null && nextEvent < clip.events.Length && clip.events[nextEvent].time <= clipTime)
+            {
+                string function = clip.events[nextEvent++].functionName;
+                foreach (var b in gameObject.components.OfType<MonoBehaviour>().ToList())
+                    if (!b.destroyed && b.awoken) Host.Call(b, function);
+            }
+        }
     }
 
     public class Camera : Behaviour
