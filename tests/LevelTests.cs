@@ -97,6 +97,10 @@ public class LevelTests : LevelTest
         Assert.NotSame(hud, Hud);
         Assert.Equal("cid_mald_0", ActiveScene);
         RunUntilStarted();
+        Rewired.ReInput.SetButton(0, "Fire", true);
+        Host.RunFrame();
+        Rewired.ReInput.SetButton(0, "Fire", false);
+        Assert.Single(Object.FindObjectsOfType<BulletManager>()); // the new hero's shot; the first level's destroyed hero fires none
 
         hud = Hud;
         Hero.health.Damage(Hero.health.hp, false, null);

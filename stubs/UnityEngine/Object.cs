@@ -343,6 +343,12 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            // As the engine: none starts on a destroyed or inactive object, an error is logged.
+            if (destroyed || !gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive or destroyed");
+                return null;
+            }
             var co = new Coroutine();
             co.stack.Push(routine);
             coroutines.Add(co);
