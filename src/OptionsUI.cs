@@ -22,7 +22,8 @@ public class OptionsUI : MonoBehaviour
 
     public void OpenCloseOption()
     {
-
+        hudOptionsOpen = !hudOptionsOpen;
+        hudManager.hudOptions.SetActive(hudOptionsOpen);
     }
     /// <summary>
     /// Steps 0 to 1 to 2 and back to 0; any other stored value stays as it is.

@@ -76,8 +76,12 @@ public class SpecialUI : MonoBehaviour
         charControler = _hudManager.charControler;
         charModel = _hudManager.charModel;
 
-        // The ultimate button fills by charge gained, not by time.
+        // The ultimate button fills by charge gained, not by time: each of the hero's kills gains
+        // ultimateCharge (zombies offline, players online).
         charModel.onSpecialChargeTake += FillButtonUltimate;
+        if (PhotonNetwork.offlineMode) _hudManager.onKillZombies += GainCharge;
+        charModel.onCharKilled += (killed, killer) => GainCharge();
+        FillButtonUltimate();
 
         if(!charModel.isBot)
         {
@@ -145,6 +149,11 @@ public class SpecialUI : MonoBehaviour
             MatchFSM.localPlayer.CharControler.StartSpecial();
         }
 
+    }
+
+    void GainCharge()
+    {
+        charModel.specialCharge += charModel.ultimateCharge;
     }
 
     void FillButtonUltimate()

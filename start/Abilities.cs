@@ -47,12 +47,13 @@ public static class Abilities
         Regeneration("Buff_Acid", 12, 5, BuffRegeneration.RegenerationType.DAMAGE, 5, 0.5f);
     }
 
-    /// <summary>The HUD's ability buttons: the special charges first; the dash bar is the dash button.</summary>
+    /// <summary>The HUD's ability buttons: the special charges first, the ultimate by kills; the dash bar is the dash button.</summary>
     public static void Buttons(SpecialUI special)
     {
         special.buttonSpecial.onClick.AddListener(special.InokeSpecial);
         special.buttonSpecial.interactable = false;
         special.buttonUltimate.onClick.AddListener(special.InokeUltimate);
+        special.buttonUltimate.interactable = false;
         special.reloadDashFeedback.gameObject.AddComponent<Button>().onClick.AddListener(special.ButtonDash);
         special.specialIconChanger = Icon("SpecialIcon", special.buttonSpecial.transform);
         special.ultimateIconChanger = Icon("UltimateIcon", special.buttonUltimate.transform);

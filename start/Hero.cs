@@ -97,6 +97,7 @@ public static class Hero
         model.hitAudio = new[] { Resources.Load<AudioClip>("Sounds/Hero/sound_hit01") };
         model.zombieHolding = 1;
         model.ultimateCooldown = 10;
+        model.ultimateCharge = 0.2f;
         model.delayDash = 1;
         model.wormsList = new List<WormControl>();
         model.teamColors = new[] { new Color(1, 1, 1), Color.red, Color.blue };
@@ -220,7 +221,7 @@ public static class Hero
         var line = Scenes.Panel("RifleLine", gun).AddComponent<RifleLine>();
         line.aimVelocity = 2;
         line.aimReset = 10;
-        line.valorPosition = 10;
+        line.valorPosition = 40;
         line.colorWhite = new Gradient();
         line.colorRed = new Gradient();
         line.lineL = Scenes.Panel("LineL", line.transform, false);

@@ -110,8 +110,8 @@ public static class Level
 
         var options = go.AddComponent<OptionsUI>();
         hud.hudOptions = Scenes.Panel("Options", t, false);
-        Scenes.Panel("Pause", game).AddComponent<Button>().onClick.AddListener(() => hud.hudOptions.SetActive(true));
-        Scenes.Panel("Resume", hud.hudOptions.transform).AddComponent<Button>().onClick.AddListener(() => hud.hudOptions.SetActive(false));
+        Scenes.Panel("Pause", game).AddComponent<Button>().onClick.AddListener(options.OpenCloseOption);
+        Scenes.Panel("Resume", hud.hudOptions.transform).AddComponent<Button>().onClick.AddListener(options.OpenCloseOption);
         Scenes.Panel("Quality", hud.hudOptions.transform).AddComponent<Button>().onClick.AddListener(options.BtnQualidade);
         options.textoQualidade = Scenes.Label("QualityText", hud.hudOptions.transform);
 

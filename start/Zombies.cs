@@ -53,7 +53,7 @@ public static class Zombies
         var patrol = new PatrolActionEnemy();
         var death = new DeathAction();
 
-        // The plain zombie stands where it is put (StartDecision keeps it in its first state).
+        // The plain zombie stays in its first state (StartDecision) until it sees or hears the hero.
         Kind("Zombie", "Zombie", Stat("Zombie", 100, 10, 1, 2, 2, 8, 10, 1), Brain(patrol, death, chase, attack), 0, 0);
         Kind("ZombieFast", "ZombieFast", Stat("ZombieFast", 60, 10, 3, 4, 2, 6, 10, 1), Brain(patrol, death, new FindHero { mask = player }, chase, attack), 1, 1);
 
@@ -126,7 +126,7 @@ public static class Zombies
     {
         var s = new[] { State("Start"), State("Idle", new IdleActionEnemy()), State("Patrol", patrol), State("Investigate", new InvestigateActionEnemy()),
             State("Chase", chasing), State("NotFound"), State("Listen"), State("Death", death) };
-        s[0].transitions = new[] { To(dead, s[7]), To(start, s[2]) };
+        s[0].transitions = new[] { To(dead, s[7]), To(start, s[2]), To(look, s[4]), To(listen, s[6]) };
         s[1].transitions = new[] { To(dead, s[7]), To(look, s[4]), To(listen, s[6]), To(goPatrol, s[2]) };
         s[2].transitions = new[] { To(dead, s[7]), To(look, s[4]), To(listen, s[6]), To(goIdle, s[1]) };
         s[3].transitions = new[] { To(dead, s[7]), To(look, s[4]), To(backToPatrol, s[5]) };

@@ -31,8 +31,27 @@ public class AbilityTests : LevelTest
         ReInput.SetButton(0, "Fire", false);
     }
 
+    /// <summary>Kills that many zombies at the hero's feet and waits for their kills to be reported.</summary>
+    static void Kills(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            var zombie = Ez.Pooly.Pooly.Spawn("ZombieFast", Hero.transform.position + new Vector3(0, 0, 0.3f), Quaternion.identity).GetComponent<Health>();
+            Host.RunFrame();
+            zombie.Damage(zombie.hp, false, Hero);
+        }
+        Host.RunSeconds(3.5f);
+    }
+
+    /// <summary>Gains the ultimate's charge: five kills.</summary>
+    static void Charge()
+    {
+        Kills(5);
+        Assert.True(Buttons.buttonUltimate.interactable);
+    }
+
     [Fact]
-    public void TheSpecialChargesAndStartsTheHerosUltimateTheUltimateStartsTheWeaponsSpecialAndTheDashReloads()
+    public void TheSpecialChargesAndStartsTheHerosUltimateTheKillsChargeTheUltimateThatStartsTheWeaponsSpecialAndTheDashReloads()
     {
         EnterLevel();
         var ui = Buttons;
@@ -49,13 +68,17 @@ public class AbilityTests : LevelTest
         Assert.True(Hero.CharView.body.GetComponent<UltimateDoubleDamage>().fxDoubleDamage.activeSelf);
 
         Click("HUD/GameHud/Ultimate");
+        Assert.Equal(new[] { "Ultimate_Jack" }, Buffs);
+        Assert.Equal(0, ui.buttonUltimateReload.fillAmount);
+        Kills(4);
+        Assert.Equal(0.8f, ui.buttonUltimateReload.fillAmount, 3);
+        Click("HUD/GameHud/Ultimate");
+        Assert.Equal(new[] { "Ultimate_Jack" }, Buffs);
+        Kills(1);
+        Click("HUD/GameHud/Ultimate");
         Assert.Equal(new[] { "Ultimate_Jack", "Special_Turret" }, Buffs);
         Assert.False(ui.buttonUltimate.interactable);
-        Hero.specialCharge = 0.5f;
-        Assert.Equal(0.5f, ui.buttonUltimateReload.fillAmount);
-        Assert.False(ui.buttonUltimate.interactable);
-        Hero.specialCharge = 1;
-        Assert.True(ui.buttonUltimate.interactable);
+        Assert.Equal(0, ui.buttonUltimateReload.fillAmount);
 
         var at = Hero.transform.position;
         Click("HUD/GameHud/Dash");
@@ -120,6 +143,7 @@ public class AbilityTests : LevelTest
     public void TheHerosDeathEndsEveryBuff()
     {
         EnterLevel();
+        Charge();
         Ultimate();
         Click("HUD/GameHud/Ultimate");
         Host.RunSeconds(0.2f);
@@ -191,6 +215,7 @@ public class AbilityTests : LevelTest
     public void TheTurretDropsOnTheHeroOpensShootsTheNearestZombieAndGoesWhenItsBuffEnds()
     {
         EnterLevel();
+        Charge();
         var near = Zombie(new Vector3(4, 0, 4)).GetComponent<Health>();
         var far = Zombie(new Vector3(-6, 0, 6)).GetComponent<Health>();
         Click("HUD/GameHud/Ultimate");
@@ -214,6 +239,7 @@ public class AbilityTests : LevelTest
     public void AGrenadeTurretsGrenadeExplodesOnItsTargetAndHurtsEnemiesInTheRadiusButNotTheImmune()
     {
         EnterLevelWith(weapon: "5c0a1f0000000000c1000002", weaponSkin: "5c0a1f0000000000d1000201");
+        Charge();
         var target = Zombie(new Vector3(0, 0, 6)).GetComponent<Health>();
         var beside = Zombie(new Vector3(1.5f, 0, 7)).GetComponent<Health>();
         var immune = Zombie(new Vector3(-1.5f, 0, 7)).GetComponent<Health>();
@@ -234,6 +260,7 @@ public class AbilityTests : LevelTest
     public void AMineExplodesWhenItsBuffEndsAndAnAirstrikeSendsItsMissilesAheadOfTheHero()
     {
         EnterLevelWith(weapon: "5c0a1f0000000000c1000001", weaponSkin: "5c0a1f0000000000d1000103");
+        Charge();
         var zombie = Zombie(new Vector3(2, 0, 0)).GetComponent<Health>();
         Click("HUD/GameHud/Ultimate");
         Host.RunSeconds(1.5f);
@@ -246,6 +273,7 @@ public class AbilityTests : LevelTest
         Assert.NotNull(GameObject.Find("TurretSmoke(Clone)"));
 
         EnterLevelWith(weapon: "5c0a1f0000000000c1000002", weaponSkin: "5c0a1f0000000000d1000203");
+        Charge();
         zombie = Zombie(new Vector3(0, 0, 10)).GetComponent<Health>();
         Click("HUD/GameHud/Ultimate");
         Assert.True(Host.RunUntil(() => zombie.hp < zombie.maxHP, 2));

@@ -68,13 +68,20 @@ public class HeroTests : LevelTest
     }
 
     [Fact]
-    public void TheRifleClosesItsAimLinesWhileAimedAndFiresOneFullShotOnRelease()
+    public void TheRifleFiresNoTapBeforeItsAimLinesCloseAndOneFullShotOnReleaseAfter()
     {
         Boot();
         PlayerData.Instance.EquipItem("5c0a1f0000000000c1000003", "5c0a1f0000000000d1000301");
         Host.RunFrames(5);
         EnterLevel();
         var target = Zombie(new Vector3(0, 0, 6)).GetComponent<Health>();
+        int shots = 0;
+        Hero.weapon.onShotFired += () => shots++;
+        Host.PressKey(KeyCode.A);
+        Host.RunSeconds(0.1f);
+        Host.ReleaseKey(KeyCode.A);
+        Host.RunSeconds(1);
+        Assert.Equal(0, shots);
 
         Host.PressKey(KeyCode.A);
         Host.RunSeconds(1);
@@ -83,6 +90,7 @@ public class HeroTests : LevelTest
         Host.ReleaseKey(KeyCode.A);
         Host.RunSeconds(1);
         Assert.Equal(target.maxHP - (int)Hero.weapon.weaponData.Damage, target.hp);
+        Assert.Equal(1, shots);
     }
 
     [Fact]

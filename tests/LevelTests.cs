@@ -26,10 +26,12 @@ public abstract class LevelTest : GameTest
         Assert.True(Host.RunUntil(() => Hero != null && Hero.CharControler.activeChar, 10), "the countdown did not end");
     }
 
-    /// <summary>A pooled zombie at that offset from the hero, facing it.</summary>
+    /// <summary>A pooled zombie at that offset from the hero, facing it, its state machine off: a target that stands still.</summary>
     protected static Transform Zombie(Vector3 offset)
     {
-        return Pooly.Spawn("Zombie", Hero.transform.position + offset, Quaternion.LookRotation(-offset));
+        var zombie = Pooly.Spawn("Zombie", Hero.transform.position + offset, Quaternion.LookRotation(-offset));
+        zombie.GetComponent<StateControlEnemy>().enabled = false;
+        return zombie;
     }
 }
 
@@ -82,9 +84,19 @@ public class LevelTests : LevelTest
     }
 
     [Fact]
-    public void PauseOptionsRestartsAndTheWayBackToTheMenu()
+    public void EscPauseOptionsRestartsAndTheWayBackToTheMenu()
     {
         EnterLevel();
+        foreach (bool open in new[] { true, false })
+        {
+            Host.PressKey(KeyCode.Escape);
+            Host.RunFrame();
+            Host.ReleaseKey(KeyCode.Escape);
+            Assert.Equal(open, GameObject.Find("HUD/Options") != null);
+        }
+        Click("HUD/GameHud/Pause");
+        Click("HUD/Options/Resume");
+        Assert.Null(GameObject.Find("HUD/Options"));
         Click("HUD/GameHud/Pause");
         Assert.Equal("LOW", Shown("HUD/Options/QualityText"));
         Click("HUD/Options/Quality");

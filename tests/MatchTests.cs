@@ -74,6 +74,8 @@ public class MatchTests : MatchTest
         var bot = Bots.Single();
         int coins = CurrencyManager.Instance.Coin;
         for (int i = 0; i < 4; i++) Kill(bot);
+        var ultimate = Find<SpecialUI>().buttonUltimate;
+        Assert.False(ultimate.interactable);
         var feed = Object.FindObjectsOfType<KillFeedback>().Last();
         Assert.Equal(new[] { "Survivor", bot.NickName }, new[] { feed.killerText.text, feed.killedText.text });
         Assert.Equal("Survivor matou " + bot.NickName, Shown("HUD/MatchHud/GamePanel/Bottom"));
@@ -81,6 +83,7 @@ public class MatchTests : MatchTest
         Assert.Equal(MatchState.STARTED, MatchFSM.state);
 
         Kill(bot);
+        Assert.True(ultimate.interactable);
         Host.RunFrames(5);
         Assert.Equal(MatchState.ENDED, MatchFSM.state);
         Assert.NotNull(GameObject.Find("HUD/MatchHud/Victory"));
@@ -140,7 +143,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void ZombiesAreSpawnedOnlineByTheirSpawners()
+    public void ZombiesAreSpawnedOnlineByTheirSpawnersAndComeForTheHero()
     {
         EnterMatch("Match_BattleRoyale");
         System.Func<StateControlEnemy[]> zombies = () => Object.FindObjectsOfType<StateControlEnemy>();
@@ -148,6 +151,10 @@ public class MatchTests : MatchTest
         Assert.Equal(5, zombies().Length);
         Assert.True(Host.RunUntil(() => MatchFSM.gameTime == 174, 10));
         Assert.Equal(6, zombies().Length);
+        // A spawned zombie sees the hero put beside it, comes and strikes.
+        var first = zombies().First();
+        Hero.CharControler.agent.Warp(first.transform.position + new Vector3(0, 0, -6));
+        Assert.True(Host.RunUntil(() => first.chaseTarget == Hero.transform && Hero.health.hp < Hero.health.maxHP, 5));
         // Removed as their online death removes them.
         foreach (var zombie in zombies()) PhotonNetwork.Destroy(zombie.gameObject);
         Host.RunSeconds(3);

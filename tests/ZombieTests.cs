@@ -82,6 +82,21 @@ public class ZombieTests : LevelTest
     }
 
     [Fact]
+    public void APlainZombieStandsUntilItSeesTheHeroThenComesAndStrikes()
+    {
+        EnterLevel();
+        var zombie = Object.FindObjectsOfType<StateControlEnemy>().OrderBy(z => z.transform.position.x).First(); // the yard's first
+        Host.RunSeconds(1);
+        Assert.Equal("Start", State(zombie));
+        var at = zombie.transform.position;
+        Move(at + new Vector3(-7, 0, 0));
+        Assert.True(Until(zombie, "Chase", 1));
+        Assert.True(Host.RunUntil(() => Hero.health.hp < Hero.health.maxHP, 5));
+        Assert.True(Bool(zombie, "Attack"));
+        Assert.NotEqual(at, zombie.transform.position);
+    }
+
+    [Fact]
     public void AGuardIdlesIgnoresAStealthedHeroThenGrabsSlowsAndReleasesIt()
     {
         EnterLevel();
