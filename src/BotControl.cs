@@ -181,6 +181,7 @@ public class BotControl : MonoBehaviour
         }
 
 		charModel.weapon.onShotFired += AimVariation;
+		charModel.weapon.onShotFired += BackToPatrol;
 
         charModel.health.onDeath += Death;
         charModel.team = GetComponent<BulletDetect>().myTeam;

@@ -172,12 +172,12 @@ public class CharControler : MonoBehaviour
         charModel.melee.onMeleeEnded += StopMelee;
 
         // Only the owner drops coins on death, so each coin drop happens once across the network
-        // rather than on every client.
+        // rather than on every client; a bot carries none (DropAll drops the local player's).
         if (charModel.photonView.isMine)
         {
-            charModel.health.onDeath += PickupCoin.DropAll;
             if (!charModel.isBot)
             {
+                charModel.health.onDeath += PickupCoin.DropAll;
                 charModel.EquippedHeroSkin = PlayerData.Instance.equippedHeroSkin;
             }
         }

@@ -53,8 +53,9 @@ public class WeaponVisual : MonoBehaviour {
         yield return new WaitForSeconds(0.5f);
         weapon.Muzzle.localPosition = Vector3.zero;
 
-        // The rifle line is set up only for "rifle" bullets on the locally owned character.
-        if (weapon.weaponData.BulletResourceName == "rifle" && charModel.photonView.isMine ) {
+        // The rifle line is set up only for "rifle" bullets on the locally owned hero; a bot (owned
+        // by the master) fires its rifle as any gun, not by the local HUD's aim.
+        if (weapon.weaponData.BulletResourceName == "rifle" && charModel.photonView.isMine && !charModel.isBot) {
             weapon.onRifle = true;
             rifleLine.weapon = this.weapon;
             rifleLine.shiny = shiny;

@@ -64,9 +64,9 @@ public static class Match
 
     // ---- bots -----------------------------------------------------------------------------------
 
-    static BotStates State(string name)
+    static BotStates State(string name, params BotAction[] actions)
     {
-        return new BotStates { name = name, nameState = name, actions = new BotAction[] { new DefaultAction() } };
+        return new BotStates { name = name, nameState = name, actions = actions };
     }
 
     /// <summary>A bot: the hero with the bot driver, its random look and its states (patrol, shot, follow, dead).</summary>
@@ -83,10 +83,21 @@ public static class Match
         bot.charControler = go.GetComponent<CharControler>();
         bot.charControler.agent = go.GetComponent<NavMeshAgent>();
         bot.stateNames = new[] { "BotPatrolState", "BotShotState", "BotFollowState", "BotDeadState" };
-        bot.states = new BotStates[bot.stateNames.Length];
-        for (int i = 0; i < bot.states.Length; i++) bot.states[i] = State(bot.stateNames[i]);
+        bot.states = new[]
+        {
+            State(bot.stateNames[0], new PatrolActionBot(), new LookActionBot { lookRange = 10, mask = 1 << LayerMask.NameToLayer("Player") }),
+            State(bot.stateNames[1], new ShotActionBot { shotRange = 10 }),
+            State(bot.stateNames[2], new FollowActionBot { followRange = 7 }),
+            State(bot.stateNames[3], new DefaultAction()),
+        };
         bot.currentState = bot.states[0];
-        bot.remainState = State("RemainState");
+        bot.remainState = State("RemainState", new DefaultAction());
+        // Pauses of 0.5 to 2 s at the waypoints; four shots a burst; always reacts and follows.
+        bot.minDelayAction = 0.5f;
+        bot.maxDelayAction = 2;
+        bot.shotAmount = 3;
+        bot.chanceToFollow = 10;
+        bot.angleLimit = 0.5f;
         bot.eyeRef = go.transform.Find("Eye");
         bot.wayPointList = new List<Transform>();
         return go;

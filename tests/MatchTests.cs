@@ -56,6 +56,10 @@ public class MatchTests : MatchTest
             Assert.All(members, c => Assert.InRange(Vector3.Distance(c.transform.position, spawns[team].position), 0, 2));
         }
         Assert.Equal(1, PhotonNetwork.player.GetTeam());
+
+        // Each bot patrols off with its team mate in view, and no one is its target.
+        Host.RunSeconds(1);
+        Assert.All(Object.FindObjectsOfType<CharModel>(), c => Assert.Null(c.targetedEnemy));
     }
 
     /// <summary>The hero's hit kills the character; the bots come back after their respawn.</summary>
@@ -154,8 +158,16 @@ public class MatchTests : MatchTest
         Assert.Equal(3, zombies().Length);
     }
 
+    /// <summary>Sets the stick (aim or walk) toward that direction; the camera turns the stick by 45 degrees.</summary>
+    static void Stick(string axis, Vector3 direction)
+    {
+        var stick = Quaternion.Euler(0, -45, 0) * new Vector3(direction.x, 0, direction.z).normalized;
+        ReInput.SetAxis(0, "Horizontal" + axis, stick.x);
+        ReInput.SetAxis(0, "Vertical" + axis, stick.z);
+    }
+
     [Fact]
-    public void ABotPatrolsLocksOntoTheHeroWhoShootsItDiesAndRespawns()
+    public void ABotPatrolsFollowsTheHeroWhoShootsItFiresAtHimInViewDiesAndRespawns()
     {
         EnterMatch("Match_1x1");
         RunUntilStarted();
@@ -164,18 +176,29 @@ public class MatchTests : MatchTest
         Assert.True(bot.onAI);
         Assert.Equal("BotPatrolState", bot.currentState.name);
         Assert.Equal(4, bot.wayPointList.Count);
+        Assert.True(Host.RunUntil(() => !bot.onMove && bot.wayPointList.Any(w => Vector3.Distance(w.position, bot.transform.position) < 1.5f), 10), "no waypoint reached");
 
-        // The aim stick points at the bot (the camera turns the stick by 45 degrees).
-        var stick = Quaternion.Euler(0, -45, 0) * (bot.transform.position - Hero.transform.position).normalized;
-        ReInput.SetAxis(0, "HorizontalAim", stick.x);
-        ReInput.SetAxis(0, "VerticalAim", stick.z);
+        // Shot from afar, the bot locks onto the hero and follows him while he runs off.
+        Stick("Aim", bot.transform.position - Hero.transform.position);
         Assert.True(Host.RunUntil(() => bot.charModel.health.hp < bot.charModel.health.maxHP, 3), "never hit");
-        ReInput.SetAxis(0, "HorizontalAim", 0);
-        ReInput.SetAxis(0, "VerticalAim", 0);
-        Host.RunSeconds(0.5f);
-        Assert.Equal("BotShotState", bot.currentState.name);
+        // He lets go of the aim; the fire button's release stops his shots.
+        Stick("Aim", Vector3.zero);
+        ReInput.SetButton(0, "Fire", true);
+        Host.RunFrames(1);
+        ReInput.SetButton(0, "Fire", false);
+        Assert.True(Host.RunUntil(() => bot.currentState.name == "BotFollowState", 1), "no follow");
         Assert.Same(Hero.transform, bot.charModel.targetedEnemy);
-        Assert.InRange(bot.transform.eulerAngles.y, 80, 100);
+        Stick("", Hero.transform.position - bot.transform.position);
+        Host.RunSeconds(1);
+        Stick("", Vector3.zero);
+        Assert.Equal("BotFollowState", bot.currentState.name);
+
+        // Near enough, it fires at him, hurts him and after its shots patrols; in view, he is its target again.
+        Assert.True(Host.RunUntil(() => Hero.health.hp < Hero.health.maxHP, 10), "the hero was not hurt");
+        Assert.Equal("BotShotState", bot.currentState.name);
+        Assert.InRange(Vector3.Distance(bot.transform.position, Hero.transform.position), 0, 7.5f);
+        Assert.True(Host.RunUntil(() => bot.currentState.name == "BotPatrolState", 2), "no patrol after the shots");
+        Assert.True(Host.RunUntil(() => bot.charModel.targetedEnemy == Hero.transform, 1), "not spotted");
 
         bot.charModel.health.Damage(bot.charModel.health.hp, false, Hero);
         Host.RunSeconds(1);
