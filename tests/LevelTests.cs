@@ -1,4 +1,5 @@
 using Ez.Pooly;
+using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -24,6 +25,14 @@ public abstract class LevelTest : GameTest
     protected static void RunUntilStarted()
     {
         Assert.True(Host.RunUntil(() => Hero != null && Hero.CharControler.activeChar, 10), "the countdown did not end");
+    }
+
+    /// <summary>Sets the stick (aim or walk) toward that direction; the camera turns the stick by 45 degrees.</summary>
+    protected static void Stick(string axis, Vector3 direction)
+    {
+        var stick = Quaternion.Euler(0, -45, 0) * new Vector3(direction.x, 0, direction.z).normalized;
+        ReInput.SetAxis(0, "Horizontal" + axis, stick.x);
+        ReInput.SetAxis(0, "Vertical" + axis, stick.z);
     }
 
     /// <summary>A pooled zombie at that offset from the hero, facing it, its state machine off: a target that stands still.</summary>

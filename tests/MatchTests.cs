@@ -165,14 +165,6 @@ public class MatchTests : MatchTest
         Assert.Equal(3, zombies().Length);
     }
 
-    /// <summary>Sets the stick (aim or walk) toward that direction; the camera turns the stick by 45 degrees.</summary>
-    static void Stick(string axis, Vector3 direction)
-    {
-        var stick = Quaternion.Euler(0, -45, 0) * new Vector3(direction.x, 0, direction.z).normalized;
-        ReInput.SetAxis(0, "Horizontal" + axis, stick.x);
-        ReInput.SetAxis(0, "Vertical" + axis, stick.z);
-    }
-
     [Fact]
     public void ABotPatrolsFollowsTheHeroWhoShootsItFiresAtHimInViewDiesAndRespawns()
     {

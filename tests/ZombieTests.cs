@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ez.Pooly;
-using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -245,15 +244,12 @@ public class ZombieTests : LevelTest
         Assert.Equal(zombie.hpZombieInicial - 1, zombie.hpZombie);
         Assert.True(zombie.hpObj.activeSelf);
         Assert.Equal(zombie.hpZombie / zombie.hpZombieInicial, zombie.zombieHP._liveBar.transform.localScale.x, 3);
-        // each swing dashes the hero 1.5 m on: a second lets the zombie (2 m/s) catch up, and the aim stick (turned 45 degrees from the world) faces it for the next swing
+        // each swing dashes the hero 1.5 m on: a second lets the zombie (2 m/s) catch up, and the aim stick faces it for the next swing
         for (int i = 0; i < 50 && !zombie.deathZombie; i++)
         {
-            var aim = Quaternion.Euler(0, -45, 0) * (zombie.transform.position - Hero.transform.position).normalized;
-            ReInput.SetAxis(0, "HorizontalAim", aim.x);
-            ReInput.SetAxis(0, "VerticalAim", aim.z);
+            Stick("Aim", zombie.transform.position - Hero.transform.position);
             Host.RunFrames(3);
-            ReInput.SetAxis(0, "HorizontalAim", 0);
-            ReInput.SetAxis(0, "VerticalAim", 0);
+            Stick("Aim", Vector3.zero);
             Click("Canvas/HUD/GameHud/Melee");
             Host.RunSeconds(1);
         }
