@@ -236,13 +236,13 @@ public class StateControlEnemy : MonoBehaviour
 
     /// <summary>
     /// The strike of an attack, delay seconds after its animation starts; it lands only if this
-    /// enemy is still alive and the target still within reach.
+    /// enemy and the target are still alive and the target still within reach.
     /// </summary>
     public IEnumerator DelayHit(float delay)
     {
         yield return new WaitForSeconds(delay);
 
-        if (chaseTarget != null && health.hp > 0 &&
+        if (chaseTarget != null && health.hp > 0 && chaseTarget.GetComponent<Health>().hp > 0 &&
             Vector3.Distance(chaseTarget.position, eye.position) < enemyStats.lookEyeRange + 1)
         {
             chaseTarget.GetComponent<Health>().Damage(enemyStats.damage, false, null);

@@ -35,6 +35,12 @@ public abstract class LevelTest : GameTest
         ReInput.SetAxis(0, "Vertical" + axis, stick.z);
     }
 
+    /// <summary>A pooled zombie of that kind at that offset from the hero, facing it.</summary>
+    protected static StateControlEnemy Spawn(string kind, Vector3 offset)
+    {
+        return Pooly.Spawn(kind, Hero.transform.position + offset, Quaternion.LookRotation(-offset)).GetComponent<StateControlEnemy>();
+    }
+
     /// <summary>A pooled zombie at that offset from the hero, facing it, its state machine off: a target that stands still.</summary>
     protected static Transform Zombie(Vector3 offset)
     {
@@ -73,16 +79,16 @@ public class LevelTests : LevelTest
     public void TheHerosDeathFailsTheLevelAndARespawnRestoresHealth()
     {
         EnterLevel();
-        bool failed = false;
-        Hud.gameFalied += () => failed = true;
+        int failed = 0;
+        Hud.gameFalied += () => failed++;
 
-        Hero.health.Damage(Hero.health.hp, false, null);
+        foreach (float x in new[] { -1.5f, 0, 1.5f }) Spawn("Zombie", new Vector3(x, 0, 1.5f)); // three strike together; the one that kills leaves two more in flight
+        Assert.True(Host.RunUntil(() => !Hero.CharControler.activeChar, 20));
         Host.RunSeconds(0.5f);
-        Assert.False(Hero.CharControler.activeChar);
         Assert.False(Hero.CharControler.agent.enabled);
-        Assert.False(failed);
+        Assert.Equal(0, failed);
         Host.RunSeconds(1);
-        Assert.True(failed);
+        Assert.Equal(1, failed);
         Assert.NotNull(GameObject.Find("HUD/Failed"));
 
         Hero.onRespawn();

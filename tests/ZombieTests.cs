@@ -22,11 +22,6 @@ public class ZombieTests : LevelTest
         RunUntilStarted();
     }
 
-    static StateControlEnemy Spawn(string kind, Vector3 offset)
-    {
-        return Pooly.Spawn(kind, Hero.transform.position + offset, Quaternion.LookRotation(-offset)).GetComponent<StateControlEnemy>();
-    }
-
     static string State(StateControlEnemy zombie) { return zombie.currentState.name; }
 
     static bool Until(StateControlEnemy zombie, string state, float seconds) { return Host.RunUntil(() => State(zombie) == state, seconds); }
