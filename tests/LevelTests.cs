@@ -44,9 +44,9 @@ public abstract class LevelTest : GameTest
     /// <summary>A pooled zombie at that offset from the hero, facing it, its state machine off: a target that stands still.</summary>
     protected static Transform Zombie(Vector3 offset)
     {
-        var zombie = Pooly.Spawn("Zombie", Hero.transform.position + offset, Quaternion.LookRotation(-offset));
-        zombie.GetComponent<StateControlEnemy>().enabled = false;
-        return zombie;
+        var zombie = Spawn("Zombie", offset);
+        zombie.enabled = false;
+        return zombie.transform;
     }
 }
 
