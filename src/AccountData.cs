@@ -34,6 +34,14 @@ public class AccountData : Singleton<AccountData>
     {
         new AccountDetailsRequest().Send((response) =>
         {
+            // A refused request keeps what was loaded; only the loading modal is closed.
+            if (response.HasErrors)
+            {
+                if (Modals.Instance.onLoadEnded != null)
+                    Modals.Instance.onLoadEnded();
+                return;
+            }
+
             displayName = response.DisplayName;
 
             if (PhotonNetwork.connected)
@@ -41,7 +49,7 @@ public class AccountData : Singleton<AccountData>
 
             location = response.Location;
             userId = response.UserId;
-            level = response.ScriptData.GetInt("level").Value;
+            level = response.ScriptData.GetInt("level") ?? level;
        
             if (response.ScriptData.GetString("tutorialCompleted") != null)
                 tutorialCompleted = response.ScriptData.GetString("tutorialCompleted") == "true" ? true : false;

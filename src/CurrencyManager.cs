@@ -40,7 +40,7 @@ public class CurrencyManager : Singleton<CurrencyManager>
                 m_soda = (int)response.Currencies.GetLong("SODA").Value;
                 m_fame = (int)response.Currencies.GetLong("FAME").Value;
 
-                AccountData.Instance.level = response.ScriptData.GetInt("level").Value;
+                AccountData.Instance.level = response.ScriptData.GetInt("level") ?? AccountData.Instance.level;
 
                 if(onCurrencyUpdated != null)
                     onCurrencyUpdated();

@@ -46,13 +46,14 @@ public class DailyQuestsData
                 if (x.HasErrors)
                 {
                     UnityEngine.Debug.Log("<color=red>ERROR:</color> " + x.JSONString);
-                    return;
                 }
+                else
+                {
+                    UnityEngine.Debug.Log("<color=cyan>COLLECT_QUEST - SUCCESS:</color> " + x.JSONString);
 
-                UnityEngine.Debug.Log("<color=cyan>COLLECT_QUEST - SUCCESS:</color> " + x.JSONString);
-
-                FromGSData("playerData", x.ScriptData);
-                CurrencyManager.Instance.UpdateCurrency();
+                    FromGSData("playerData", x.ScriptData);
+                    CurrencyManager.Instance.UpdateCurrency();
+                }
 
 
                 if (Modals.Instance.onLoadEnded != null)

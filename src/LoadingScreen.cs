@@ -100,6 +100,20 @@ public class LoadingScreen : MonoBehaviour
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 
+    /// <summary>
+    /// A reload destroys this screen while a step may still wait on a persistent singleton, so its
+    /// CountStep leaves them all and only the new screen's chain advances.
+    /// </summary>
+    void OnDestroy()
+    {
+        Singleton<PlayerData>.Instance.OnDataLoaded -= CountStep;
+        Singleton<PropertiesData>.Instance.onDataLoaded -= CountStep;
+        Singleton<CurrencyManager>.Instance.onCurrencyUpdated -= CountStep;
+        Singleton<MetaData>.Instance.onDataLoaded -= CountStep;
+        Singleton<AccountData>.Instance.onDataLoaded -= CountStep;
+        Singleton<MetaData>.Instance.onFameDataLoaded -= CountStep;
+    }
+
     public void DeviceAuthentication()
     {
         new DeviceAuthenticationRequest().Send((response) =>

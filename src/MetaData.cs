@@ -47,6 +47,7 @@ public class MetaData : Singleton<MetaData>
     }
 
     public void UpdateAllMetadata(){
+        updateStep = 0;
         UpdateWeaponMetadata();
         UpdateHeroesMetadata();
         UpdateRewardData();
@@ -65,16 +66,19 @@ public class MetaData : Singleton<MetaData>
                 for (int i = 0; i < weaponData.Count; i++) {
                     string _id = weaponData[i].GetGSData("_id").GetString("$oid");
                     weapons.Add(_id, weaponData[i]);
+                    // Each skin request holds the step back until its answer (refused or not) counts it.
+                    updateStep--;
                     new LogEventRequest().SetEventKey("REQUEST_SKINS").SetEventAttribute("TYPE", "WEAPON").SetEventAttribute("ITEM_ID", _id).Send((metaResponse) => {
 
                         if (metaResponse.HasErrors) {
                             Debug.LogWarning("WEAPON SKIN METADATA: " + metaResponse.Errors.GetString("code"));
+                        } else {
+                            List<GSData> metaData = metaResponse.ScriptData.GetGSDataList("metaData");
+                            for (int j = 0; j < metaData.Count; j++) {
+                                weaponSkin.Add(metaData[j].GetGSData("_id").GetString("$oid"), metaData[j]);
+                            }
                         }
-
-                        List<GSData> metaData = metaResponse.ScriptData.GetGSDataList("metaData");
-                        for (int j = 0; j < metaData.Count; j++) {
-                            weaponSkin.Add(metaData[j].GetGSData("_id").GetString("$oid"), metaData[j]);
-                        }
+                        UpdateMetadataStep++;
 
                     });
 
@@ -98,16 +102,19 @@ public class MetaData : Singleton<MetaData>
                 for (int i = 0; i < heroData.Count; i++) {
                     string _id = heroData[i].GetGSData("_id").GetString("$oid");
                     heroes.Add(_id, heroData[i]);
+                    // Each skin request holds the step back until its answer (refused or not) counts it.
+                    updateStep--;
                     new LogEventRequest().SetEventKey("REQUEST_SKINS").SetEventAttribute("TYPE", "HERO").SetEventAttribute("ITEM_ID", _id).Send((metaResponse) => {
 
                         if (metaResponse.HasErrors) {
                             Debug.LogWarning("HERO SKIN METADATA: " + metaResponse.Errors.GetString("code"));
+                        } else {
+                            List<GSData> metaData = metaResponse.ScriptData.GetGSDataList("metaData");
+                            for (int j = 0; j < metaData.Count; j++) {
+                                heroesSkin.Add(metaData[j].GetGSData("_id").GetString("$oid"), metaData[j]);
+                            }
                         }
-
-                        List<GSData> metaData = metaResponse.ScriptData.GetGSDataList("metaData");
-                        for (int j = 0; j < metaData.Count; j++) {
-                            heroesSkin.Add(metaData[j].GetGSData("_id").GetString("$oid"), metaData[j]);
-                        }
+                        UpdateMetadataStep++;
 
                     });
 

@@ -65,11 +65,12 @@ public class PopupLevelUp : Popup
             a++;
             Singleton<AlertHandler>.Instance.WeaponAlert (1);
         }
-        // With no item rewards, the icon panel is hidden and the alert and achievement checks are
-        // skipped.
+        // With no item rewards, the icon panel is hidden and the alert check is skipped; the level's
+        // achievement is still checked.
         if (a <= 0)
         {
             rewardPanel.SetActive(false);
+            GameServicesCheck.CheckLevelUpAchievement(data.level);
             return;
         }
         else

@@ -30,12 +30,12 @@ public class PropertiesData : Singleton<PropertiesData>
                     {
                         Debug.Log("Error Loading Properties Data...");
                     }
-                });
 
-                if(onDataLoaded != null)
-                {
-                    onDataLoaded();
-                }
+                    if(onDataLoaded != null)
+                    {
+                        onDataLoaded();
+                    }
+                });
             }
             else
             {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using GameSparks.Core;
 using Heyzap;
@@ -9,6 +10,8 @@ public class BootTests : GameTest
     [Fact]
     public void BootLoadsEveryStepAndOpensTheMainMenu()
     {
+        var skinsWhenLoaded = new List<int>();
+        MetaData.Instance.onDataLoaded += () => skinsWhenLoaded.Add(MetaData.Instance.weaponSkin.Count + MetaData.Instance.heroesSkin.Count);
         Boot();
 
         Assert.Equal("DeviceAuthenticationRequest", GSBackend.Sent[0].Kind);
@@ -24,6 +27,40 @@ public class BootTests : GameTest
         Assert.Equal(AccountData.Instance.displayName, PhotonNetwork.player.NickName);
         Assert.Equal(0, PhotonNetwork.player.CustomProperties["Kills"]);
         Assert.Equal(CurrencyManager.Instance.Coin.ToString(), Shown("TopBar/Coin"));
+
+        // Back to the menu through loading, as after a level or a match.
+        Boot();
+        int skins = MetaData.Instance.weaponSkin.Count + MetaData.Instance.heroesSkin.Count;
+        Assert.True(skins > 0);
+        Assert.Equal(new[] { skins, skins }, skinsWhenLoaded);
+    }
+
+    [Fact]
+    public void RefusedSkinRequestsLeaveTheSkinsOutAndLoadingStillFinishes()
+    {
+        GSBackend.FailRequests.Add("REQUEST_SKINS");
+        Boot();
+
+        Assert.NotEmpty(MetaData.Instance.weapons);
+        Assert.NotEmpty(MetaData.Instance.heroes);
+        Assert.Empty(MetaData.Instance.weaponSkin);
+        Assert.Empty(MetaData.Instance.heroesSkin);
+    }
+
+    [Fact]
+    public void ARefusedAccountLoadReloadsTheLoadingSceneWhichThenFinishesAlone()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
+        Assert.True(Host.RunUntil(() => Keys("LogEventRequest").Contains("REQUEST_WEAPON_DATA"), 10));
+        GSBackend.FailRequests.Add("AccountDetailsRequest");
+        var first = Find<LoadingScreen>();
+        Assert.True(Host.RunUntil(() => first == null, 15));
+        GSBackend.FailRequests.Clear();
+
+        Assert.True(Host.RunUntil(() => ActiveScene == "MainMenu", 30));
+        Host.RunFrames(3);
+        Assert.Equal("Survivor", AccountData.Instance.displayName);
+        Assert.Single(Keys("LogEventRequest"), k => k == "REQUEST_PLAYER_DATA");
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using GameSparks.Core;
 using UnityEngine;
 using Xunit;
 
@@ -60,8 +61,13 @@ public class DailyTests : MenuTest
         Assert.InRange((System.TimeSpan.FromHours(24) - System.DateTime.UtcNow.TimeOfDay - left).TotalSeconds, -2, 2);
 
         Tap("MissoesMenu/Quests/Quest1");
+        GSBackend.FailRequests.Add("COLLECT_QUEST");
         Tap("MissoesMenu/Quests/Quest0");
-        Assert.Equal(new[] { "COLLECT_QUEST" }, System.Array.FindAll(Keys("LogEventRequest"), k => k == "COLLECT_QUEST"));
+        Assert.Null(GameObject.Find("Modals/LoadingPopup"));
+        Assert.Equal("complet_quest\ntouchHere", Shown("MissoesMenu/Quests/Quest0/missionText"));
+        GSBackend.FailRequests.Clear();
+        Tap("MissoesMenu/Quests/Quest0");
+        Assert.Equal(new[] { "COLLECT_QUEST", "COLLECT_QUEST" }, System.Array.FindAll(Keys("LogEventRequest"), k => k == "COLLECT_QUEST"));
         Assert.Equal(new[] { "1150", "55" }, new[] { Shown("TopBar/Coin"), Shown("TopBar/Cartridge") });
         Assert.NotNull(GameObject.Find("MissoesMenu/Quests/Quest0/Collected"));
         Assert.Equal("quest_kill_players", Shown("MissoesMenu/Quests/Quest0/missionText"));

@@ -52,11 +52,12 @@ public class LevelUpTests : GameTest
     public void ALevelUpWithoutItemsHidesTheRewardPanelAndRaisesNoAlert()
     {
         Boot();
-        GSBackend.Push("LEVEL_UP", LevelUp(2));
+        GSBackend.Push("LEVEL_UP", LevelUp(5));
         Host.RunFrames(2);
 
-        Assert.Equal("2", Shown("PopupLevelUp/Level"));
+        Assert.Equal("5", Shown("PopupLevelUp/Level"));
         Assert.Null(GameObject.Find("PopupLevelUp/Rewards"));
         Assert.Equal(0, PlayerPrefs.GetInt("HeroAlert"));
+        Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.Achievements.ContainsKey("achievement_level_5"));
     }
 }

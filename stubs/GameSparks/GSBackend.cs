@@ -35,6 +35,9 @@ namespace GameSparks.Core
         /// <summary>When true, DeviceAuthenticationRequest answers with an error (cleared by Reset).</summary>
         public static bool FailAuthentication;
 
+        /// <summary>Request kinds or event keys (e.g. "AccountDetailsRequest", "REQUEST_SKINS") answered with an error (cleared by Reset).</summary>
+        public static readonly HashSet<string> FailRequests = new HashSet<string>();
+
         internal static bool Authenticated;
 
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -69,6 +72,7 @@ namespace GameSparks.Core
             ScriptMessage.Listener = null;
             Authenticated = false;
             FailAuthentication = false;
+            FailRequests.Clear();
             receipts.Clear();
             generation++;
         }
@@ -130,6 +134,7 @@ namespace GameSparks.Core
         static GSData Handle(string kind, string key, Dictionary<string, object> a)
         {
             GSData account = db.GetGSData("account");
+            if (FailRequests.Contains(kind) || (key != null && FailRequests.Contains(key))) return Error("REQUEST_FAILED");
             switch (kind)
             {
                 case "DeviceAuthenticationRequest":
