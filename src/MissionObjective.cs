@@ -52,8 +52,8 @@ public class MissionObjective : MonoBehaviour
                 OnTick += missionManager.TickTrial;
             }
 
-            // Destroyed objectives never tick again.
-            if (destroyOnTick)
+            // Objectives the trial does not count go; main ones stay to tick it.
+            if (destroyOnTick && missionType != MissionType.MAIN)
             {
                 Destroy(gameObject);
             }

@@ -85,8 +85,8 @@ public static class Missions
     }
 
     /// <summary>
-    /// Things the hero reaches in a row from there, each gone once touched so it counts once; a
-    /// secondary one goes with a flash (and is gone in a time trial), a main one stays for the trial.
+    /// Things the hero reaches in a row from there, each gone with a flash once touched so it counts
+    /// once (a secondary one is gone in a time trial).
     /// </summary>
     static void Reach(string name, MissionType type, Vector3 from, int count)
     {
@@ -97,9 +97,8 @@ public static class Missions
             box.isTrigger = true;
             box.size = new Vector3(2, 2, 2);
             var objective = Objective(box.gameObject, MissionObjectiveType.PLAYER_COLLISION, type, 1);
-            objective.destroyOnTick = type != MissionType.MAIN;
+            objective.destroyOnTick = true;
             objective.particleName = "Impact";
-            box.gameObject.AddComponent<DestroyCollider>();
         }
     }
 
