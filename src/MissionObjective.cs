@@ -149,8 +149,11 @@ public class MissionObjective : MonoBehaviour
                 Ez.Pooly.Pooly.Spawn(particleName, transform.position, Quaternion.identity);
                 Destroy(gameObject);
             }
-            // Throws when no handler is subscribed; after Destroy it still ticks in this frame.
-            OnTick();
+            // After Destroy it still ticks in this frame.
+            if (OnTick != null)
+            {
+                OnTick();
+            }
         }
     }
 }
