@@ -161,7 +161,9 @@ public class MissionTests : LevelTest
         Play(0, 1, "PreLevelMenu/Night");
         Assert.Equal("Rescue 0/2 Survivals", Shown("HUD/GameHud/Missions/Main"));
         Host.RunSeconds(2);
-        foreach (var survivor in Object.FindObjectsOfType<MissionObjective>().Where(o => o.name == "Survivor").ToArray()) Move(survivor.transform.position);
+        var survivors = Object.FindObjectsOfType<MissionObjective>().Where(o => o.name == "Survivor").ToArray();
+        Assert.Equal(2, survivors.Length);
+        foreach (var survivor in survivors) Move(survivor.transform.position);
         float time = Missions.currentTimeTrial;
         Host.RunSeconds(5.6f);
         Assert.True(GameObject.Find("HUD/Trial/Record").activeSelf);
@@ -201,9 +203,14 @@ public class MissionTests : LevelTest
         var arrow = Hero.GetComponentInChildren<CharFindEnd>().findEndObj.transform;
         Host.RunFrame();
         Assert.Equal("Specific point 40 m", Shown("HUD/GameHud/Missions/Main"));
+        Stick("", Vector3.right);
+        Host.RunSeconds(1);
+        Stick("", Vector3.zero);
+        Host.RunFrames(2);
+        Assert.True(Hero.transform.position.x > 3, "walked to " + Hero.transform.position);
+        Assert.True(Vector3.Distance((point - Hero.transform.position).normalized, arrow.up) < 0.01f);
         Move(new Vector3(10, 0, 30));
         Assert.Equal("Specific point 15 m", Shown("HUD/GameHud/Missions/Main"));
-        Assert.True(Vector3.Distance((point - Hero.transform.position).normalized, arrow.up) < 0.01f);
         Move(point + new Vector3(0, 0, -2));
         Assert.False(Missions.startMission);
         Assert.True(Missions.star1Complete);
