@@ -52,8 +52,8 @@ public class MissionObjective : MonoBehaviour
                 OnTick += missionManager.TickTrial;
             }
 
-            // Destroyed objectives never tick again.
-            if (destroyOnTick)
+            // Objectives the trial does not count go; main ones stay to tick it.
+            if (destroyOnTick && missionType != MissionType.MAIN)
             {
                 Destroy(gameObject);
             }
@@ -149,8 +149,11 @@ public class MissionObjective : MonoBehaviour
                 Ez.Pooly.Pooly.Spawn(particleName, transform.position, Quaternion.identity);
                 Destroy(gameObject);
             }
-            // Throws when no handler is subscribed; after Destroy it still ticks in this frame.
-            OnTick();
+            // After Destroy it still ticks in this frame.
+            if (OnTick != null)
+            {
+                OnTick();
+            }
         }
     }
 }
