@@ -103,6 +103,7 @@ public class CharMenu : MonoBehaviour
     private void OnDisable()
     {
         Singleton<PlayerData>.Instance.OnDataLoaded -= CheckEquippedSkinFeedback;
+        Singleton<PlayerData>.Instance.OnDataLoaded -= OnSkinEquipped;
         renderHERO.SetActive(false);
         lastSkinID = null;
     }
@@ -376,7 +377,7 @@ public class CharMenu : MonoBehaviour
                 {
 
                     // Subscribed before EquipItem so the refresh runs when player data reloads
-                    // after equipping.
+                    // after equipping; OnSkinEquipped and OnDisable remove it again.
                     Singleton<PlayerData>.Instance.OnDataLoaded += OnSkinEquipped;
                     oldHeroId = Singleton<PlayerData>.Instance.equippedHero;
                     Singleton<PlayerData>.Instance.EquipItem("NULL", "NULL", chosenChar.id, chosenSkin.id);
@@ -405,6 +406,7 @@ public class CharMenu : MonoBehaviour
 
     private void OnSkinEquipped()
     {
+        Singleton<PlayerData>.Instance.OnDataLoaded -= OnSkinEquipped;
         // Both are reloaded so ownership reflects the purchase before the menu is rebuilt.
         chosenSkin.Refresh();
         chosenChar.Refresh();

@@ -91,9 +91,10 @@ public class WeaponMenu : MonoBehaviour
 
     void OnDisable()
     {
-        // Unsubscribes the handler added in OnEnable so repeated enable/disable cycles do not
-        // stack duplicate callbacks.
+        // Unsubscribes the handlers added in OnEnable and on a purchase so repeated
+        // enable/disable cycles do not stack duplicate callbacks.
         Singleton<PlayerData>.Instance.OnDataLoaded -= CheckEquippedSkinFeedback;
+        Singleton<PlayerData>.Instance.OnDataLoaded -= OnSkinEquipped;
         renderWEAPON.SetActive(false);
         // Clearing lastSkinID lets the same skin be previewed again the next time the menu opens.
         lastSkinID = null;
@@ -419,7 +420,7 @@ public class WeaponMenu : MonoBehaviour
                     Singleton<Analytics>.Instance.RegisterEvent("WEAPON_SKIN_PURCHASE", eventAttributes);
 
                     // OnSkinEquipped is subscribed before EquipItem so the refresh after the equip
-                    // reload is caught.
+                    // reload is caught; OnSkinEquipped and OnDisable remove it again.
                     Singleton<PlayerData>.Instance.OnDataLoaded += OnSkinEquipped;
                     Singleton<PlayerData>.Instance.EquipItem(chosenWeapon.id, chosenSkin.id, "NULL", "NULL");
 
@@ -461,6 +462,7 @@ public class WeaponMenu : MonoBehaviour
     /// </summary>
     void OnSkinEquipped()
     {
+        Singleton<PlayerData>.Instance.OnDataLoaded -= OnSkinEquipped;
         chosenSkin.Refresh();
         chosenWeapon.RefreshData();
         // Since chosenWeapon is passed, SelectWeapon's early-return guard skips the stat redraw.

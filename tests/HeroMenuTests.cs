@@ -3,7 +3,7 @@ using Xunit;
 
 public class HeroMenuTests : MenuTest
 {
-    const string Jack = "5c0a1f0000000000a1000001", Default = "5c0a1f0000000000b1000101", Military = "5c0a1f0000000000b1000102";
+    const string Jack = "5c0a1f0000000000a1000001", Default = "5c0a1f0000000000b1000101", Military = "5c0a1f0000000000b1000102", Nurse = "5c0a1f0000000000b1000202";
 
     [Fact]
     public void HeroesShowTheirSkinsStatesAndBuyAndEquipThem()
@@ -20,8 +20,11 @@ public class HeroMenuTests : MenuTest
         Assert.Equal("0", Shown("TopBar/Cartridge"));
         Assert.Equal(new[] { "Equip", "Equipped", "levelRequired: 3" }, SkinStates("CharsMenu"));
 
+        int sent = GameSparks.Core.GSBackend.Sent.Count;
         Assert.Null(Equip("CharsMenu", 0));
         Assert.Contains("EQUIP_ITEM", Keys("LogEventRequest"));
+        // Equipping after the purchase reloads the data without running the purchase's refresh again.
+        Assert.Empty(Inventory(sent));
         Assert.Equal(Default, PlayerData.Instance.equippedHeroSkin);
         Assert.Equal("Equipped", Shown("CharsMenu/Equip/Text"));
 
@@ -37,7 +40,22 @@ public class HeroMenuTests : MenuTest
         CurrencyManager.Instance.GrantCurrency(1500, CurrencyType.COIN);
         Open("CharsMenu");
         Tap("CharsMenu/Heroes/Hero1");
+        sent = GameSparks.Core.GSBackend.Sent.Count;
         Equip("CharsMenu", 0);
         Assert.Equal(new[] { false, true, false }, buttons.Select(b => b.buttonBG.color.Equals(b.chosenColor)));
+        // The second purchase's data reload refreshes the bought skin and hero once.
+        Assert.Equal(new[] { "HEROSKIN", "HERO" }, Inventory(sent));
+
+        // Bought, then the menu closed before the data reload: the closed menu refreshes nothing.
+        CurrencyManager.Instance.GrantCurrency(50, CurrencyType.CARTRIDGE);
+        Host.RunSeconds(0.6f);
+        Tap("CharsMenu/Skins/Skin1");
+        Tap("CharsMenu/Equip", 10);
+        Tap("PopupQuestion/Yes", 2);
+        Menu.OpenMenu("MainMenu");
+        sent = GameSparks.Core.GSBackend.Sent.Count;
+        Host.RunFrames(10);
+        Assert.Equal(Nurse, PlayerData.Instance.equippedHeroSkin);
+        Assert.Empty(Inventory(sent));
     }
 }

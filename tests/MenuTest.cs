@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -35,6 +36,12 @@ public abstract class MenuTest : GameTest
         string question = Shown("PopupQuestion/Body");
         Tap("PopupQuestion/Yes", 10);
         return question;
+    }
+
+    /// <summary>The TYPE of each inventory request sent after the first <paramref name="from"/> requests.</summary>
+    protected static string[] Inventory(int from)
+    {
+        return GameSparks.Core.GSBackend.Sent.Skip(from).Where(r => r.EventKey == "REQUEST_INVENTORY_ITEM").Select(r => (string)r.Attributes["TYPE"]).ToArray();
     }
 
     protected static void Tap(string path, int frames = 5)

@@ -28,8 +28,11 @@ public class WeaponMenuTests : MenuTest
         Assert.Equal("10", Shown("TopBar/Cartridge"));
         Assert.Equal(new[] { "Equip", "Equipped", "levelRequired: 4" }, SkinStates("ArmasMenu"));
 
+        int sent = GameSparks.Core.GSBackend.Sent.Count;
         Assert.Null(Equip("ArmasMenu", 0));
         Assert.Equal(Default, PlayerData.Instance.equippedWeaponSkin);
+        // Equipping after the purchase reloads the data without running the purchase's refresh again.
+        Assert.Empty(Inventory(sent));
         Assert.Equal("Equipped", Shown("ArmasMenu/Equip/Text"));
 
         Tap("ArmasMenu/Weapons/Weapon1");
