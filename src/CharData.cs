@@ -74,9 +74,9 @@ public class CharData : MonoBehaviour
 
     public IEnumerator LoadItem()
     {
-        // Polls every 0.1 s until player data and weapon skin metadata exist; loops forever if
-        // either never loads.
-        while (!Singleton<PlayerData>.Instance.dataLoaded || Singleton<MetaData>.Instance.weaponSkin == null)
+        // Polls every 0.1 s until player data and hero metadata exist; loops forever if either
+        // never loads.
+        while (!Singleton<PlayerData>.Instance.dataLoaded || Singleton<MetaData>.Instance.heroes == null)
         {
             yield return new WaitForSeconds(0.1f);
         }
@@ -86,7 +86,7 @@ public class CharData : MonoBehaviour
             switch (loadType)
             {
                 case WeaponLoadType.EQUIPPED:
-                    LoadData(Singleton<PlayerData>.Instance.equippedHeroSkin);
+                    LoadData(Singleton<PlayerData>.Instance.equippedHero);
                     break;
 
                 // SCRIPT keeps whatever values were set from outside and loads nothing.
@@ -109,6 +109,6 @@ public class CharData : MonoBehaviour
         dataLoaded = false;
 
 
-        LoadData(id);
+        StartCoroutine(LoadItem());
     }
 }

@@ -67,9 +67,9 @@ public class CharSkinData : MonoBehaviour
 
     public IEnumerator LoadItem()
     {
-        // Polls every 0.1 s until player data and weapon skin metadata exist; never ends if they
+        // Polls every 0.1 s until player data and hero skin metadata exist; never ends if they
         // do not.
-        while (!Singleton<PlayerData>.Instance.dataLoaded || Singleton<MetaData>.Instance.weaponSkin == null)
+        while (!Singleton<PlayerData>.Instance.dataLoaded || Singleton<MetaData>.Instance.heroesSkin == null)
         {
             yield return new WaitForSeconds(0.1f);
         }

@@ -128,6 +128,7 @@ public static class MenuScreens
             var go = Scenes.Panel("Hero" + i, list);
             var data = menu.chars[i] = go.AddComponent<CharData>();
             data.id = Heroes[i];
+            data.loadType = WeaponLoadType.METADATA;
             var button = go.AddComponent<SelectCharacterButtom>();
             ItemButton(button);
             button.buttonIcon = Image("Icon", go.transform);
