@@ -140,8 +140,8 @@ public class CratePanel : MonoBehaviour
                 case 3:
                     if (weaponReward.Count > 0)
                     {
-                        // One reward per dropped weapon string. Dictionary.Add throws if the same
-                        // string appears twice in weaponsDropped.
+                        // One reward per dropped weapon string; a weapon dropped twice shares one
+                        // entry in weapons.
                         foreach (string weapons in weaponReward)
                         {
                             Reward reward = new Reward();
@@ -150,7 +150,7 @@ public class CratePanel : MonoBehaviour
                             rewards.Add(reward);
                             WeaponData weaponData = gameObject.AddComponent<WeaponData>();
                             weaponData.LoadData(weapons);
-                            this.weapons.Add(weapons, weaponData);
+                            this.weapons[weapons] = weaponData;
                         }
 
                     }
@@ -221,8 +221,8 @@ public class CratePanel : MonoBehaviour
                     weaponRewardGO.SetActive(false);
                 }
                 currencyRewardGO.SetActive(false);
-                currencyRewardGO.GetComponent<Animator>().Play("OpenChest");
                 currencyRewardGO.SetActive(true);
+                currencyRewardGO.GetComponent<Animator>().Play("OpenChest");
                 currencyRewardGO.GetComponent<ChestItem>().ShowDiamond(rewards[0].amount, diamondSprite);
                 break;
             case RewardType.WEAPON:

@@ -55,16 +55,18 @@ public class DailyQuestsHandler : MonoBehaviour
 
     private IEnumerator WaitUpdateTime()
     {
+        DateTime midnight = DateTime.UtcNow.Date.AddDays(1);
         while (true)
         {
             // Time left until the next UTC midnight; e.g. at 18:30:00 UTC it shows 5:30:00.
-            TimeSpan ts = TimeSpan.FromHours(24) - DateTime.UtcNow.TimeOfDay;
-            // TimeOfDay is always under 24 h, so this stays positive and the refresh branch is
-            // never reached.
+            TimeSpan ts = midnight - DateTime.UtcNow;
+            // Once that midnight has passed the quests are refreshed and the countdown goes on to
+            // the next one.
             if (ts.TotalSeconds < 0)
             {
                 timerText.text = "0:00:00";
                 DataModels.GeneralData.Refresh(DailyQuestsRefreshed);
+                midnight = DateTime.UtcNow.Date.AddDays(1);
             }
             else
             {

@@ -106,17 +106,16 @@ public class DailyRewardPopup : Popup
 
     private void FeedBackReward(int index)
     {
-        // Only slots 0 and 1 get currency feedback; any other slot closes with no animation.
-        if (index == 0)
+        // Only soft (0) and hard (1) rewards get currency feedback, from the slot's icon of its type;
+        // a chest closes with no animation.
+        if (items[index].type == 0)
         {
-            // The icon is looked up by the same index as the slot, so each item needs at least
-            // index+1 icons.
-            resourcesFeedback.ShowFeedback(items[index].icons[index].transform.position, CurrencyType.COIN);
+            resourcesFeedback.ShowFeedback(items[index].icons[items[index].type].transform.position, CurrencyType.COIN);
         }    
         
-        if(index == 1)
+        if(items[index].type == 1)
         {
-            resourcesFeedback.ShowFeedback(items[index].icons[index].transform.position, CurrencyType.CARTRIDGE);
+            resourcesFeedback.ShowFeedback(items[index].icons[items[index].type].transform.position, CurrencyType.CARTRIDGE);
 
         }
     }
