@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class AnalyzeAction : EnemyAction
 {
-	bool Dash;
 	public float dashSpeed;
 	public float followspeed;
 	public float dist;
@@ -23,14 +22,14 @@ public class AnalyzeAction : EnemyAction
 
 		dist = Vector3.Distance(controller.misteryTarget, controller.transform.position);
 
-		// The private Dash flag sits on a shared asset, so it is cleared at the start of each
-		// cycle.
+		// A dash cut short by a strike leaves the enemy's flag set, so it is cleared at the start of
+		// each cycle.
 		if (controller.dash == false && controller.stateTimeElapsed < controller.enemyStats.attackRate)
 		{
-			Dash = false;
+			controller.dashing = false;
 		}
 
-		if (Dash == true && controller.dash == false)
+		if (controller.dashing == true && controller.dash == false)
 		{
 			controller.agent.destination = controller.misteryTarget;
 			controller.agent.speed = dashSpeed;
@@ -38,7 +37,7 @@ public class AnalyzeAction : EnemyAction
 			controller.enemyAnimator.animaZombie.SetBool("Chase", true);
 			if (dist < 2)
 			{
-				Dash = false;
+				controller.dashing = false;
 				controller.dash = true;
 				controller.mystery = false;
 
@@ -65,7 +64,7 @@ public class AnalyzeAction : EnemyAction
 			if (controller.CheckifCountDownElapsed(controller.enemyStats.attackRate))
 			{
 				controller.misteryTarget = new Vector3(controller.chaseTarget.transform.position.x, controller.chaseTarget.transform.position.y, controller.chaseTarget.transform.position.z);
-				Dash = true;
+				controller.dashing = true;
 
 			}
 		}

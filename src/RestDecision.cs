@@ -5,7 +5,6 @@ public class RestDecision : DecisionEnemy
 {
 	public float restTime;
 	public float delayAttack;
-	public bool areaAttack;
 
 	private Collider[] playerDetect;
 	private LayerMask mask;
@@ -29,17 +28,17 @@ public class RestDecision : DecisionEnemy
 		{
 			if (player.tag == "Player")
 			{
-				areaAttack = true;
+				controller.areaAttack = true;
 			}
 		}
 
 		// The area attack fires at most every 4 s while resting, and restarts the first timer.
-		if (controller.CheckifCountDownElapsed(4) && areaAttack)
+		if (controller.CheckifCountDownElapsed(4) && controller.areaAttack)
 		{
 			controller.enemyAnimator.StartCoroutine(controller.enemyAnimator.IEAreaAttackAnimation());
 			controller.enemySound.AttackSound();
 			controller.stateTimeElapsed = 0.0f;
-			areaAttack = false;
+			controller.areaAttack = false;
 			return false;
 		}
 

@@ -67,6 +67,14 @@ public class StateControlEnemy : MonoBehaviour
     [HideInInspector] public int firtContact;
     [HideInInspector] public bool mystery;
     [HideInInspector] public bool dash;
+    /// <summary>
+    /// Set while AnalyzeAction dashes at misteryTarget (dash is set once it gets there).
+    /// </summary>
+    [HideInInspector] public bool dashing;
+    /// <summary>
+    /// Set by RestDecision when a player comes within reach while resting; the area attack clears it.
+    /// </summary>
+    [HideInInspector] public bool areaAttack;
     [HideInInspector] public bool holding;
     [HideInInspector] public bool wallHit;
     [HideInInspector] public bool death;
@@ -104,6 +112,8 @@ public class StateControlEnemy : MonoBehaviour
         firtContact = 0;
         mystery = false;
         dash = false;
+        dashing = false;
+        areaAttack = false;
         holding = false;
         wallHit = false;
         death = false;

@@ -154,15 +154,27 @@ public class ZombieTests : LevelTest
         Assert.True(Until(builder, "Analyze", 1));
         Host.RunFrame();
         Assert.Equal(0, builder.agent.speed);
-        Assert.True(Until(builder, "Rest", 3));
+        // A second one starts aiming later: each dashes when its own aim is done, and rests on its own.
+        Host.RunSeconds(0.8f);
+        var second = Spawn("BodyBuilderZombie", new Vector3(0, 0, -5));
+        Assert.True(Until(second, "Analyze", 0.2f));
+        Assert.True(Host.RunUntil(() => builder.agent.speed == 8, 1));
+        Assert.Equal(0, second.agent.speed);
+        Assert.True(Until(builder, "Rest", 1));
         Host.RunSeconds(0.4f);
         Assert.Equal(80, Hero.health.hp);
+        Assert.True(Until(second, "Rest", 2));
+        Move(Hero.transform.position + new Vector3(0, 0, 4)); // beside the first, out of the second's reach
+        Assert.True(Host.RunUntil(() => Bool(builder, "AreaAttack"), 5));
+        Assert.False(Host.RunUntil(() => Bool(second, "AreaAttack"), 4));
         Pooly.Despawn(builder.transform);
+        Pooly.Despawn(second.transform);
 
+        int hp = Hero.health.hp;
         var dog = Spawn("ZombieDog", new Vector3(0, 0, 6));
         Assert.True(Host.RunUntil(() => Bool(dog, "Attack"), 4));
         Assert.Equal(0, dog.agent.speed);
-        Assert.Equal(80, Hero.health.hp);
+        Assert.Equal(hp, Hero.health.hp);
     }
 
     [Fact]
