@@ -5,7 +5,6 @@ public class AttackDogAction : EnemyAction
 {
 	private Collider[] playerDetect;
 	private LayerMask mask;
-	private int firtContact;
 
 	public AttackDogAction() { }
 
@@ -31,7 +30,7 @@ public class AttackDogAction : EnemyAction
 
 			controller.stateTimeElapsed2 = 0;
 			controller.enemyAnimator.animaZombie.SetBool(controller.enemyAnimator.animationParametersBools[0], false);
-			firtContact = 0;
+			controller.firtContact = 0;
 
 			if (controller.CheckifCountDownElapsed(controller.enemyStats.attackRate))
 			{
@@ -41,9 +40,9 @@ public class AttackDogAction : EnemyAction
 		}
 		// The first approach preloads the timer, so the bite fires on the next tick, and the dog
 		// stops.
-		if (dist < controller.enemyStats.lookEyeRange + 1 && firtContact == 0)
+		if (dist < controller.enemyStats.lookEyeRange + 1 && controller.firtContact == 0)
 		{
-			firtContact = 1;
+			controller.firtContact = 1;
 			controller.stateTimeElapsed2 = controller.enemyStats.attackRate;
 			controller.agent.speed = 0;
 		}
