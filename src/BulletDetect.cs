@@ -35,15 +35,15 @@ public class BulletDetect : MonoBehaviour
 
 
 	/// <summary>
-	/// The ownership check uses the shooter saved from the previous hit, not _shooter. While that
-	/// shooter's view belongs to another client, hits here are ignored.
+	/// A hit from a shooter whose view belongs to another client is ignored here; that client
+	/// applies it.
 	/// </summary>
 	public void Hit(int damage, bool isCritical, CharModel _shooter)
 	{
 
-		if (shooter != null)
+		if (_shooter != null)
 		{
-			if (!shooter.photonView.isMine)
+			if (!_shooter.photonView.isMine)
 			{
 				return;
 			}

@@ -230,6 +230,7 @@ public class CharControler : MonoBehaviour
     // Use this for initialization
     private void Awake()
     {
+        charModel = GetComponent<CharModel>();
 
         // A hero with a PhotonView counts as online. Update and the input handlers rely on this
         // flag to ignore heroes owned by other clients.
@@ -330,9 +331,8 @@ public class CharControler : MonoBehaviour
     private void SyncPosition(Vector3 sPosition, Vector3 sRotation)
     {
         ChangePosition(sPosition);
-        // SetEulerAngles here works on a copy of localRotation, so this line leaves the
-        // transform's rotation unchanged.
-        transform.localRotation.SetEulerAngles(sRotation);
+        // The received angles are in radians, as SetEulerAngles takes them.
+        transform.localRotation = Quaternion.Euler(sRotation * Mathf.Rad2Deg);
     }
 
     /// <summary>

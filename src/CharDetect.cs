@@ -27,9 +27,8 @@ public class CharDetect : MonoBehaviour
             }
         }
 
-        // Players are added a second time here, so a player entering range appears twice in
-        // knockbackAction.
-        if (collision.gameObject.CompareTag("Player"))
+        // A player already added above is not added a second time.
+        if (collision.gameObject.CompareTag("Player") && !charPhysics.knockbackAction.Contains(collision.GetComponentInParent<KnockbackAction>()))
         {
             charPhysics.knockbackAction.Add(collision.GetComponentInParent<KnockbackAction>());
         }

@@ -358,7 +358,7 @@ public class CharModel : MonoBehaviour
 			charStatsModifiers.Remove(mod);
 		}
 
-		ResetStats();
+		ApplyStatsModifier();
 	}
 
 	void ApplyStatsModifier()
@@ -413,6 +413,8 @@ public class CharModel : MonoBehaviour
             this.player.RemoveInputEventDelegate(CharControler.OnAimReceived);
             this.player.RemoveInputEventDelegate(CharControler.OnMoveReceived);
             this.player.RemoveInputEventDelegate(CharControler.OnMoveEnded);
+            this.player.RemoveInputEventDelegate(CharControler.FireChar);
+            this.player.RemoveInputEventDelegate(CharControler.OnFireStopped);
 
             onRespawn = null;
         }
@@ -420,7 +422,7 @@ public class CharModel : MonoBehaviour
 
     public void AudioHit(int vlaor, bool Critical)
     {
-        if (hitAudio == null)
+        if (hitAudio == null || hitAudio.Length == 0)
         {
             return;
         }

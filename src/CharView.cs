@@ -127,9 +127,9 @@ public class CharView : MonoBehaviour
 
     private void OnDisable()
     {
-        // hudManager is only assigned inside SetupWeaponAppearance, so if the object is disabled
-        // online before that runs, this line dereferences null.
-        if(!PhotonNetwork.offlineMode)
+        // hudManager is only assigned inside SetupWeaponAppearance, which is also where the
+        // handler is added; before that there is nothing to remove.
+        if(!PhotonNetwork.offlineMode && hudManager != null)
             hudManager.gameStart -= charControler.HeroStartMatch;
     }
 
@@ -705,13 +705,14 @@ public class CharView : MonoBehaviour
 
         } else
         {
-            // Bots pass resource folder names directly instead of MetaData ids. This loop never
-            // reloads heroObj, so a missing resource makes it wait forever.
+            // Bots pass resource folder names directly instead of MetaData ids; the mesh is loaded
+            // again until it is found.
             GameObject heroObj = Resources.Load<GameObject>(heroID + "/" + skinID + "_Mesh");
 
             while (heroObj == null)
             {
                 yield return new WaitForSeconds(0.1f);
+                heroObj = Resources.Load<GameObject>(heroID + "/" + skinID + "_Mesh");
             }
 
             textureChange.matSkin = Resources.Load<Material>(heroID + "/" + skinID + "_Skin");

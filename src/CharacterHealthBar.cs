@@ -68,8 +68,7 @@ public class CharacterHealthBar : MonoBehaviour
 
         yield return new WaitForSeconds(timeShowHPBar);
 
-        // Several overlapping coroutines may run; any one can hide the bar when neither flag
-        // holds.
+        // A newer hit or heal stops this one first, so the bar stays up for the latest.
         if (!danger && !damage)
         {
             _liveBar.enabled = false;
@@ -136,11 +135,13 @@ public class CharacterHealthBar : MonoBehaviour
 
     void UpdateHealthBar(int HP, bool isCritical)
     {
+        StopAllCoroutines();
         StartCoroutine(ShowHPBAR(HP, isCritical));
     }
 
     void RespawnObject()
     {
+        StopAllCoroutines();
         StartCoroutine(ShowHPBAR(charModel.health.hp, false));
     }
 

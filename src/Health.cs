@@ -23,6 +23,8 @@ public class Health : MonoBehaviour
                 value = maxHP;
             if (value < 0)
                 value = 0;
+            // Only the hit that takes the last hp is a death; later hits to the dead do not count again.
+            bool wasAlive = hp > 0;
 
             if (PhotonNetwork.offlineMode || photonView == null)
             {
@@ -33,7 +35,7 @@ public class Health : MonoBehaviour
                 photonView.RPC("RPCChangeHP", PhotonTargets.All, value);
             }
 
-            if (value <= 0)
+            if (value <= 0 && wasAlive)
             {
                 bool stagedDeath = shooter != null;
                 if (PhotonNetwork.offlineMode || photonView == null)

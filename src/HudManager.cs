@@ -160,7 +160,9 @@ public class HudManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        ControlKeyBoard();
+        // The keys use what SetupHudManager assigns, so they wait for it.
+        if (charModel != null)
+            ControlKeyBoard();
 
     }
 
@@ -200,7 +202,8 @@ public class HudManager : MonoBehaviour
             OnAimStop();
         }
 
-        if(Input.GetKeyDown(KeyCode.F))
+        // onDash is bound when the game starts (SpecialUI.Setup), not during the countdown.
+        if(Input.GetKeyDown(KeyCode.F) && specialUI.onDash != null)
         {
             specialUI.onDash();
         }

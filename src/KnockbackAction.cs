@@ -43,6 +43,8 @@ public class KnockbackAction : MonoBehaviour
 
     IEnumerator IEKnockBack()
     {
+        // Each knockback starts again from the full force that LateUpdate's decay wears down.
+        addForce = 0.2f;
         knockBack = true;
         // Realtime waits are used so the push lasts the same wall-clock time even when timeScale
         // changes.

@@ -40,7 +40,7 @@ public class SmoothFollow : MonoBehaviour
     void Start()
     {
         StartCoroutine(IEStart());
-        // Runs in Start, so selectedCamera must already be set before Setup assigns it.
+        selectedCamera = GetComponent<Camera>();
         selectedCamera.depthTextureMode = DepthTextureMode.None;
     }
 

@@ -124,7 +124,6 @@ public static class Hero
         model.buffController = buffs;
 
         var control = go.AddComponent<CharControler>();
-        control.charModel = model;
         control.rotateAnchor = Child("RotateAnchor", t, Vector3.zero).transform;
         control.fowardAnchor = Child("FowardAnchor", control.rotateAnchor, new Vector3(0, 0, 2)).transform;
         control.deathZoneControl = 0.2f;

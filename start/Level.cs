@@ -38,7 +38,7 @@ public static class Level
     {
         var camera = new GameObject("Main Camera") { tag = "MainCamera" };
         var follow = camera.AddComponent<SmoothFollow>();
-        follow.selectedCamera = camera.AddComponent<Camera>();
+        camera.AddComponent<Camera>();
         follow.offset = new Vector3(0, 12, -8);
         camera.transform.position = follow.offset;
         camera.transform.rotation = Quaternion.Euler(55, 0, 0);

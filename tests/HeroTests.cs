@@ -99,6 +99,7 @@ public class HeroTests : LevelTest
         EnterLevel();
         var zombie = Zombie(new Vector3(0, 0, 1.5f));
         Host.RunFrames(2);
+        var start = zombie.position;
 
         Click("HUD/GameHud/Melee");
         Click("HUD/GameHud/Melee");
@@ -115,6 +116,19 @@ public class HeroTests : LevelTest
         Assert.False(Hero.melee.hiting);
         Assert.True(Hero.CharControler.agent.enabled);
         Assert.Empty(Hero.CharControler.charPhysics.stateControlEnemyMelee);
+
+        // stepped back out of reach and up to it again, the next swing knocks it back as far
+        float push = Vector3.Distance(start, zombie.position);
+        Stick("", Hero.transform.position - zombie.position);
+        Host.RunSeconds(0.5f);
+        Stick("", zombie.position - Hero.transform.position);
+        Assert.True(Host.RunUntil(() => Vector3.Distance(Hero.transform.position, zombie.position) < 1.6f, 2));
+        Stick("", Vector3.zero);
+        Host.RunFrames(2);
+        start = zombie.position;
+        Click("HUD/GameHud/Melee");
+        Host.RunSeconds(1);
+        Assert.Equal(push, Vector3.Distance(start, zombie.position), 1);
     }
 
     [Fact]

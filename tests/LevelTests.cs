@@ -99,6 +99,25 @@ public class LevelTests : LevelTest
     }
 
     [Fact]
+    public void WormsBitingOnAfterTheHerosDeathFailTheLevelOnce()
+    {
+        EnterLevel();
+        int failed = 0;
+        Hud.gameFalied += () => failed++;
+
+        var fat = Spawn("FatZombie", new Vector3(0, 0, 6));
+        ReInput.SetButton(0, "Fire", true);
+        Assert.True(Host.RunUntil(() => fat.health.hp == 0, 15));
+        ReInput.SetButton(0, "Fire", false);
+        Assert.True(Host.RunUntil(() => Hero.wormsList.Count == 3, 5)); // its worms hold on to her and bite
+
+        foreach (float x in new[] { -1.5f, 0, 1.5f }) Spawn("Zombie", new Vector3(x, 0, 1.5f));
+        Assert.True(Host.RunUntil(() => !Hero.CharControler.activeChar, 20));
+        Host.RunSeconds(4);
+        Assert.Equal(1, failed);
+    }
+
+    [Fact]
     public void EscPauseOptionsRestartsAndTheWayBackToTheMenu()
     {
         EnterLevel();
@@ -128,6 +147,8 @@ public class LevelTests : LevelTest
         Host.RunFrame();
         Rewired.ReInput.SetButton(0, "Fire", false);
         Assert.Single(Object.FindObjectsOfType<BulletManager>()); // the new hero's shot; the first level's destroyed hero fires none
+        Host.RunFrame();
+        Assert.DoesNotContain(Host.Logs, l => l.StartsWith("error")); // nor does the press and release reach it
 
         hud = Hud;
         Hero.health.Damage(Hero.health.hp, false, null);
