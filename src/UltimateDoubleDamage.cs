@@ -33,9 +33,10 @@ public class UltimateDoubleDamage : MonoBehaviour
     }
     void SetUp()
     {
-        charModel = hudManager.charModel;
+        // The body's own character; only the HUD's hero taps the button.
+        charModel = GetComponentInParent<CharModel>();
 
-            if (FindObjectOfType<SpecialUI>() != null)
+            if (FindObjectOfType<SpecialUI>() != null && charModel == hudManager.charModel)
             {
                 FindObjectOfType<SpecialUI>().ActiveUltimate += SpecialDoubleDamage;
 
@@ -77,7 +78,7 @@ public class UltimateDoubleDamage : MonoBehaviour
     {
         if (FindObjectOfType<SpecialUI>() != null)
         {
-            FindObjectOfType<SpecialUI>().ActiveUltimate = null;
+            FindObjectOfType<SpecialUI>().ActiveUltimate -= SpecialDoubleDamage;
         }
     }
 

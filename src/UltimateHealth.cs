@@ -37,11 +37,13 @@ public class UltimateHealth : MonoBehaviour
     void SetUp()
     {
         
-        healthChar = hudManager.charModel.health;
-        charPosition = hudManager.charModel.transform;
+        // The body's own character, the caster on every client; only the HUD's hero taps the button.
+        CharModel charModel = GetComponentInParent<CharModel>();
+        healthChar = charModel.health;
+        charPosition = charModel.transform;
         healValor = healthChar.maxHP / 2;
 
-        if (FindObjectOfType<SpecialUI>() != null)
+        if (FindObjectOfType<SpecialUI>() != null && charModel == hudManager.charModel)
         {
             FindObjectOfType<SpecialUI>().ActiveUltimate += HealUltimate;
         }
@@ -77,7 +79,7 @@ public class UltimateHealth : MonoBehaviour
         {
             if (FindObjectOfType<SpecialUI>() != null)
             {
-                FindObjectOfType<SpecialUI>().ActiveUltimate = null;
+                FindObjectOfType<SpecialUI>().ActiveUltimate -= HealUltimate;
             }
         }
     

@@ -28,10 +28,11 @@ public class UltimateImmortal : MonoBehaviour
 
     void SetUp()
     {
-        charModel = hudManager.charModel;
+        // The body's own character, the caster on every client; only the HUD's hero taps the button.
+        charModel = GetComponentInParent<CharModel>();
 
 
-        if (FindObjectOfType<SpecialUI>() != null)
+        if (FindObjectOfType<SpecialUI>() != null && charModel == hudManager.charModel)
         {
             FindObjectOfType<SpecialUI>().ActiveUltimate += SpecialImmortal;
 
@@ -85,7 +86,7 @@ public class UltimateImmortal : MonoBehaviour
         fxImmortal.SetActive(false);
         if (FindObjectOfType<SpecialUI>() != null)
         {
-            FindObjectOfType<SpecialUI>().ActiveUltimate = null;
+            FindObjectOfType<SpecialUI>().ActiveUltimate -= SpecialImmortal;
         }
     }
 }

@@ -32,9 +32,11 @@ public class UltimateInvisible : MonoBehaviour
     }
     void SetUp()
     {
-        charTexture = hudManager.charModel.textureChange;
-        colliderChar = hudManager.charControler.charPhysics.colliderHero;
-        if (FindObjectOfType<SpecialUI>() != null)
+        // The body's own character, the caster on every client; only the HUD's hero taps the button.
+        CharModel charModel = GetComponentInParent<CharModel>();
+        charTexture = charModel.textureChange;
+        colliderChar = charModel.CharControler.charPhysics.colliderHero;
+        if (FindObjectOfType<SpecialUI>() != null && charModel == hudManager.charModel)
         {
             specialUI = FindObjectOfType<SpecialUI>();
             specialUI.ActiveUltimate += SpecialInvisible;
@@ -91,7 +93,7 @@ public class UltimateInvisible : MonoBehaviour
     {
         if (FindObjectOfType<SpecialUI>() != null)
         {
-            FindObjectOfType<SpecialUI>().ActiveUltimate = null;
+            FindObjectOfType<SpecialUI>().ActiveUltimate -= SpecialInvisible;
         }
     }
 

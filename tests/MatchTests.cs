@@ -208,6 +208,43 @@ public class MatchTests : MatchTest
         Assert.Contains(bot.transform.position, Find<SpawnHandler>().teamSpawns.Select(t => t.position));
     }
 
+    /// <summary>
+    /// The special button starts the hero's ultimate (Jack's double damage): its effect shows on him alone, and no
+    /// other body's ultimate (the bots' heal, invisibility, double damage or immortality) acts on him or on a bot.
+    /// </summary>
+    static void TheUltimateActsOnTheHeroAlone()
+    {
+        var ui = Find<SpecialUI>();
+        Assert.True(Host.RunUntil(() => ui.buttonSpecial.interactable, 11), "the special did not charge");
+        Click("HUD/GameHud/Special");
+        Host.RunFrames(3);
+        Assert.True(Hero.CharView.body.GetComponent<UltimateDoubleDamage>().fxDoubleDamage.activeSelf);
+        Assert.Null(GameObject.Find("HealFX(Clone)"));
+        Assert.True(Hero.CharControler.charPhysics.colliderHero.enabled);
+        Assert.All(Object.FindObjectsOfType<CharModel>(), c => Assert.False(c.immortalChar));
+        Assert.All(Bots.Select(b => b.CharView.body.GetComponent<UltimateDoubleDamage>()).Where(u => u != null), u => Assert.False(u.fxDoubleDamage.activeSelf));
+    }
+
+    [Fact]
+    public void TheHerosUltimateActsOnHimAloneAndStillWorksAfterABotIsRemoved()
+    {
+        // The 2x2 room's bots are Rose, Jack and Brutus.
+        EnterMatch("Match_2x2");
+        RunUntilStarted();
+        Assert.Equal(new[] { "Brutus(Clone)", "Jack(Clone)", "Rose(Clone)" }, Bots.Select(b => b.CharView.body.name).OrderBy(n => n));
+        TheUltimateActsOnTheHeroAlone();
+
+        // In the battle royale a killed bot is removed with its body; the hero keeps away from the bots' fight.
+        EnterMatch("Match_BattleRoyale");
+        RunUntilStarted();
+        Hero.CharControler.agent.Warp(new Vector3(30, 0, -5));
+        var bot = Bots.First();
+        Kill(bot);
+        Host.RunSeconds(1.5f);
+        Assert.True(bot == null);
+        TheUltimateActsOnTheHeroAlone();
+    }
+
     [Fact]
     public void AnEmotePickedOnTheHudShowsOverTheHeroForFiveSeconds()
     {
