@@ -24,9 +24,11 @@ public class BuffChangeWeaponStats : Buff
 
     public override void DoBuff(BuffControl _controller)
     {
-        // Target is captured before base.DoBuff so EndStats has a weapon even if the buff never
-        // activates.
+        // Target is captured before base.DoBuff so EndStats has the weapon.
         target = _controller.GetComponent<CharModel>().weapon;
+        // As in the base, an inactive character gets no effects: the buff would never start, so
+        // nothing would remove the modifiers.
+        if (!_controller.GetComponent<CharModel>().CharControler.activeChar) return;
         base.DoBuff(_controller);
         target.AddStatsModifier(statsModifiers);
 

@@ -25,6 +25,9 @@ public class BuffCharStats : Buff
     {
         // The same modifier array is added and later removed, pairing the two calls.
         target = _controller.GetComponent<CharModel>();
+        // As in the base, an inactive character gets no effects: the buff would never start, so
+        // nothing would remove the modifiers.
+        if (!target.CharControler.activeChar) return;
         base.DoBuff(_controller);
         target.AddStatsModifier(statsModifiers);
 

@@ -64,12 +64,12 @@ public class BuffControl : MonoBehaviour
         {
             for (int k = 0; k < idsToBeRemoved.Count; k++)
             {
-                // DestroyBuff removes from buffList while iterating forward, so an adjacent
-                // matching entry can be skipped.
-                for (int i = 0; i < buffList.Count; i++)
+                // Buff.DestroyBuff ends the old buff (its end callbacks undo its effects) and
+                // removes it from buffList, so the list is walked backwards.
+                for (int i = buffList.Count - 1; i >= 0; i--)
                 {
                     if (buffList[i].ID == idsToBeRemoved[k])
-                        DestroyBuff(buffList[i]);
+                        buffList[i].DestroyBuff();
                 }
             }
 

@@ -11,26 +11,26 @@ public class BuffCreateObject : Buff
     public string[] poolyPrefabName;
 
     /// <summary>
-    /// Spawns an object heightModifier units above the local player, facing the same way, and links
-    /// it back as a turret.
+    /// Spawns an object heightModifier units above the buffed character, facing the same way, and
+    /// links it back as a turret.
     /// </summary>
     public override void DoBuff(BuffControl _controller)
     {
+        // As in the base, an inactive character gets no effects: the buff would never start or end.
+        if (!_controller.charModel.CharControler.activeChar) return;
         base.DoBuff(_controller);
 
         if (PhotonNetwork.offlineMode)
         {
-            // Uses MatchFSM.localPlayer, not the buffed character, so bot buffs spawn at the local
-            // player.
-            Vector3 newVector = new Vector3(MatchFSM.localPlayer.transform.position.x, MatchFSM.localPlayer.transform.position.y + heightModifier, MatchFSM.localPlayer.transform.position.z);
+            Vector3 newVector = new Vector3(_controller.transform.position.x, _controller.transform.position.y + heightModifier, _controller.transform.position.z);
             instance = Instantiate(objectToInstantiate, newVector, Quaternion.identity);
-            instance.transform.rotation = MatchFSM.localPlayer.transform.rotation;
+            instance.transform.rotation = _controller.transform.rotation;
         }
         else
         {
-            Vector3 newVector = new Vector3(MatchFSM.localPlayer.transform.position.x, MatchFSM.localPlayer.transform.position.y + heightModifier, MatchFSM.localPlayer.transform.position.z);
+            Vector3 newVector = new Vector3(_controller.transform.position.x, _controller.transform.position.y + heightModifier, _controller.transform.position.z);
             instance = PhotonNetwork.Instantiate(objectToInstantiate.name, newVector, Quaternion.identity, 0);
-            instance.transform.rotation = MatchFSM.localPlayer.transform.rotation;
+            instance.transform.rotation = _controller.transform.rotation;
         }
 
         Debug.Log("CREATING TURRET");

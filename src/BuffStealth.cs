@@ -15,6 +15,8 @@ public class BuffStealth : Buff
     /// </summary>
     public override void DoBuff(BuffControl _controller)
     {
+        // As in the base, an inactive character gets no effects (the base leaves controller unset).
+        if (!_controller.charModel.CharControler.activeChar) return;
         base.DoBuff(_controller);
 
         charView = controller.GetComponent<CharModel>().CharView;

@@ -183,6 +183,7 @@ public class TurretControl : MonoBehaviour
                 }
 
 
+                TimerEnemyFind();
                 if (dist > rangeFoV + 1 && timerDelayFind > delayFind)
                 {
                     ResetAllSelect();

@@ -37,8 +37,9 @@ public class TurretExplosion : Turret
             _expTurrets.shooterModel = ownerCharModel;
 
         }
-        else
+        else if (gameObject.GetPhotonView().isMine)
         {
+            // Only the owner spawns the networked explosion, as only it may destroy the turret.
             GameObject _bullet = PhotonNetwork.Instantiate(explosionPrefab.name, transform.position, Quaternion.identity, 0);
             ExplosionManager _expTurrets = _bullet.GetComponent<ExplosionManager>();
             _expTurrets.myTeam = ownerCharModel.team;
@@ -48,7 +49,7 @@ public class TurretExplosion : Turret
         yield return new WaitForSeconds(0.1f);
         if (PhotonNetwork.offlineMode)
             Destroy(gameObject);
-        else
+        else if (gameObject.GetPhotonView().isMine)
             PhotonNetwork.Destroy(gameObject);
     }
 

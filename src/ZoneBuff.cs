@@ -74,10 +74,13 @@ public class ZoneBuff : MonoBehaviour
     }
 
     /// <summary>
-    /// Strips the zone buff from anyone still inside so it does not outlive the zone.
+    /// Strips the zone buff from anyone still inside so it does not outlive the zone, and stops
+    /// listening to the detector.
     /// </summary>
     private void OnDestroy()
     {
+        zoneDetect.onCollisionEnter -= OnPlayerEntered;
+        zoneDetect.onCollisionExit -= OnPlayerExited;
         for (int i = 0; i < playersInRange.Count; i++)
         {
             if (playersInRange[i] != null)

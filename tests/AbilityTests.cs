@@ -211,6 +211,55 @@ public class AbilityTests : LevelTest
         Assert.Equal(health.maxHP - 10, health.hp);
     }
 
+    /// <summary>
+    /// In the arcade's level, with the coins of five kills, the ultimate charged and the special too, the hero walks
+    /// into the arcade and taps those buttons while it swaps his gun (he is not in control), then plays on past
+    /// their buffs' durations.
+    /// </summary>
+    static void TapWhileTheArcadeSwapsTheGun(params string[] buttons)
+    {
+        Play(1);
+        Charge();
+        Assert.True(Host.RunUntil(() => Buttons.buttonSpecial.interactable, 11));
+        Put(Find<ArcadeBonus>().transform.position);
+        Host.RunSeconds(0.3f);
+        Assert.False(Hero.CharControler.activeChar);
+        foreach (var button in buttons) Click("HUD/GameHud/" + button);
+        Host.RunSeconds(10.5f);
+        Assert.True(Hero.CharControler.activeChar);
+    }
+
+    /// <summary>Boots and equips that hero, for the next level played.</summary>
+    static void Equip(string hero, string heroSkin)
+    {
+        Boot();
+        PlayerData.Instance.EquipItem("NULL", "NULL", hero, heroSkin);
+        Host.RunFrames(5);
+    }
+
+    [Fact]
+    public void BuffsGainedWhileTheArcadeSwapsTheGunLeaveNothingBehind()
+    {
+        // Jack's double damage: the new gun's shot deals its own damage.
+        TapWhileTheArcadeSwapsTheGun("Special");
+        Zombie(new Vector3(0, 0, 6));
+        Shoot();
+        Host.RunSeconds(0.5f);
+        Assert.Contains(Hero.weapon.weaponData.Damage.ToString(), Object.FindObjectsOfType<DamageTextManager>().Select(t => t._textInfo.text));
+
+        // Brutus's resistance: a hit hurts him again.
+        Equip("5c0a1f0000000000a1000003", "5c0a1f0000000000b1000301");
+        TapWhileTheArcadeSwapsTheGun("Special");
+        int hp = Hero.health.hp;
+        Hero.health.Damage(10, false, null);
+        Assert.Equal(hp - 10, Hero.health.hp);
+
+        // Rose's stealth and the gun's turret: no turret is left standing.
+        Equip("5c0a1f0000000000a1000002", "5c0a1f0000000000b1000201");
+        TapWhileTheArcadeSwapsTheGun("Special", "Ultimate");
+        Assert.Null(Find<TurretControl>());
+    }
+
     [Fact]
     public void TheTurretDropsOnTheHeroOpensShootsTheNearestZombieAndGoesWhenItsBuffEnds()
     {
@@ -233,6 +282,29 @@ public class AbilityTests : LevelTest
         Assert.True(turret == null);
         Assert.Empty(Buffs);
         Assert.NotNull(GameObject.Find("TurretSmoke(Clone)"));
+
+        // Elsewhere, a turret gained again while one stands replaces it.
+        Put(Hero.transform.position + new Vector3(0, 0, 25));
+        Charge();
+        Click("HUD/GameHud/Ultimate");
+        turret = Find<TurretControl>();
+        Charge();
+        Click("HUD/GameHud/Ultimate");
+        Host.RunSeconds(0.3f);
+        Assert.True(turret == null);
+        Assert.Single(Object.FindObjectsOfType<TurretControl>());
+        Assert.Equal(new[] { "Special_Turret" }, Buffs);
+
+        // A zombie it shoots walks out of its range: it lets it go after its delay.
+        turret = Find<TurretControl>();
+        var zombie = Zombie(new Vector3(4, 0, 4)).GetComponent<Health>();
+        Assert.True(Host.RunUntil(() => turret.targeEnemy == zombie.transform, 2));
+        zombie.GetComponent<UnityEngine.AI.NavMeshAgent>().Warp(turret.transform.position + new Vector3(0, 0, 16));
+        Assert.True(Host.RunUntil(() => !turret.lookEnemy, 1.5f));
+        Host.RunSeconds(1);
+        int hp = zombie.hp;
+        Host.RunSeconds(1.5f);
+        Assert.Equal(hp, zombie.hp);
     }
 
     [Fact]

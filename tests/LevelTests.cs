@@ -1,6 +1,7 @@
 using Ez.Pooly;
 using Rewired;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -20,6 +21,20 @@ public abstract class LevelTest : GameTest
         Find<LevelButton>().button.OnPointerClick(null);
         Click("PreLevelMenu/Play");
         if (untilStarted) RunUntilStarted();
+    }
+
+    /// <summary>Beats the levels before it, then plays that level of the first campaign from its map.</summary>
+    protected static void Play(int level)
+    {
+        Boot();
+        for (int i = 0; i < level; i++) PlayerData.Instance.BeatLevel("5c0a1f0000000000e1000001", i, 1, true, true, false);
+        Host.RunFrames(3);
+        SceneManager.LoadScene("MainMenu");
+        Host.RunFrames(3);
+        Click("MainMenu/CampaignGrid/CampaignButton(Clone)");
+        Object.FindObjectsOfType<LevelButton>()[level].button.OnPointerClick(null);
+        Click("PreLevelMenu/Play");
+        RunUntilStarted();
     }
 
     protected static void RunUntilStarted()

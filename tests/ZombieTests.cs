@@ -2,26 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Ez.Pooly;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Zombies in campaign levels entered from the main menu: their states, kinds, spawning, hazards, survival and arcade.</summary>
 public class ZombieTests : LevelTest
 {
-    /// <summary>Beats the levels before it, then plays that level of the first campaign from its map.</summary>
-    static void Play(int level)
-    {
-        Boot();
-        for (int i = 0; i < level; i++) PlayerData.Instance.BeatLevel("5c0a1f0000000000e1000001", i, 1, true, true, false);
-        Host.RunFrames(3);
-        SceneManager.LoadScene("MainMenu");
-        Host.RunFrames(3);
-        Click("MainMenu/CampaignGrid/CampaignButton(Clone)");
-        Object.FindObjectsOfType<LevelButton>()[level].button.OnPointerClick(null);
-        Click("PreLevelMenu/Play");
-        RunUntilStarted();
-    }
-
     static string State(StateControlEnemy zombie) { return zombie.currentState.name; }
 
     static bool Until(StateControlEnemy zombie, string state, float seconds) { return Host.RunUntil(() => State(zombie) == state, seconds); }
