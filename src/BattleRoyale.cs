@@ -20,6 +20,8 @@ public class BattleRoyale : Photon.PunBehaviour
     private GasCloud gasCloud;
 
     private bool gameOver;
+    // Players (by ID) whose own death was counted, so their leaving is not counted again.
+    private System.Collections.Generic.HashSet<int> eliminated = new System.Collections.Generic.HashSet<int>();
     private void Awake()
     {
         // Clears handlers left from an earlier match before Start subscribes.
@@ -102,8 +104,9 @@ public class BattleRoyale : Photon.PunBehaviour
     }
 
     [PunRPC]
-    private void RPCAddKill(string reason)
+    private void RPCAddKill(string reason, PhotonMessageInfo info)
     {
+        if (reason == "PLAYER DEAD") eliminated.Add(info.sender.ID);
         playerCount--;
         UpdateUI();
 
@@ -246,18 +249,19 @@ public class BattleRoyale : Photon.PunBehaviour
         GameServicesCheck.SendAllScores();
     }
 
-    void OnPhotonPlayerDisconnected()
+    public override void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer)
     {
-        // Only the master counts departures, since the buffered RPC reaches everyone.
+        // Only the master counts departures, since the buffered RPC reaches everyone. A player whose
+        // death was counted is not counted again; a dead master still counts until one is left.
         if (PhotonNetwork.isMasterClient)
         {
             if (MatchFSM.state == MatchState.STARTED)
             {
-                if (gameOver)
+                if (playerCount <= 1 || eliminated.Contains(otherPlayer.ID))
                 {
                     return;
                 }
-                PlayerDead();
+                photonView.RPC("RPCAddKill", PhotonTargets.AllBuffered, "PLAYER LEFT");
             }
         }
     }

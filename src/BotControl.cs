@@ -145,8 +145,8 @@ public class BotControl : MonoBehaviour
 
         SetupScript();
 
-        // Online, setup goes through an RPC to all clients; offline, the RPC method is called
-        // directly.
+        // Online, setup goes through the master's RPC to all clients; offline, the RPC method is
+        // called directly.
         if (!PhotonNetwork.offlineMode)
         {
             multiplayerMatch = FindObjectOfType<MultiplayerMatch>();
@@ -192,7 +192,8 @@ public class BotControl : MonoBehaviour
 
     public void SetupAI()
     {
-        photonView.RPC("RPCSetupAI", PhotonTargets.AllViaServer);
+        if (PhotonNetwork.isMasterClient)
+            photonView.RPC("RPCSetupAI", PhotonTargets.AllViaServer);
     }
 
     public void SetupMultiplayer()

@@ -49,9 +49,10 @@ public class CargoMatch : MonoBehaviour
             // Scene objects are owned by the room, so they survive the master leaving.
             PhotonNetwork.InstantiateSceneObject("Cargo", cargosSpawn[0].position, Quaternion.identity, 0, null);
             PhotonNetwork.InstantiateSceneObject("Cargo", cargosSpawn[1].position, Quaternion.identity, 0, null);
+            // Sent once, by the master: every client, including late joiners through buffering,
+            // attaches the cargos locally once.
+            multiplayerMatch.photonView.RPC("SetupCargoPosition", PhotonTargets.AllBuffered, new object[] { });
         }
-        // Every client, including late joiners through buffering, attaches the cargos locally.
-        multiplayerMatch.photonView.RPC("SetupCargoPosition", PhotonTargets.AllBuffered, new object[] { });
     }
 
     [PunRPC]

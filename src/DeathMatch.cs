@@ -255,6 +255,7 @@ public class DeathMatch : Photon.PunBehaviour
         if (killedChar == killer)
         {
             AddStageDeath(killedChar);
+            photonView.RPC("RPCAddKill", PhotonTargets.AllBuffered, new object[] { "Stage", model.NickName, false });
             return;
         }
 

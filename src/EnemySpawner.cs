@@ -77,13 +77,13 @@ public class EnemySpawner : PunBehaviour {
 				{
 					if (creature[tick].isRandom)
 					{
-						PhotonNetwork.InstantiateSceneObject(creature[tick].enemies[UnityEngine.Random.Range(0, creature[tick].enemies.Length - 1)].ToString(), transform.position, Quaternion.identity, 0, null);
+						PhotonNetwork.InstantiateSceneObject(creature[tick].enemies[UnityEngine.Random.Range(0, creature[tick].enemies.Length)].ToString(), transform.position, Quaternion.identity, 0, null);
 					}
 					else
 					{
 						PhotonNetwork.InstantiateSceneObject(creature[tick].enemies[lastCreatureIndex].ToString(), transform.position, Quaternion.identity, 0, null);
 
-						if (lastCreatureIndex + 1 < creature[tick].enemies.Length - 1)
+						if (lastCreatureIndex + 1 < creature[tick].enemies.Length)
 						{
 							lastCreatureIndex++;
 						}
@@ -113,7 +113,7 @@ public class EnemySpawner : PunBehaviour {
 		{
 			if (creature[i].timeFactor == time)
 			{
-				StartCoroutine(StartSpawnCycle(creatureTick));
+				StartCoroutine(StartSpawnCycle(i));
 
 			}
 				
@@ -163,7 +163,7 @@ public class EnemySpawner : PunBehaviour {
 							{
 								go = PhotonNetwork.InstantiateSceneObject(creature[0].enemies[lastCreatureIndex].ToString(), transform.position, Quaternion.identity, 0, null);
 
-								if (lastCreatureIndex + 1 < creature[0].enemies.Length - 1)
+								if (lastCreatureIndex + 1 < creature[0].enemies.Length)
 								{
 									lastCreatureIndex++;
 								}

@@ -10,6 +10,11 @@ public class GasCloud : MonoBehaviour
         
     }
 
+    void OnDestroy()
+    {
+        MatchFSM.OnMatchStarted -= StartGas;
+    }
+
     public void StartGas()
     {
         for(int i = 0; i < cloudAnimators.Length; i++)

@@ -306,7 +306,7 @@ public class MultiplayerMatch : PunBehaviour
 
 		while (FindObjectsOfType<CharModel>().Length < playersCountToFind)
 		{
-			if (PhotonNetwork.isMasterClient && PhotonNetwork.countOfPlayersInRooms < PhotonNetwork.room.MaxPlayers && PhotonNetwork.room.IsOpen)
+			if (PhotonNetwork.isMasterClient && PhotonNetwork.room.PlayerCount < PhotonNetwork.room.MaxPlayers && PhotonNetwork.room.IsOpen)
 			{
 				if (playersCountToFind > 3)
 				{
@@ -321,6 +321,7 @@ public class MultiplayerMatch : PunBehaviour
 						{
 							room.Add("C1", 1 + PhotonNetwork.room.PlayerCount);
 						}
+						PhotonNetwork.room.SetCustomProperties(room);
 						CreatePlayerObject(true);
 					}
 				}
@@ -338,6 +339,7 @@ public class MultiplayerMatch : PunBehaviour
 						{
 							room.Add("C1", 1 + PhotonNetwork.room.PlayerCount);
 						}
+						PhotonNetwork.room.SetCustomProperties(room);
 						CreatePlayerObject(true);
 					}
 				}

@@ -72,14 +72,19 @@ public class MultiplayerUI : MonoBehaviour
             FindObjectOfType<HudManager>().loadStart += new Action(ShowHUD);
         }
 
-        // multiplayerMatch is only looked up when not in offline mode, so this line needs an
-        // online match to have run the block above.
-        if (multiplayerMatch.isTimed)
+        // multiplayerMatch is only looked up when not in offline mode, so offline the timer keeps
+        // its label until the match state machine sets it.
+        if (multiplayerMatch != null && multiplayerMatch.isTimed)
             SetTimer((int)multiplayerMatch.matchDuration);
 
         // After the initial full-duration value, the match state machine drives the timer each
         // tick.
         MatchFSM.onGameTimeCount += new Action<int>(SetTimer);
+    }
+
+    void OnDestroy()
+    {
+        MatchFSM.onGameTimeCount -= new Action<int>(SetTimer);
     }
 
     void ShowHUD()

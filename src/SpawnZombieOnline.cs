@@ -27,6 +27,7 @@ public class SpawnZombieOnline : MonoBehaviour
     }
     private void OnDestroy()
     {
+        MatchFSM.OnMatchStarted -= StartSpawn;
         MatchFSM.OnMatchEnded -= StopSpawn;
     }
 

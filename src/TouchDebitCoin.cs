@@ -78,7 +78,7 @@ public class TouchDebitCoin : MonoBehaviour
 
 	public void SetupTouchDebit(int _team, Action paidEvent)
 	{
-		onFullyPaid += paidEvent;
+		onFullyPaid = paidEvent;
 		this.team = _team;
 		this.priceLabel.text = price.ToString();
 		debit = price;
@@ -91,8 +91,8 @@ public class TouchDebitCoin : MonoBehaviour
 		{
 			if (coinManager.currentCoin >= debit)
 			{
-				debit -= coinManager.currentCoin;
 				coinManager.currentCoin -= debit;
+				debit = 0;
 				
 			}
 			else
@@ -107,6 +107,7 @@ public class TouchDebitCoin : MonoBehaviour
 			if (coinManager.currentCoin >= price)
 			{
 				coinManager.currentCoin -= price;	
+				debit = 0;
 				coinManager.UpdateTextCoin();
 				
 			}

@@ -82,15 +82,16 @@ public class TrainPath : MonoBehaviour
         if (!PhotonNetwork.isMasterClient) return;
 
         // While a stop point is pending and already passed, movement freezes and the coin debit
-        // stays open until OnPointPaid advances stopPointStep.
-        if (stopPoint.Length - 1 >= stopPointStep && stopPoint[stopPointStep] < progress)
+        // stays open until OnPointPaid advances stopPointStep. A cargo without a debit has nothing
+        // to pay, so it does not stop.
+        if (debitCoin != null && stopPoint.Length - 1 >= stopPointStep && stopPoint[stopPointStep] < progress)
         {
             if(!debitCoin.debitEnabled)
                 debitCoin.debitEnabled = true;
 
             return;
         }
-        else if(debitCoin.debitEnabled)
+        else if(debitCoin != null && debitCoin.debitEnabled)
             debitCoin.debitEnabled = false;
 
         // With speed {0, 0.01, 0.02}, two allies in range move the cargo 0.02 of the path per

@@ -144,7 +144,7 @@ public static class Match
     }
 
     /// <summary>
-    /// Two teams each escort their cargo along its line; at its stop point the cargo waits for the
+    /// Two teams each escort their cargo along its line; at its stop points the cargo waits for the
     /// team to pay with the coins they pick up; the first cargo home wins.
     /// </summary>
     static void CargoEscort(int players)
@@ -178,8 +178,9 @@ public static class Match
     }
 
     /// <summary>
-    /// The cargo: it creeps alone and goes faster with allies in reach; halfway it stops until its
-    /// price is paid by touching its price (a progressive debit of the coins carried).
+    /// The cargo: it creeps alone and goes faster with allies in reach; from halfway on it stops
+    /// three times, each time until its price is paid by touching its price (a progressive debit
+    /// of the coins carried).
     /// </summary>
     static GameObject Cargo()
     {
@@ -191,10 +192,10 @@ public static class Match
         reach.radius = 4;
         var train = go.AddComponent<TrainPath>();
         train.speed = new[] { 0.04f, 0.08f, 0.12f };
-        train.stopPoint = new[] { 0.5f };
+        train.stopPoint = new[] { 0.5f, 0.52f, 0.54f };
         train.cargoMaterial = go.AddComponent<MeshRenderer>().material;
         var debit = go.AddComponent<TouchDebitCoin>();
-        debit.price = 3;
+        debit.price = 1;
         debit.isProgressive = true;
         debit.priceLabel = Hero.Child("Price", go.transform, new Vector3(0, 3, 0)).AddComponent<TMPro.TextMeshPro>();
         train.debitCoin = debit;
@@ -344,8 +345,10 @@ public static class Match
     }
 
     /// <summary>
-    /// The online zombie spawners: a wave at the match start, a spawner keeping three alive and
-    /// one sending a zombie every ten seconds from five seconds into the match on.
+    /// The online zombie spawners: a wave at the match start, a spawner keeping three alive (a
+    /// plain and a slow zombie in turn) and one sending from five seconds into the match on a
+    /// plain and a fast zombie in turn, ten seconds apart, and from eighteen seconds on a plain or
+    /// a fat zombie at random every half second.
     /// </summary>
     static void Zombies()
     {
@@ -361,18 +364,21 @@ public static class Match
         reach.radius = 4;
         wave.collider = reach;
 
-        var kept = Spawner("ZombiesKept", new Vector3(-15, 0, 15), SpawnerType.REPEATED, 0.5f, 0);
+        var kept = Spawner("ZombiesKept", new Vector3(-15, 0, 15), SpawnerType.REPEATED,
+            new SpawnMode { enemies = new[] { SpawnMode.Enemy.Zombie, SpawnMode.Enemy.ZombieSlow }, amount = 1, delayToNextSpawn = 0.5f });
         kept.countZombiesToSpawn = 3;
         kept.countToStartRespawn = 1;
-        Spawner("ZombiesLater", new Vector3(0, 0, -18), SpawnerType.PROGRESSIVE, 10, 175);
+        Spawner("ZombiesLater", new Vector3(0, 0, -18), SpawnerType.PROGRESSIVE,
+            new SpawnMode { enemies = new[] { SpawnMode.Enemy.Zombie, SpawnMode.Enemy.ZombieFast }, amount = 2, delayToNextSpawn = 10, timeFactor = 175 },
+            new SpawnMode { enemies = new[] { SpawnMode.Enemy.Zombie, SpawnMode.Enemy.FatZombie }, amount = 1, isRandom = true, delayToNextSpawn = 0.5f, timeFactor = 162 });
     }
 
-    static EnemySpawner Spawner(string name, Vector3 position, SpawnerType type, float delay, int time)
+    static EnemySpawner Spawner(string name, Vector3 position, SpawnerType type, params SpawnMode[] groups)
     {
         var spawner = Hero.Child(name, null, position).AddComponent<EnemySpawner>();
         spawner.gameObject.AddComponent<PhotonView>();
         spawner.type = type;
-        spawner.creature = new[] { new SpawnMode { enemies = new[] { SpawnMode.Enemy.Zombie }, amount = 1, delayToNextSpawn = delay, timeFactor = time } };
+        spawner.creature = groups;
         return spawner;
     }
 

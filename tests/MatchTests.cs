@@ -36,6 +36,8 @@ public class MatchTests : MatchTest
         EnterMatch("Match_2x2", false);
         Assert.True(PhotonNetwork.inRoom);
         Assert.Equal(4, Flow.maxPlayers);
+        // Many players are in the game's other rooms; only this room's own count decides the bots.
+        PhotonNetwork.playersInOtherRooms = 20;
         var lineup = Find<TeamFormationScreen>();
         Assert.True(Host.RunUntil(() => Bots.Length == 3, 60), "the room was not filled with bots");
         Host.RunSeconds(0.5f);
@@ -99,6 +101,18 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
+    public void AHeroKilledByHisOwnHandGivesTheOtherTeamAPoint()
+    {
+        EnterMatch("Match_1x1");
+        RunUntilStarted();
+        Hero.health.Damage(Hero.health.hp, false, Hero);
+        Host.RunFrames(3);
+        Assert.Equal("Stage matou Survivor", Shown("HUD/MatchHud/GamePanel/Bottom"));
+        var ui = Find<MultiplayerUI>();
+        Assert.Equal(new[] { 5, 4 }, new[] { ui.t1KillFeedbacks, ui.t2KillFeedbacks }.Select(marks => marks.Count(m => m.sprite == ui.killFeedbackMarked)));
+    }
+
+    [Fact]
     public void OnTimeoutTheTeamWithMoreKillsWinsTheTwoOnTwoAndItsAchievement()
     {
         EnterMatch("Match_2x2");
@@ -147,12 +161,30 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
+    public void ADeadHostStillCountsAPlayerWhoLeavesTheBattleRoyale()
+    {
+        EnterMatch("Match_BattleRoyale", false);
+        var rival = PhotonNetwork.JoinRemotePlayer("Rival");
+        Assert.True(Host.RunUntil(() => MatchFSM.state == MatchState.STARTED, 90), "the match did not start");
+        RunUntilStarted();
+        Hero.health.Damage(Hero.health.hp, false, Bots[0]);
+        Host.RunFrames(3);
+        Assert.Equal("Jogadores Restantes: 3", Shown("HUD/MatchHud/GamePanel/Corner"));
+        PhotonNetwork.LeaveRemotePlayer(rival);
+        Host.RunFrames(3);
+        Assert.Equal("Jogadores Restantes: 2", Shown("HUD/MatchHud/GamePanel/Corner"));
+    }
+
+    [Fact]
     public void ZombiesAreSpawnedOnlineByTheirSpawnersAndComeForTheHero()
     {
         EnterMatch("Match_BattleRoyale");
         System.Func<StateControlEnemy[]> zombies = () => Object.FindObjectsOfType<StateControlEnemy>();
+        System.Func<string, bool> came = kind => zombies().Any(z => z.enemyStats.name == kind);
         Host.RunSeconds(2);
         Assert.Equal(5, zombies().Length);
+        // The three kept alive come in their spawner's turn: plain, slow, plain.
+        Assert.Equal(1, zombies().Count(z => z.enemyStats.name == "ZombieSlow"));
         Assert.True(Host.RunUntil(() => MatchFSM.gameTime == 174, 10));
         Assert.Equal(6, zombies().Length);
         // A spawned zombie sees the hero put beside it, comes and strikes.
@@ -163,6 +195,11 @@ public class MatchTests : MatchTest
         foreach (var zombie in zombies()) PhotonNetwork.Destroy(zombie.gameObject);
         Host.RunSeconds(3);
         Assert.Equal(3, zombies().Length);
+
+        // Later the timed spawner's first group sends its fast zombie in turn, and its second group,
+        // from its own time on, a fat one among the plain ones it picks at random.
+        Assert.True(Host.RunUntil(() => came("ZombieFast"), 10), "no fast zombie");
+        Assert.True(Host.RunUntil(() => came("FatZombie"), 6), "no fat zombie");
     }
 
     [Fact]
@@ -264,10 +301,22 @@ public class MatchTests : MatchTest
         Host.RunSeconds(1);
         Assert.Equal(halted, cargos.Select(c => c.transform.position));
         Assert.All(halted, at => Assert.InRange(at.z, 3.9f, 4.1f));
-        Assert.Equal("3", cargos[0].debitCoin.priceLabel.text);
+        Assert.Equal("1", cargos[0].debitCoin.priceLabel.text);
 
-        // The hero pays with the coins he carried: his cargo goes on and comes home first.
-        cargos[0].transform.Find("Pay").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+        // The hero pays each stop of his cargo with one of the coins he carried: it goes on to the
+        // next stop and halts there until paid again; after the third it comes home first.
+        var pay = cargos[0].transform.Find("Pay").GetComponent<UnityEngine.UI.Button>();
+        foreach (var stop in new[] { 4.32f, 4.64f })
+        {
+            pay.OnPointerClick(null);
+            Assert.True(Host.RunUntil(() => cargos[0].debitCoin.debitEnabled && cargos[0].transform.position.z > stop - 0.1f, 2), "no next stop");
+            var at = cargos[0].transform.position;
+            Host.RunFrames(10);
+            Assert.Equal(at, cargos[0].transform.position);
+            Assert.InRange(at.z, stop - 0.05f, stop + 0.05f);
+        }
+        Assert.Equal("1", Shown("HUD/MatchHud/GamePanel/Gold"));
+        pay.OnPointerClick(null);
         Host.RunFrames(2);
         Assert.Equal("0", Shown("HUD/MatchHud/GamePanel/Gold"));
         Assert.True(Host.RunUntil(() => MatchFSM.state == MatchState.ENDED, 20), "no winner");

@@ -382,6 +382,7 @@ public class ZombieTests : LevelTest
         Host.RunSeconds(2);
         Assert.Equal(bonus.weaponID[gun], Hero.weapon.weaponData.id);
         Assert.Equal(4 - price, Hud.coinManager.currentCoin);
+        Assert.Equal(0, bonus.touchDebit.debit);
         Assert.False(bonus.gameObject.activeSelf);
         Assert.True(Hero.CharControler.activeChar);
     }

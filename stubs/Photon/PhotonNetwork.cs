@@ -127,6 +127,8 @@ public static class PhotonNetwork
     public static bool autoJoinLobby = true;
     public static AuthenticationValues AuthValues;
     public static PhotonPlayer player { get; private set; }
+    /// <summary>Not PUN's but the host's: the players the service counts in the game's other rooms.</summary>
+    public static int playersInOtherRooms;
     public static string gameVersion { get; private set; }
     public static bool insideLobby { get; private set; }
 
@@ -136,6 +138,7 @@ public static class PhotonNetwork
         autoJoinLobby = true;
         AuthValues = null;
         player = new PhotonPlayer(true, 1, "");
+        playersInOtherRooms = 0;
         state = ConnectionState.Disconnected;
         currentRoom = null;
         gameVersion = null;
@@ -174,8 +177,8 @@ public static class PhotonNetwork
     /// <summary>The players of the room (only this client), or this client alone outside one.</summary>
     public static PhotonPlayer[] playerList { get { return currentRoom != null ? currentRoom.players.ToArray() : new[] { player }; } }
 
-    /// <summary>Players in the online rooms the loopback has: the room this client is in.</summary>
-    public static int countOfPlayersInRooms { get { return !offline && currentRoom != null ? currentRoom.PlayerCount : 0; } }
+    /// <summary>Players in the online rooms: the room this client is in, and those the host puts in other rooms.</summary>
+    public static int countOfPlayersInRooms { get { return offline ? 0 : (currentRoom != null ? currentRoom.PlayerCount : 0) + playersInOtherRooms; } }
 
     public static bool ConnectUsingSettings(string version)
     {
@@ -316,6 +319,13 @@ public static class PhotonNetwork
         currentRoom.players.Add(remote);
         Host.Later(() => Host.SendToAll("OnPhotonPlayerConnected", remote));
         return remote;
+    }
+
+    /// <summary>Not PUN's but the host's: a client let in with JoinRemotePlayer, not the master, leaves (OnPhotonPlayerDisconnected follows on a later frame).</summary>
+    public static void LeaveRemotePlayer(PhotonPlayer remote)
+    {
+        currentRoom.players.Remove(remote);
+        Host.Later(() => Host.SendToAll("OnPhotonPlayerDisconnected", remote));
     }
 
     /// <summary>Only in a room, by the master; the new master is announced with OnMasterClientSwitched on a later frame.</summary>

@@ -29,6 +29,7 @@ namespace Photon
     public class PunBehaviour : MonoBehaviour
     {
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
+        public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
         public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }
     }
 }
