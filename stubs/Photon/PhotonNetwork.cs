@@ -321,11 +321,11 @@ public static class PhotonNetwork
         return remote;
     }
 
-    /// <summary>Not PUN's but the host's: a client let in with JoinRemotePlayer, not the master, leaves (OnPhotonPlayerDisconnected follows on a later frame).</summary>
+    /// <summary>Not PUN's but the host's: a client let in with JoinRemotePlayer, not the master, leaves (OnPhotonPlayerDisconnected, with the player or without, follows on a later frame).</summary>
     public static void LeaveRemotePlayer(PhotonPlayer remote)
     {
         currentRoom.players.Remove(remote);
-        Host.Later(() => Host.SendToAll("OnPhotonPlayerDisconnected", remote));
+        Host.Later(() => { Host.SendToAll("OnPhotonPlayerDisconnected", remote); Host.SendToAll("OnPhotonPlayerDisconnected"); });
     }
 
     /// <summary>Only in a room, by the master; the new master is announced with OnMasterClientSwitched on a later frame.</summary>
