@@ -13,7 +13,6 @@ public class EnemySpawner : PunBehaviour {
 
 	public SpawnerType type;
 	public SpawnMode[] creature;
-	int creatureTick = 0;
 
 	[Header("Apenas para Repeated")]
 	public int countZombiesToSpawn;
