@@ -48,10 +48,10 @@ public class CharFindEnd : MonoBehaviour
 
     void LocalizeEndLevel()
     {
-        Vector3 p = missionsManager.completePoint.position;
+        Vector3 exit = missionsManager.completePoint.position;
 
         // The 90 degree tilt lays the arrow flat.
-        findEndObj.transform.rotation = Quaternion.LookRotation(p - transform.position);
+        findEndObj.transform.rotation = Quaternion.LookRotation(exit - transform.position);
         findEndObj.transform.Rotate(90, 0, 0);
     }
 }
