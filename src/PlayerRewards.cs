@@ -65,7 +65,7 @@ public class PlayerRewards : MonoBehaviour
         {
             totalGold++;
 
-            var newObj = Instantiate(rewardsPrefabs[0]) as GameObject;
+            var newObj = Instantiate(rewardsPrefabs[0]);
             newObj.transform.parent = rewardsRef[0];
             newObj.transform.position = rewardsRef[0].position;
 
@@ -85,7 +85,7 @@ public class PlayerRewards : MonoBehaviour
         {
             totalGem++;
 
-            var newObj = Instantiate(rewardsPrefabs[1]) as GameObject;
+            var newObj = Instantiate(rewardsPrefabs[1]);
             newObj.transform.parent = rewardsRef[1];
             newObj.transform.position = rewardsRef[1].position;
 
@@ -105,7 +105,7 @@ public class PlayerRewards : MonoBehaviour
         {
             totalGas++;
 
-            var newObj = Instantiate(rewardsPrefabs[2]) as GameObject;
+            var newObj = Instantiate(rewardsPrefabs[2]);
             newObj.transform.parent = rewardsRef[2];
             newObj.transform.position = rewardsRef[2].position;
 
