@@ -88,7 +88,7 @@ public class MissionUI : MonoBehaviour
             missionsManager.OnMissionComplete += EndMission;
         }
 
-        // Subscribed even when no MissionsManager is found, but UpdateMissionText on the next line
+        // Subscribed even when no MissionsManager is found, but UpdateMissionText below
         // still reads it.
         hudManager.charModel.health.onDeath += MissionFalied;
         hudManager.onKillZombies += GetComponent<DailyMissionManager>().SaveTick;
@@ -130,7 +130,7 @@ public class MissionUI : MonoBehaviour
         // Subscribes before BeatLevel so the saved callback is not missed; the loading modal it
         // closes is opened in IEEndMission.
         Singleton<PlayerData>.Instance.onLevelProgressSaved += ProgressSaved;
-        // Always reports 1 as the count after the level ids, along with the three star flags.
+        // Always reports difficulty 1, along with the three star flags.
         Singleton<PlayerData>.Instance.BeatLevel(Singleton<PlayerData>.Instance.levelToStart.campaignID, Singleton<PlayerData>.Instance.levelToStart.id, 1, missionsManager.star1Complete, missionsManager.star2Complete, missionsManager.star3Complete);
     }
     private void ProgressSaved()
