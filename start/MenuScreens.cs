@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using I2.Loc;
 
 /// <summary>
-/// The main menu's screens of part 2, as the engine's scene holds them: hero and weapon menus in
+/// The main menu's screens, as the engine's scene holds them: hero and weapon menus in
 /// their HUDs, the store, quests and missions, the daily crate and reward, the profile. Only layout
 /// and inspector values; the game's classes do the work.
 /// </summary>
