@@ -238,21 +238,21 @@ public class WeaponMenu : MonoBehaviour
             weaponSkinButtons[i].LoadData(weapon.skins[i]);
         }
 
-        var k = true;
+        var noSkinEquipped = true;
 
-        // k stays true when none of this weapon's skins matches the compared equipped id; the
-        // first skin button is then flagged as the default to equip.
+        // noSkinEquipped stays true when none of this weapon's skins matches the compared equipped
+        // id; the first skin button is then flagged as the default to equip.
         for (int i = 0; i < weapon.skins.Count; i++)
         {
             if (weapon.skins[i] == Singleton<PlayerData>.Instance.equippedWeaponSkin)
-                k = false;
+                noSkinEquipped = false;
         }
 
         // chosenWeapon is assigned only after the skin buttons are loaded, so during that loading
         // it still refers to the previous weapon.
         chosenWeapon = weapon;
 
-        if (k)
+        if (noSkinEquipped)
             weaponSkinButtons[0].gameObject.GetComponent<SelectSkinWeapon>().defaultToEquip = true;
     }
 
