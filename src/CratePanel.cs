@@ -142,15 +142,15 @@ public class CratePanel : MonoBehaviour
                     {
                         // One reward per dropped weapon string; a weapon dropped twice shares one
                         // entry in weapons.
-                        foreach (string weapons in weaponReward)
+                        foreach (string weaponId in weaponReward)
                         {
                             Reward reward = new Reward();
                             reward.type = RewardType.WEAPON;
-                            reward.stringValue = weapons;
+                            reward.stringValue = weaponId;
                             rewards.Add(reward);
                             WeaponData weaponData = gameObject.AddComponent<WeaponData>();
-                            weaponData.LoadData(weapons);
-                            this.weapons[weapons] = weaponData;
+                            weaponData.LoadData(weaponId);
+                            weapons[weaponId] = weaponData;
                         }
 
                     }
@@ -250,7 +250,7 @@ public class CratePanel : MonoBehaviour
     {
         System.Random _random = new System.Random();
 
-        Reward myGO;
+        Reward temp;
 
         int n = aList.Count;
         // In-place Fisher-Yates shuffle that returns the same list. NextDouble is below 1, so r
@@ -259,9 +259,9 @@ public class CratePanel : MonoBehaviour
         {
             // NextDouble returns a random number between 0 and 1.
             int r = i + (int)(_random.NextDouble() * (n - i));
-            myGO = aList[r];
+            temp = aList[r];
             aList[r] = aList[i];
-            aList[i] = myGO;
+            aList[i] = temp;
         }
 
         return aList;
