@@ -147,13 +147,13 @@ public class CharMenu : MonoBehaviour
         body.transform.parent.rotation = Quaternion.Euler(0, -180, 0);
 
 
-        SkinnedMeshRenderer skinnedMesh1 = skin.GetComponent<CharCustomization>().skinnedMesh;
-        SkinnedMeshRenderer skinnedMesh2 = body.GetComponent<CharCustomization>().skinnedMesh;
+        SkinnedMeshRenderer skinMesh = skin.GetComponent<CharCustomization>().skinnedMesh;
+        SkinnedMeshRenderer bodyMesh = body.GetComponent<CharCustomization>().skinnedMesh;
 
         // The skin prefab is never instantiated; only its mesh, materials and animator controller
         // are copied onto the spawned body.
-        skinnedMesh2.sharedMesh = skinnedMesh1.sharedMesh;
-        skinnedMesh2.sharedMaterials = skinnedMesh1.sharedMaterials;
+        bodyMesh.sharedMesh = skinMesh.sharedMesh;
+        bodyMesh.sharedMaterials = skinMesh.sharedMaterials;
 
         body.GetComponent<Animator>().runtimeAnimatorController = skin.GetComponent<Animator>().runtimeAnimatorController;
 
