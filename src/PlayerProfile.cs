@@ -57,7 +57,7 @@ public class PlayerProfile : MonoBehaviour
 
         if (requirementEXP > 0)
             progressBar.fillAmount = (float)Singleton<CurrencyManager>.Instance.Fame
-            / (float)requirementEXP;
+            / requirementEXP;
         else
             progressBar.fillAmount = 1f;
 
