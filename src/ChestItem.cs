@@ -64,8 +64,8 @@ public class ChestItem : MonoBehaviour
     {
         // names needs at least six entries, because indexes 0, 4 and 5 are written.
         names[0].text = weapon.WeaponName;
-        names[4].text = "MAGAZINE SIZE: " + weapon.MagSize.ToString(); ;
-        names[5].text = "RATE OF FIRE: " + weapon.RateOfFire.ToString(); ;
+        names[4].text = "MAGAZINE SIZE: " + weapon.MagSize.ToString();
+        names[5].text = "RATE OF FIRE: " + weapon.RateOfFire.ToString();
         weaponInventoryIcon.SetupWeapon(weapon);
 
     }
