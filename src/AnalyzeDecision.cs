@@ -8,8 +8,7 @@ public class AnalyzeDecision : DecisionEnemy
 	{
 
 		// Leaves the state once a dash has reached its point.
-		bool prirecao = controller.dash == true;
-		return prirecao;
+		return controller.dash == true;
 
 
 	}

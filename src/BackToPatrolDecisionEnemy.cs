@@ -6,8 +6,7 @@ public class BackToPatrolDecisionEnemy : DecisionEnemy
 
     public override bool Decide(StateControlEnemy controller)
     {
-        bool control = BackToPatrol(controller);
-        return control;
+        return BackToPatrol(controller);
     }
 
     private bool BackToPatrol(StateControlEnemy controller)

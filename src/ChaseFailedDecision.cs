@@ -8,8 +8,7 @@ public class ChaseFailedDecision : DecisionEnemy
 
 	public override bool Decide(StateControlEnemy controller)
 	{
-		bool search = Search(controller);
-		return search;
+		return Search(controller);
 	}
 
 	private bool Search(StateControlEnemy controller)

@@ -6,8 +6,7 @@ public class DeathDecision : DecisionEnemy
 
 	public override bool Decide(StateControlEnemy controller)
 	{
-		bool death = DeadOrAlive(controller);
-		return death;
+		return DeadOrAlive(controller);
 	}
 
 	private bool DeadOrAlive(StateControlEnemy controller)

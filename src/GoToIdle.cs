@@ -6,8 +6,7 @@ public class GoToIdle : DecisionEnemy
 
     public override bool Decide(StateControlEnemy controller)
     {
-        bool go = Idle(controller);
-        return go;
+        return Idle(controller);
     }
 
     private bool Idle(StateControlEnemy controller)

@@ -7,8 +7,7 @@ public class GoToPatrol : DecisionEnemy
 
     public override bool Decide(StateControlEnemy controller)
     {
-        bool go = GoToIdle(controller);
-        return go;
+        return GoToIdle(controller);
     }
 
     private bool GoToIdle(StateControlEnemy controller)

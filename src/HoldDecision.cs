@@ -9,8 +9,7 @@ public class HoldDecision : DecisionEnemy
 
 	public override bool Decide(StateControlEnemy controller)
 	{
-		bool perceive = Hold(controller);
-		return perceive;
+		return Hold(controller);
 	}
 
 	private bool Hold(StateControlEnemy controller)

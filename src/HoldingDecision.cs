@@ -8,8 +8,7 @@ public class HoldingDecision : DecisionEnemy
 
 	public override bool Decide(StateControlEnemy controller)
 	{
-		bool perceive = Holding(controller);
-		return perceive;
+		return Holding(controller);
 	}
 
 	private bool Holding(StateControlEnemy controller)

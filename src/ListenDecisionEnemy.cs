@@ -10,8 +10,7 @@ public class ListenDecisionEnemy : DecisionEnemy
 
 	public override bool Decide(StateControlEnemy controller)
 	{
-		bool sound = Listen(controller);
-		return sound;
+		return Listen(controller);
 	}
 
 	private bool Listen(StateControlEnemy controller)

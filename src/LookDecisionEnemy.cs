@@ -9,8 +9,7 @@ public class LookDecisionEnemy : DecisionEnemy
 
 	public override bool Decide(StateControlEnemy controller)
 	{
-		bool sight = Look(controller);
-		return sight;
+		return Look(controller);
 	}
 
 	private bool Look(StateControlEnemy controller)

@@ -11,8 +11,7 @@ public class PerceiveDecision : DecisionEnemy
 
 	public override bool Decide(StateControlEnemy controller)
 	{
-		bool perceive = Perceive(controller);
-		return perceive;
+		return Perceive(controller);
 	}
 
 	private bool Perceive(StateControlEnemy controller)

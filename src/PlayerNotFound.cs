@@ -9,8 +9,7 @@ public class PlayerNotFound : DecisionEnemy
 
 	public override bool Decide(StateControlEnemy controller)
 	{
-		bool search = NotFound(controller);
-		return search;
+		return NotFound(controller);
 	}
 
 	private bool NotFound(StateControlEnemy controller)

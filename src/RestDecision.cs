@@ -13,8 +13,7 @@ public class RestDecision : DecisionEnemy
 
 	public override bool Decide(StateControlEnemy controller)
 	{
-		bool rest = Rest(controller);
-		return rest;
+		return Rest(controller);
 	}
 
 	private bool Rest(StateControlEnemy controller)

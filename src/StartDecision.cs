@@ -7,8 +7,7 @@ public class StartDecision : DecisionEnemy
 
     public override bool Decide(StateControlEnemy controller)
     {
-        bool start = StartState(controller);
-        return start;
+        return StartState(controller);
     }
 
     private bool StartState(StateControlEnemy controller)
