@@ -7,10 +7,10 @@ public class GoToPatrol : DecisionEnemy
 
     public override bool Decide(StateControlEnemy controller)
     {
-        return GoToIdle(controller);
+        return Patrol(controller);
     }
 
-    private bool GoToIdle(StateControlEnemy controller)
+    private bool Patrol(StateControlEnemy controller)
     {
         // Uses the second timer, so idle lasts idleTime before patrol resumes.
         bool patrol = controller.CheckifCountDownElapsed2(controller.enemyStats.idleTime);
