@@ -45,15 +45,15 @@ public class EnemyEventBall : MonoBehaviour
 
 	private void FireBall()
 	{
-		Transform transform = null;
+		Transform ball = null;
 
 		if (PhotonNetwork.offlineMode)
 		{
-            transform = Pooly.Spawn(ballThrowPrefab.transform, Muzzle.position, Muzzle.rotation);
+            ball = Pooly.Spawn(ballThrowPrefab.transform, Muzzle.position, Muzzle.rotation);
     
             // Speed is scaled by 20 before reaching BulletManager, so the speed field uses smaller
             // units.
-            transform.GetComponent<BulletManager>().Fire(damage, false, speed * 20f, range, null, null, true);
+            ball.GetComponent<BulletManager>().Fire(damage, false, speed * 20f, range, null, null, true);
     
         }
         else
@@ -62,11 +62,11 @@ public class EnemyEventBall : MonoBehaviour
 			// the call does nothing.
 			if (photonView.isMine)
 			{
-				GameObject gameObject = PhotonNetwork.Instantiate(ballThrowPrefab.name, Muzzle.position, Muzzle.rotation, 0);
-				Extensions.GetPhotonView(gameObject).TransferOwnership(PhotonNetwork.player);
-				transform = gameObject.transform;
+				GameObject ballObject = PhotonNetwork.Instantiate(ballThrowPrefab.name, Muzzle.position, Muzzle.rotation, 0);
+				Extensions.GetPhotonView(ballObject).TransferOwnership(PhotonNetwork.player);
+				ball = ballObject.transform;
 
-				transform.GetComponent<BulletManager>().Fire(damage, false, this.speed * 20f, range, null, null, photonView.isMine);
+				ball.GetComponent<BulletManager>().Fire(damage, false, speed * 20f, range, null, null, photonView.isMine);
 			}
 		}
 	}
