@@ -123,9 +123,9 @@ public class WormControl : MonoBehaviour
 
 	private void Movement()
 	{
-		Vector3 vector = playerPosition.transform.position;
-		Quaternion quaternion = Quaternion.LookRotation(vector - base.transform.position, Vector3.up);
-		base.transform.rotation = Quaternion.Slerp(base.transform.rotation, quaternion, Time.deltaTime * 5f);
+		Vector3 targetPosition = playerPosition.transform.position;
+		Quaternion lookRotation = Quaternion.LookRotation(targetPosition - transform.position, Vector3.up);
+		transform.rotation = Quaternion.Slerp(transform.rotation, lookRotation, Time.deltaTime * 5f);
 
 		if (agent.enabled)
 		{
