@@ -10,7 +10,7 @@ public class DeathAction : EnemyAction
 	public bool onFatWorm;
 	public bool onFatExplode;
 	public AudioClip audioDeath;
-	private Transform obj;
+	private Transform worm;
 	private GameObject objOn;
 
 	public DeathAction() { }
@@ -71,12 +71,12 @@ public class DeathAction : EnemyAction
 	/// </summary>
 	private void DeathFat(StateControlEnemy controller)
 	{
-		obj = Pooly.Spawn("Worm", controller.transform.position, Quaternion.identity);
-		obj.GetComponent<WormControl>().playerPosition = controller.enemyTarget;
-		obj = Pooly.Spawn("Worm", controller.transform.position, Quaternion.identity);
-		obj.GetComponent<WormControl>().playerPosition = controller.enemyTarget;
-		obj = Pooly.Spawn("Worm", controller.transform.position, Quaternion.identity);
-		obj.GetComponent<WormControl>().playerPosition = controller.enemyTarget;
+		worm = Pooly.Spawn("Worm", controller.transform.position, Quaternion.identity);
+		worm.GetComponent<WormControl>().playerPosition = controller.enemyTarget;
+		worm = Pooly.Spawn("Worm", controller.transform.position, Quaternion.identity);
+		worm.GetComponent<WormControl>().playerPosition = controller.enemyTarget;
+		worm = Pooly.Spawn("Worm", controller.transform.position, Quaternion.identity);
+		worm.GetComponent<WormControl>().playerPosition = controller.enemyTarget;
 		Pooly.Spawn("ExplosionZombieFat", controller.smokeDeathPivot.position, Quaternion.identity);
 	}
 
