@@ -25,7 +25,7 @@ public class DropItem : MonoBehaviour
 		{
 			if (PhotonNetwork.offlineMode)
 			{
-				GameObject coinInst = Instantiate(coin, coinSpawn.transform.position, Quaternion.identity);
+				Instantiate(coin, coinSpawn.transform.position, Quaternion.identity);
 			}
 			else if(PhotonNetwork.isMasterClient)  
 			{
