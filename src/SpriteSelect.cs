@@ -11,7 +11,7 @@ public class SpriteSelect : MonoBehaviour
     [HideInInspector]
     public StateControlEnemy controlEnemy;
 
-    private IEnumerator Call()
+    private IEnumerator IEFollowTarget()
     {
         // The delay lets Start run first, so hudManager is set before it is read; without it the
         // first enable would read a null field.
@@ -32,6 +32,6 @@ public class SpriteSelect : MonoBehaviour
 
     void OnEnable()
     {
-        StartCoroutine(Call());
+        StartCoroutine(IEFollowTarget());
     }
 }
