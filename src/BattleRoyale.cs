@@ -59,15 +59,14 @@ public class BattleRoyale : Photon.PunBehaviour
         {
             return;
         }
-        // Despite its name, this is the killer's model.
-        CharModel charKilled = killer.GetComponent<CharModel>();
-        if (charKilled.photonView.isMine && !charKilled.isBot)
+        CharModel killerModel = killer.GetComponent<CharModel>();
+        if (killerModel.photonView.isMine && !killerModel.isBot)
         {
-            ui.AddKill(charKilled.NickName, killedChar.GetComponent<CharModel>().NickName, true);
+            ui.AddKill(killerModel.NickName, killedChar.GetComponent<CharModel>().NickName, true);
         }
         else
         {
-            ui.AddKill(charKilled.NickName, killedChar.GetComponent<CharModel>().NickName, false);
+            ui.AddKill(killerModel.NickName, killedChar.GetComponent<CharModel>().NickName, false);
         }
         if (killer.GetComponent<CharModel>().isBot)
         {
@@ -79,12 +78,12 @@ public class BattleRoyale : Photon.PunBehaviour
             // Kill count lives in player custom properties so it survives to the reward routines.
             int playerScore = (int)(PhotonNetwork.player.CustomProperties["Kills"]);
             playerScore = playerScore + 1;
-            ExitGames.Client.Photon.Hashtable playerSkin = PhotonNetwork.player.CustomProperties;
-            playerSkin["Kills"] = playerScore;
-            PhotonNetwork.player.SetCustomProperties(playerSkin);
+            ExitGames.Client.Photon.Hashtable properties = PhotonNetwork.player.CustomProperties;
+            properties["Kills"] = playerScore;
+            PhotonNetwork.player.SetCustomProperties(properties);
         }
 
-        Debug.Log("ADDING KILL: " + charKilled.NickName + " " + killedChar.name);
+        Debug.Log("ADDING KILL: " + killerModel.NickName + " " + killedChar.name);
     }
 
     private void PlayerDead()
