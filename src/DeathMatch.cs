@@ -193,9 +193,9 @@ public class DeathMatch : Photon.PunBehaviour
         {
             var bot = multiplayerMatch.multiplayerBotHandler.bots[i];
 
-            if (!teamKills.ContainsKey((int)bot.charModel.team))
+            if (!teamKills.ContainsKey(bot.charModel.team))
             {
-                teamKills.Add((int)bot.charModel.team, bot.killCount);
+                teamKills.Add(bot.charModel.team, bot.killCount);
 
                 if (bot.charModel.team == 1)
                 {
@@ -208,7 +208,7 @@ public class DeathMatch : Photon.PunBehaviour
             }
             else
             {
-                teamKills[(int)bot.charModel.team] += bot.killCount;
+                teamKills[bot.charModel.team] += bot.killCount;
                 if (bot.charModel.team == 1)
                 {
                     teamKills[2] += bot.stageDeath;
@@ -322,11 +322,11 @@ public class DeathMatch : Photon.PunBehaviour
             {
                 if (MatchFSM.localPlayer.team == 1)
                 {
-                    ui.SetKillText(killToEnd - teamKills[(int)MatchFSM.localPlayer.team], killToEnd - teamKills[2]);
+                    ui.SetKillText(killToEnd - teamKills[MatchFSM.localPlayer.team], killToEnd - teamKills[2]);
                 }
                 else
                 {
-                    ui.SetKillText(killToEnd - teamKills[(int)MatchFSM.localPlayer.team], killToEnd - teamKills[1]);
+                    ui.SetKillText(killToEnd - teamKills[MatchFSM.localPlayer.team], killToEnd - teamKills[1]);
                 }
             }
         }
