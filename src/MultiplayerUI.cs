@@ -69,22 +69,22 @@ public class MultiplayerUI : MonoBehaviour
             photonView = multiplayerMatch.photonView;
             soundScene = FindObjectOfType<SoundScene>();
 
-            FindObjectOfType<HudManager>().loadStart += new Action(ShowHUD);
+            FindObjectOfType<HudManager>().loadStart += ShowHUD;
         }
 
         // multiplayerMatch is only looked up when not in offline mode, so offline the timer keeps
         // its label until the match state machine sets it.
         if (multiplayerMatch != null && multiplayerMatch.isTimed)
-            SetTimer((int)multiplayerMatch.matchDuration);
+            SetTimer(multiplayerMatch.matchDuration);
 
         // After the initial full-duration value, the match state machine drives the timer each
         // tick.
-        MatchFSM.onGameTimeCount += new Action<int>(SetTimer);
+        MatchFSM.onGameTimeCount += SetTimer;
     }
 
     void OnDestroy()
     {
-        MatchFSM.onGameTimeCount -= new Action<int>(SetTimer);
+        MatchFSM.onGameTimeCount -= SetTimer;
     }
 
     void ShowHUD()
@@ -99,7 +99,7 @@ public class MultiplayerUI : MonoBehaviour
     public void SetupEvents(CharModel _charModel)
     {
         charModel = _charModel;
-        charModel.health.onDeath += new Action(StartDeathCountdown);
+        charModel.health.onDeath += StartDeathCountdown;
         _charModel.onCoinChanged += SetGold;
     }
 
