@@ -618,8 +618,8 @@ public class MultiplayerMatch : PunBehaviour
 		int teamAIndex = 0;
 		int teamBIndex = 0;
 
-		var locationA = new bool[playersCountToFind];
-		var locationB = new bool[playersCountToFind];
+		var waitingA = new bool[playersCountToFind];
+		var waitingB = new bool[playersCountToFind];
 
 		CharModel[] playerAll = FindObjectsOfType<CharModel>();
 
@@ -646,7 +646,7 @@ public class MultiplayerMatch : PunBehaviour
 			if (teamAOnline[i] == null)
 			{
 				teamAOnline[i] = ScriptLocalization.Get("waiting") + "...";
-				locationA[i] = true;
+				waitingA[i] = true;
 				teamAOnlineSkins[i] = string.Empty;
 			}
 		}
@@ -655,11 +655,11 @@ public class MultiplayerMatch : PunBehaviour
 			if (teamBOnline[i] == null)
 			{
 				teamBOnline[i] = ScriptLocalization.Get("waiting") + "...";
-				locationB[i] = true;
+				waitingB[i] = true;
 				teamBOnlineSkins[i] = string.Empty;
 			}
 		}
-		teamFormationScreen.SetFormationScreen(teamAOnline, teamBOnline, modeName, feedbackText, playersCountToFind, teamAOnlineSkins, teamBOnlineSkins, locationA, locationB);
+		teamFormationScreen.SetFormationScreen(teamAOnline, teamBOnline, modeName, feedbackText, playersCountToFind, teamAOnlineSkins, teamBOnlineSkins, waitingA, waitingB);
 
 		if (Singleton<Modals>.Instance.onLoadEnded != null)
 		{
