@@ -63,7 +63,7 @@ public class EnemySpawner : PunBehaviour {
 
 
 
-	IEnumerator StartSpawnCycle(int tick)
+	IEnumerator StartSpawnCycle(int group)
 	{
 		spawnedZombies = new List<GameObject>();
 		while (true)
@@ -72,17 +72,17 @@ public class EnemySpawner : PunBehaviour {
 			{
 				int lastCreatureIndex = 0;
 
-				for (int i = 0; i < creature[tick].amount; i++)
+				for (int i = 0; i < creature[group].amount; i++)
 				{
-					if (creature[tick].isRandom)
+					if (creature[group].isRandom)
 					{
-						PhotonNetwork.InstantiateSceneObject(creature[tick].enemies[UnityEngine.Random.Range(0, creature[tick].enemies.Length)].ToString(), transform.position, Quaternion.identity, 0, null);
+						PhotonNetwork.InstantiateSceneObject(creature[group].enemies[UnityEngine.Random.Range(0, creature[group].enemies.Length)].ToString(), transform.position, Quaternion.identity, 0, null);
 					}
 					else
 					{
-						PhotonNetwork.InstantiateSceneObject(creature[tick].enemies[lastCreatureIndex].ToString(), transform.position, Quaternion.identity, 0, null);
+						PhotonNetwork.InstantiateSceneObject(creature[group].enemies[lastCreatureIndex].ToString(), transform.position, Quaternion.identity, 0, null);
 
-						if (lastCreatureIndex + 1 < creature[tick].enemies.Length)
+						if (lastCreatureIndex + 1 < creature[group].enemies.Length)
 						{
 							lastCreatureIndex++;
 						}
@@ -92,7 +92,7 @@ public class EnemySpawner : PunBehaviour {
 						}
 					}
 
-					yield return new WaitForSeconds(creature[tick].delayToNextSpawn);
+					yield return new WaitForSeconds(creature[group].delayToNextSpawn);
 				}
 			}
 
