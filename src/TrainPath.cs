@@ -110,8 +110,7 @@ public class TrainPath : MonoBehaviour
         {
             if (item.CompareTag("Player"))
             {
-                var box = item.gameObject;
-                CharModel cm = box.GetComponent<CharModel>();
+                CharModel cm = item.GetComponent<CharModel>();
 
                 if (cm.team == team)
                 {
