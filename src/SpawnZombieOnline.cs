@@ -40,9 +40,9 @@ public class SpawnZombieOnline : MonoBehaviour
             if (MatchFSM.state == MatchState.ENDED)
                 yield break;
 
-            var random = Random.Range(0, spawnPoints.Length);
+            var spawnIndex = Random.Range(0, spawnPoints.Length);
             // Scene objects belong to the room, so zombies are not removed if a player leaves.
-            PhotonNetwork.InstantiateSceneObject(zombie.name, spawnPoints[random].position, Quaternion.identity, 0, null);
+            PhotonNetwork.InstantiateSceneObject(zombie.name, spawnPoints[spawnIndex].position, Quaternion.identity, 0, null);
             yield return new WaitForSeconds(delaySpawn);
         }
         yield return new WaitForSeconds(0.1f);
