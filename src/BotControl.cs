@@ -334,7 +334,7 @@ public class BotControl : MonoBehaviour
     /// <summary>
     /// Unless a hero is in view, damage drops all targets and restarts patrol.
     /// </summary>
-    public void HitTake(int valor, bool condition) 
+    public void HitTake(int valor, bool isCritical) 
     {
         if (!heroView)
         {
