@@ -133,11 +133,6 @@ public class EnemySpawner : PunBehaviour {
 			creature[0].delayToNextSpawn = 0.2f;
 		}
 
-		if (creature[0].delayToNextSpawn < 0.2f)
-		{
-			creature[0].delayToNextSpawn = 0.2f;
-		}
-
 		while (true)
 		{
 			// Every client runs the loop, but only the master client spawns. The others poll once
