@@ -228,9 +228,9 @@ public class MultiplayerMatch : PunBehaviour
 			photonView.RPC("RPCSetupMultiplayerPlayers", PhotonTargets.AllViaServer);
 		} else
 		{
-			var bc = playerModel.GetComponent<BotControl>();
-			bc.spawnHandler = spawnHandler;
-			bc.SetToSpawnPosition();
+			var botControl = playerModel.GetComponent<BotControl>();
+			botControl.spawnHandler = spawnHandler;
+			botControl.SetToSpawnPosition();
 			photonView.RPC("RPCRefreshFormation", PhotonTargets.All);
 		}
 	}
