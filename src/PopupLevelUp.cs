@@ -33,7 +33,7 @@ public class PopupLevelUp : Popup
         levelText.text = data.level.ToString();
         coinReward.text = data.coin.ToString();
         cartridgeReward.text = data.cartridge.ToString();
-        int a = 0;
+        int usedIcons = 0;
         AudioManager.PlaySFX(audioLevelUp, 0.2f);
         for (int i = 0; i < icons.Length; i++)
         {
@@ -41,33 +41,33 @@ public class PopupLevelUp : Popup
         }
         for (int i = 0; i < data.hero.Count; i++)
         {
-            icons[a].SetIcon(data.hero[i]);
-            a++;
+            icons[usedIcons].SetIcon(data.hero[i]);
+            usedIcons++;
             Singleton<AlertHandler>.Instance.HeroAlert (1);
         }
         for (int i = 0; i < data.weapon.Count; i++)
         {
             // Weapons have no icon of their own here, so the first entry of the weapon's "skins"
             // list is used.
-            icons[a].SetIcon(Singleton<MetaData>.Instance.weapons[data.weapon[i]].GetStringList("skins")[0]);
-            a++;
+            icons[usedIcons].SetIcon(Singleton<MetaData>.Instance.weapons[data.weapon[i]].GetStringList("skins")[0]);
+            usedIcons++;
             Singleton<AlertHandler>.Instance.WeaponAlert (1);
         }
         for (int i = 0; i < data.heroSkin.Count; i++)
         {
-            icons[a].SetIcon(data.heroSkin[i]);
-            a++;
+            icons[usedIcons].SetIcon(data.heroSkin[i]);
+            usedIcons++;
             Singleton<AlertHandler>.Instance.HeroAlert (1);
         }
         for (int i = 0; i < data.weaponSkin.Count; i++)
         {
-            icons[a].SetIcon(data.weaponSkin[i]);
-            a++;
+            icons[usedIcons].SetIcon(data.weaponSkin[i]);
+            usedIcons++;
             Singleton<AlertHandler>.Instance.WeaponAlert (1);
         }
         // With no item rewards, the icon panel is hidden and the alert check is skipped; the level's
         // achievement is still checked.
-        if (a <= 0)
+        if (usedIcons <= 0)
         {
             rewardPanel.SetActive(false);
             GameServicesCheck.CheckLevelUpAchievement(data.level);
@@ -76,7 +76,7 @@ public class PopupLevelUp : Popup
         else
         {
             // Assumes six icon slots; leftover slots after the last reward are hidden.
-            for (int i = a; i < 6; i++)
+            for (int i = usedIcons; i < 6; i++)
             {
                 icons[i].gameObject.SetActive(false);
                 Debug.Log("DISABLING ICON: " + icons[i]);
