@@ -114,8 +114,8 @@ public class ResourcesFeedback : MonoBehaviour
                 return goList[i];
             }
         }
-        GameObject obj = Instantiate(prefab, newPos, prefab.transform.rotation, transform);
-        goList.Add(obj);
-        return obj;
+        GameObject newIcon = Instantiate(prefab, newPos, prefab.transform.rotation, transform);
+        goList.Add(newIcon);
+        return newIcon;
     }
 }
