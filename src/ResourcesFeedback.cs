@@ -67,7 +67,7 @@ public class ResourcesFeedback : MonoBehaviour
     {
         int maxLength = 10;
 
-        GameObject[] currentIconsPool = new GameObject[10];
+        GameObject[] currentIconsPool = new GameObject[maxLength];
 
         for (int i = 0; i < maxLength; i++)
         {
