@@ -105,8 +105,6 @@ public class PlayerData : Singleton<PlayerData>
                 if (onWeaponsLoaded != null)
                     onWeaponsLoaded();
 
-                List<GSData> campaignData = data.GetGSDataList("campaign");
-
             }
             else
             {
