@@ -39,7 +39,7 @@ public class PopupQuestion : Popup
         }
         else
         {
-            this.callback1 = new Action(this.ClosePopup);
+            this.callback1 = this.ClosePopup;
         }
 
         if (negCallback != null)
@@ -48,7 +48,7 @@ public class PopupQuestion : Popup
         }
         else
         {
-            this.callback2 = new Action(this.ClosePopup);
+            this.callback2 = this.ClosePopup;
         }
     }
 
