@@ -13,9 +13,9 @@ public static class MatchFSM
     public static CharModel localPlayer;
     public static Dictionary<PhotonPlayer, CharModel> players;
     
-    public static void ChangeState(MatchState m_state)
+    public static void ChangeState(MatchState newState)
     {
-        switch (m_state)
+        switch (newState)
         {
             case MatchState.ENDED:
                 if (OnMatchEnded != null && state != MatchState.ENDED)
@@ -33,7 +33,7 @@ public static class MatchFSM
                 break;
         }
 
-        state = m_state;
+        state = newState;
     }
 
     public static void Reset()
