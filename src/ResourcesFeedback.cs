@@ -67,7 +67,7 @@ public class ResourcesFeedback : MonoBehaviour
     {
         int maxLength = 10;
 
-        GameObject[] currentIconsPool = new GameObject[10];
+        GameObject[] currentIconsPool = new GameObject[maxLength];
 
         for (int i = 0; i < maxLength; i++)
         {
@@ -114,8 +114,8 @@ public class ResourcesFeedback : MonoBehaviour
                 return goList[i];
             }
         }
-        GameObject obj = Instantiate(prefab, newPos, prefab.transform.rotation, transform);
-        goList.Add(obj);
-        return obj;
+        GameObject newIcon = Instantiate(prefab, newPos, prefab.transform.rotation, transform);
+        goList.Add(newIcon);
+        return newIcon;
     }
 }
