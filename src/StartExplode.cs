@@ -125,16 +125,16 @@ public class StartExplode : MonoBehaviour
         int randomPart = Random.Range(0, namePart.Length);
         particle = Pooly.Spawn(namePart[randomPart], transform.position, Quaternion.identity);
         // The spawned particle must carry an ExplosionManager, or this throws.
-        ExplosionManager pm = particle.GetComponent<ExplosionManager>();
-        pm.damageBullet = damageExplosion;
+        ExplosionManager explosionManager = particle.GetComponent<ExplosionManager>();
+        explosionManager.damageBullet = damageExplosion;
         if (shooterModel != null)                   //QUANDO ARMA
         {
-            pm.shooterModel = shooterModel;         //BASE PARA __IS.MINE
-            pm.myTeam = myTeam;
+            explosionManager.shooterModel = shooterModel;         //BASE PARA __IS.MINE
+            explosionManager.myTeam = myTeam;
         }
         else
         {
-            pm.myTeam = myTeam;
+            explosionManager.myTeam = myTeam;
         }
         // Returned to the pool straight after handing its values to the explosion.
         Pooly.Despawn(transform);
