@@ -31,19 +31,19 @@ public class TurretExplosion : Turret
     {
         if (PhotonNetwork.offlineMode)
         {
-            GameObject _bullet = Instantiate(explosionPrefab, transform);
-            ExplosionManager _expTurrets = _bullet.GetComponent<ExplosionManager>();
-            _expTurrets.myTeam = ownerCharModel.team;
-            _expTurrets.shooterModel = ownerCharModel;
+            GameObject explosion = Instantiate(explosionPrefab, transform);
+            ExplosionManager explosionManager = explosion.GetComponent<ExplosionManager>();
+            explosionManager.myTeam = ownerCharModel.team;
+            explosionManager.shooterModel = ownerCharModel;
 
         }
         else if (gameObject.GetPhotonView().isMine)
         {
             // Only the owner spawns the networked explosion, as only it may destroy the turret.
-            GameObject _bullet = PhotonNetwork.Instantiate(explosionPrefab.name, transform.position, Quaternion.identity, 0);
-            ExplosionManager _expTurrets = _bullet.GetComponent<ExplosionManager>();
-            _expTurrets.myTeam = ownerCharModel.team;
-            _expTurrets.shooterModel = ownerCharModel;
+            GameObject explosion = PhotonNetwork.Instantiate(explosionPrefab.name, transform.position, Quaternion.identity, 0);
+            ExplosionManager explosionManager = explosion.GetComponent<ExplosionManager>();
+            explosionManager.myTeam = ownerCharModel.team;
+            explosionManager.shooterModel = ownerCharModel;
 
         }
         yield return new WaitForSeconds(0.1f);
