@@ -117,9 +117,9 @@ public class StartExplode : MonoBehaviour
             return;
         }
         exploded = true;
-        RPCExplode();
+        SpawnExplosion();
     }
-    public void RPCExplode()
+    public void SpawnExplosion()
     {
         Transform particle = null;
         int randomPart = Random.Range(0, namePart.Length);
