@@ -51,18 +51,18 @@ public class ExplosionManager : MonoBehaviour
         if (collision.gameObject.GetComponent<BulletDetect>() != null)
         {
             var bulletDetect = collision.gameObject.GetComponent<BulletDetect>();
-            var bulletModel = bulletDetect.GetComponent<CharModel>();
+            var targetModel = bulletDetect.GetComponent<CharModel>();
             var immune = bulletDetect.teamImmunity;                                              //IMUNE SELF ATTACK
-            var teamBullet = bulletDetect.myTeam;
+            var targetTeam = bulletDetect.myTeam;
             // Same-team targets are still damaged when both owner and target exist and the target
             // is local and not a bot, or remote and a bot.
-            if (myTeam == teamBullet)
+            if (myTeam == targetTeam)
             {
-                if (shooterModel != null && bulletModel != null)                //IMUNE PASSIVA
+                if (shooterModel != null && targetModel != null)                //IMUNE PASSIVA
                 {                                                               //PERGUNTA 1 DONO É OFFLINE OU PROPRIO ONLINE? E ELE É O MEU ONLINE MESMO? SE SIM JÁ PULA PRA O FIM
-                    if (!bulletModel.photonView.isMine && !bulletModel.isBot)   //DONO NÃO É OFFLINE NEM PROPRIO
+                    if (!targetModel.photonView.isMine && !targetModel.isBot)   //DONO NÃO É OFFLINE NEM PROPRIO
                     { return; }                                                 //MORRE AQUI SE FOR MULTIPLAYER OU HIBRIDO
-                    if (bulletModel.photonView.isMine && bulletModel.isBot)     // DONO É OFFLINE? SE SIM E EU SOU ONLINE? SAI FORA
+                    if (targetModel.photonView.isMine && targetModel.isBot)     // DONO É OFFLINE? SE SIM E EU SOU ONLINE? SAI FORA
                     { return; }
                 }
             }
