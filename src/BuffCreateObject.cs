@@ -22,14 +22,14 @@ public class BuffCreateObject : Buff
 
         if (PhotonNetwork.offlineMode)
         {
-            Vector3 newVector = new Vector3(_controller.transform.position.x, _controller.transform.position.y + heightModifier, _controller.transform.position.z);
-            instance = Instantiate(objectToInstantiate, newVector, Quaternion.identity);
+            Vector3 spawnPosition = new Vector3(_controller.transform.position.x, _controller.transform.position.y + heightModifier, _controller.transform.position.z);
+            instance = Instantiate(objectToInstantiate, spawnPosition, Quaternion.identity);
             instance.transform.rotation = _controller.transform.rotation;
         }
         else
         {
-            Vector3 newVector = new Vector3(_controller.transform.position.x, _controller.transform.position.y + heightModifier, _controller.transform.position.z);
-            instance = PhotonNetwork.Instantiate(objectToInstantiate.name, newVector, Quaternion.identity, 0);
+            Vector3 spawnPosition = new Vector3(_controller.transform.position.x, _controller.transform.position.y + heightModifier, _controller.transform.position.z);
+            instance = PhotonNetwork.Instantiate(objectToInstantiate.name, spawnPosition, Quaternion.identity, 0);
             instance.transform.rotation = _controller.transform.rotation;
         }
 
