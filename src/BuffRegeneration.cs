@@ -32,13 +32,13 @@ public class BuffRegeneration : Buff
 
         base.DoBuff(_controller);
 
-        onBuffEnded += EndStats;
+        onBuffEnded += StopRegeneration;
 
         // Started after base.DoBuff so onBuffEnded is wired to stop it.
         regenerationCoroutine = StartCoroutine(RegenerationRoutine());
     }
 
-    private void EndStats()
+    private void StopRegeneration()
     {
         if (regenerationCoroutine != null)
             StopCoroutine(regenerationCoroutine);
