@@ -121,9 +121,8 @@ public class StartExplode : MonoBehaviour
     }
     public void SpawnExplosion()
     {
-        Transform particle = null;
         int randomPart = Random.Range(0, namePart.Length);
-        particle = Pooly.Spawn(namePart[randomPart], transform.position, Quaternion.identity);
+        Transform particle = Pooly.Spawn(namePart[randomPart], transform.position, Quaternion.identity);
         // The spawned particle must carry an ExplosionManager, or this throws.
         ExplosionManager explosionManager = particle.GetComponent<ExplosionManager>();
         explosionManager.damageBullet = damageExplosion;

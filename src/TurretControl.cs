@@ -83,8 +83,7 @@ public class TurretControl : MonoBehaviour
     {
         for (int i = 0; i < muzzle.Length; i++)
         {
-            Transform disponiveBullet = null;
-            disponiveBullet = Pooly.Spawn(bulletPrefab.transform, muzzle[i].position, muzzle[i].rotation);
+            Transform disponiveBullet = Pooly.Spawn(bulletPrefab.transform, muzzle[i].position, muzzle[i].rotation);
 
             var isCritical = true;
 
