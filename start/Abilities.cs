@@ -123,9 +123,9 @@ public static class Abilities
     {
         var go = Host.Prefab(name, () =>
         {
-            var o = new GameObject(name);
-            o.AddComponent<PhotonView>();
-            var buff = o.AddComponent<T>();
+            var prefab = new GameObject(name);
+            prefab.AddComponent<PhotonView>();
+            var buff = prefab.AddComponent<T>();
             buff.ID = id;
             buff.buffName = name;
             buff.type = type;
@@ -136,7 +136,7 @@ public static class Abilities
                 buff.animateIn = true;
                 buff.visualSerializedIndexIn = buff.visualSerializedIndexOut = fx;
             }
-            return o;
+            return prefab;
         });
         return go.GetComponent<T>();
     }
