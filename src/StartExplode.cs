@@ -12,11 +12,11 @@ public class StartExplode : MonoBehaviour
     public bool grenadeLauncher;
     public float timeDelay;
 
-    float timeDelay1;
-    float timeDelay2;
+    float slowBlinkDelay;
+    float fastBlinkDelay;
 
-    int numberExplode1;
-    int numberExplode2;
+    int slowBlinkCount;
+    int fastBlinkCount;
 
     public int damageExplosion;
     [Header("Name Particle Explode")]
@@ -75,37 +75,37 @@ public class StartExplode : MonoBehaviour
     {
         // Each phase blinks (int)timeDelay times; with timeDelay 3, the first takes 3 s and the
         // second, faster one 1.5 s.
-        timeDelay1 = timeDelay / 20f;
-        numberExplode1 = (int)(timeDelay);
-        timeDelay2 = timeDelay / 40f;
-        numberExplode2 = (int)(timeDelay);
+        slowBlinkDelay = timeDelay / 20f;
+        slowBlinkCount = (int)(timeDelay);
+        fastBlinkDelay = timeDelay / 40f;
+        fastBlinkCount = (int)(timeDelay);
         yield return new WaitForSeconds(0.1f);
-        for (int i = 0; i < numberExplode1; i++)
+        for (int i = 0; i < slowBlinkCount; i++)
         {
             if (meshRender != null)
             {
                 meshRender.material = matDamage;
             }
-            yield return new WaitForSeconds(timeDelay1);
+            yield return new WaitForSeconds(slowBlinkDelay);
             if (meshRender != null)
             {
                 meshRender.material = matSkin;
             }
-            yield return new WaitForSeconds(timeDelay1);
+            yield return new WaitForSeconds(slowBlinkDelay);
         }
         yield return new WaitForSeconds(0.1f);
-        for (int i = 0; i < numberExplode2; i++)
+        for (int i = 0; i < fastBlinkCount; i++)
         {
             if (meshRender != null)
             {
                 meshRender.material = matDamage;
             }
-            yield return new WaitForSeconds(timeDelay2);
+            yield return new WaitForSeconds(fastBlinkDelay);
             if (meshRender != null)
             {
                 meshRender.material = matSkin;
             }
-            yield return new WaitForSeconds(timeDelay2);
+            yield return new WaitForSeconds(fastBlinkDelay);
         }
         Explode();
     }
