@@ -73,8 +73,8 @@ public class StartExplode : MonoBehaviour
     }
     IEnumerator IEExplode()
     {
-        // Each phase blinks (int)timeDelay times; with timeDelay 3, the first takes 3 s and the
-        // second, faster one 1.5 s.
+        // Each phase blinks (int)timeDelay times; with timeDelay 3, the first takes 0.9 s and the
+        // second, faster one 0.45 s.
         slowBlinkDelay = timeDelay / 20f;
         slowBlinkCount = (int)(timeDelay);
         fastBlinkDelay = timeDelay / 40f;
