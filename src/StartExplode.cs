@@ -12,11 +12,11 @@ public class StartExplode : MonoBehaviour
     public bool grenadeLauncher;
     public float timeDelay;
 
-    float timeDelay1;
-    float timeDelay2;
+    float slowBlinkDelay;
+    float fastBlinkDelay;
 
-    int numberExplode1;
-    int numberExplode2;
+    int slowBlinkCount;
+    int fastBlinkCount;
 
     public int damageExplosion;
     [Header("Name Particle Explode")]
@@ -73,39 +73,39 @@ public class StartExplode : MonoBehaviour
     }
     IEnumerator IEExplode()
     {
-        // Each phase blinks (int)timeDelay times; with timeDelay 3, the first takes 3 s and the
-        // second, faster one 1.5 s.
-        timeDelay1 = timeDelay / 20f;
-        numberExplode1 = (int)(timeDelay);
-        timeDelay2 = timeDelay / 40f;
-        numberExplode2 = (int)(timeDelay);
+        // Each phase blinks (int)timeDelay times; with timeDelay 3, the first takes 0.9 s and the
+        // second, faster one 0.45 s.
+        slowBlinkDelay = timeDelay / 20f;
+        slowBlinkCount = (int)(timeDelay);
+        fastBlinkDelay = timeDelay / 40f;
+        fastBlinkCount = (int)(timeDelay);
         yield return new WaitForSeconds(0.1f);
-        for (int i = 0; i < numberExplode1; i++)
+        for (int i = 0; i < slowBlinkCount; i++)
         {
             if (meshRender != null)
             {
                 meshRender.material = matDamage;
             }
-            yield return new WaitForSeconds(timeDelay1);
+            yield return new WaitForSeconds(slowBlinkDelay);
             if (meshRender != null)
             {
                 meshRender.material = matSkin;
             }
-            yield return new WaitForSeconds(timeDelay1);
+            yield return new WaitForSeconds(slowBlinkDelay);
         }
         yield return new WaitForSeconds(0.1f);
-        for (int i = 0; i < numberExplode2; i++)
+        for (int i = 0; i < fastBlinkCount; i++)
         {
             if (meshRender != null)
             {
                 meshRender.material = matDamage;
             }
-            yield return new WaitForSeconds(timeDelay2);
+            yield return new WaitForSeconds(fastBlinkDelay);
             if (meshRender != null)
             {
                 meshRender.material = matSkin;
             }
-            yield return new WaitForSeconds(timeDelay2);
+            yield return new WaitForSeconds(fastBlinkDelay);
         }
         Explode();
     }
@@ -117,24 +117,23 @@ public class StartExplode : MonoBehaviour
             return;
         }
         exploded = true;
-        RPCExplode();
+        SpawnExplosion();
     }
-    public void RPCExplode()
+    public void SpawnExplosion()
     {
-        Transform particle = null;
         int randomPart = Random.Range(0, namePart.Length);
-        particle = Pooly.Spawn(namePart[randomPart], transform.position, Quaternion.identity);
+        Transform particle = Pooly.Spawn(namePart[randomPart], transform.position, Quaternion.identity);
         // The spawned particle must carry an ExplosionManager, or this throws.
-        ExplosionManager pm = particle.GetComponent<ExplosionManager>();
-        pm.damageBullet = damageExplosion;
+        ExplosionManager explosionManager = particle.GetComponent<ExplosionManager>();
+        explosionManager.damageBullet = damageExplosion;
         if (shooterModel != null)                   //QUANDO ARMA
         {
-            pm.shooterModel = shooterModel;         //BASE PARA __IS.MINE
-            pm.myTeam = myTeam;
+            explosionManager.shooterModel = shooterModel;         //BASE PARA __IS.MINE
+            explosionManager.myTeam = myTeam;
         }
         else
         {
-            pm.myTeam = myTeam;
+            explosionManager.myTeam = myTeam;
         }
         // Returned to the pool straight after handing its values to the explosion.
         Pooly.Despawn(transform);
