@@ -78,11 +78,6 @@ public class CharControler : MonoBehaviour
     public Transform rotateAnchor;
     public float angleBot;
 
-    /// <summary>
-    /// Static, so a single value is shared by every hero in the scene.
-    /// </summary>
-    private static Action qc;
-
     #region Start Configuration - Start
 
     /// <summary>

@@ -16,8 +16,6 @@ public class DataLabels : MonoBehaviour
     public Text text;
     public DataLabelType type;
 
-    private static Dictionary<string, int> rd; 
-
     /// <summary>
     /// Runs once on Start and again on every enable, so the label is refilled each time the object
     /// is shown.
