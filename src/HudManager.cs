@@ -170,9 +170,9 @@ public class HudManager : MonoBehaviour
     /// Losing focus toggles the options menu, so it can also close an options menu that is already
     /// open.
     /// </summary>
-    void OnApplicationPause(bool _bool)
+    void OnApplicationPause(bool paused)
     {
-        if (_bool)
+        if (paused)
         {
             optionsUI.OpenCloseOption();
             print("paused");
