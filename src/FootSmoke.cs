@@ -73,8 +73,8 @@ public class FootSmoke : MonoBehaviour
     {
         // Integer Range excludes the max, so this gives 0 or 1, an even split between the two
         // clips.
-        int randompitch = Random.Range(0, 2); ;
-        if (randompitch == 0) { soundRandomStep = soundStep1; }
+        int randomStep = Random.Range(0, 2);
+        if (randomStep == 0) { soundRandomStep = soundStep1; }
         else { soundRandomStep = soundStep2; }
 
     }
