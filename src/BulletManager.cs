@@ -131,10 +131,9 @@ public class BulletManager : MonoBehaviour
         {
             if (fragGrenade == false)
             {
-                BulletDetect bulledDetect = detect;
-                int[] teammates = bulledDetect.teamImmunity;
+                int[] teammates = detect.teamImmunity;
                 objParent = collision.transform;
-                int _team = bulledDetect.myTeam;
+                int _team = detect.myTeam;
                 bool isImune = false;
 
                 // Immunity applies when the bullet's team appears anywhere in the target's
