@@ -133,7 +133,7 @@ public class BulletManager : MonoBehaviour
             {
                 int[] teammates = detect.teamImmunity;
                 objParent = collision.transform;
-                int _team = detect.myTeam;
+                int targetTeam = detect.myTeam;
                 bool isImune = false;
 
                 // Immunity applies when the bullet's team appears anywhere in the target's
@@ -146,7 +146,7 @@ public class BulletManager : MonoBehaviour
                     }
                 }
 
-                if (team == _team)
+                if (team == targetTeam)
                 {
                     return;
                 }
