@@ -177,8 +177,6 @@ public class BulletManager : MonoBehaviour
                         }
                     }
                     
-                    KnockbackAction isKnockback = collision.gameObject.GetComponent<KnockbackAction>();
-
                     // Rifle bullets pass through targets and keep flying.
                     if (rifleBullet == false)
                     {

@@ -137,7 +137,6 @@ public class HudManager : MonoBehaviour
         {
             SceneManager.LoadScene("PoolyExtesionEnemys", LoadSceneMode.Additive);
         }
-        Scene loadedLevel = SceneManager.GetActiveScene();
         SceneManager.LoadScene("PoolyExtesionFX", LoadSceneMode.Additive);
         smoothFollow.FindPlayer();
 

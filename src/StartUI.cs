@@ -111,7 +111,6 @@ public class StartUI : MonoBehaviour
         if (hudManager.charModel.photonView.isMine && !hudManager.charModel.isBot)
         {
             hudManager.charModel.gameObject.AddComponent<AudioListener>();
-            AudioListener audioListener = hudManager.charModel.gameObject.GetComponent<AudioListener>();
             yield return new WaitForSeconds(0.05f);
             AudioManager.Unmute();
         }
