@@ -64,7 +64,7 @@ public class CharCustomization : MonoBehaviour
 
         // Loads the prefab at Characters/Main/Weapons/WEAPON_{id}. For example, id 3 loads
         // WEAPON_3.
-        GameObject weaponGO = Resources.Load((URL) + "/Weapons/WEAPON_" + id, typeof(GameObject)) as GameObject;
+        GameObject weaponGO = Resources.Load(URL + "/Weapons/WEAPON_" + id, typeof(GameObject)) as GameObject;
 
         if (weaponGO != null)
         {

@@ -128,7 +128,7 @@ public class CharModel : MonoBehaviour
 			{
 				for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
 				{
-					if ((object)PhotonNetwork.playerList[i] == (object)photonView.owner)
+					if (PhotonNetwork.playerList[i] == photonView.owner)
 					{
 						_photonPlayer = PhotonNetwork.playerList[i];
 					}
@@ -153,7 +153,7 @@ public class CharModel : MonoBehaviour
 		}
 		set
 		{
-			(this.photonView).RPC("RPCSetCoin", PhotonTargets.AllBufferedViaServer, value);
+			this.photonView.RPC("RPCSetCoin", PhotonTargets.AllBufferedViaServer, value);
 		}
 	}
 

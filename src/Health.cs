@@ -91,7 +91,7 @@ public class Health : MonoBehaviour
 
     public void Damage(int damage, bool isCritical, CharModel _shooter)
     {
-        damage = Mathf.FloorToInt((float)damage * resistence);
+        damage = Mathf.FloorToInt(damage * resistence);
         shooter = _shooter;
 
         if (!offlineMode && photonView != null)
