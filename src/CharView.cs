@@ -70,7 +70,7 @@ public class CharView : MonoBehaviour
 
     private int whichMelee;
 
-    private GameObject Instance;
+    private GameObject weaponInstance;
 
     private string weaponURL;
     private string soundWeapon;
@@ -193,10 +193,10 @@ public class CharView : MonoBehaviour
         // names are read from MetaData by weapon id and by equipped skin.
         weaponURL = "Weapon_Skins/" + MetaData.Instance.weapons[_weaponData.id].GetString("weapon_name") + "/Gameplay/" + MetaData.Instance.weaponSkin[_weaponData.EquippedWeaponSkin].GetString("skin_name");
      
-        Instance = null;
+        weaponInstance = null;
         //Liga arma
-        Instance = Instantiate(Resources.Load(weaponURL, typeof(GameObject))) as GameObject;
-        weaponAppearence = Instance;
+        weaponInstance = Instantiate(Resources.Load(weaponURL, typeof(GameObject))) as GameObject;
+        weaponAppearence = weaponInstance;
 
         weaponAppearence.SetActive(true);
 
@@ -732,39 +732,39 @@ public class CharView : MonoBehaviour
 
     private IEnumerator InstatiateHero(string heroName)
     {
-        GameObject Instance = null;
+        GameObject bodyInstance = null;
 
         if (PhotonNetwork.offlineMode)
         {
-            Instance = Instantiate(Resources.Load(heroName, typeof(GameObject))) as GameObject;
+            bodyInstance = Instantiate(Resources.Load(heroName, typeof(GameObject))) as GameObject;
         } else
         {
             if (charModel.photonView.isMine)
             {
                 if (!charModel.isBot)
                 {
-                    Instance = PhotonNetwork.Instantiate(heroName, Vector3.zero, Quaternion.identity, 0);
+                    bodyInstance = PhotonNetwork.Instantiate(heroName, Vector3.zero, Quaternion.identity, 0);
                 }
                 else
                 {
-                    Instance = PhotonNetwork.InstantiateSceneObject(heroName, Vector3.zero, Quaternion.identity, 0, null);
+                    bodyInstance = PhotonNetwork.InstantiateSceneObject(heroName, Vector3.zero, Quaternion.identity, 0, null);
                 }
             }
         }
 
-        // Only the spawning side gets a non-null Instance, so on non-owner clients this coroutine
+        // Only the spawning side gets a non-null bodyInstance, so on non-owner clients this coroutine
         // never finishes; they get the body through the RPC instead.
-        while(Instance == null)
+        while(bodyInstance == null)
         {
             yield return new WaitForSeconds(0.1f);
         }
 
         if (!PhotonNetwork.offlineMode)
         {
-            charModel.photonView.RPC("SetBodyPosition", PhotonTargets.AllBuffered, Instance.GetComponent<PhotonView>().viewID);
+            charModel.photonView.RPC("SetBodyPosition", PhotonTargets.AllBuffered, bodyInstance.GetComponent<PhotonView>().viewID);
         } else
         {
-            body = Instance;
+            body = bodyInstance;
             SetBodyPosition();
         }
     }
