@@ -77,7 +77,7 @@ public class CharacterHealthBar : MonoBehaviour
     }
 
     /// <summary>
-    /// Never started in the shown code, so damage stays false unless set elsewhere.
+    /// Nothing starts it, so damage stays false unless set elsewhere.
     /// </summary>
     IEnumerator OnDamage()
     {
