@@ -42,8 +42,7 @@ public class CampaignData : MonoBehaviour {
         {
             savedData = PlayerData.Instance.savedLevelData[levelQuery];
             string[] stars = savedData.GetString("Score").Split(',');
-            bool[] starb = new bool[] { Convert.ToBoolean(stars[0]), Convert.ToBoolean(stars[1]), Convert.ToBoolean(stars[2]) };
-            currentData.star = starb;
+            currentData.star = new bool[] { Convert.ToBoolean(stars[0]), Convert.ToBoolean(stars[1]), Convert.ToBoolean(stars[2]) };
         }
         else
         {

@@ -50,8 +50,7 @@ public class PreLevelMenu : MonoBehaviour
     {
         int minutes = Mathf.FloorToInt(record / 60);
         int seconds = Mathf.FloorToInt(record - minutes * 60);
-        string result = string.Format("{0:0}:{1:00}", minutes, seconds);
-        textRecord.text = result;
+        textRecord.text = string.Format("{0:0}:{1:00}", minutes, seconds);
     }
 
 }
