@@ -52,16 +52,16 @@ public class CampaignData : MonoBehaviour {
 
 
         //DATA
-        GSData data = this.data.GetGSDataList("level")[levelID];
-        currentData.levelName = data.GetString("name");
+        GSData level = this.data.GetGSDataList("level")[levelID];
+        currentData.levelName = level.GetString("name");
         currentData.id = levelID;
-        currentData.dayPower = data.GetGSData("day").GetInt("power").Value;
-        currentData.nightPower = data.GetGSData("night").GetInt("power").Value;
-        currentData.nightmarePower = data.GetGSData("nightmare").GetInt("power").Value;
+        currentData.dayPower = level.GetGSData("day").GetInt("power").Value;
+        currentData.nightPower = level.GetGSData("night").GetInt("power").Value;
+        currentData.nightmarePower = level.GetGSData("nightmare").GetInt("power").Value;
         currentData.campaignPrefix = this.data.GetString("prefix");
 
-        if (data.ContainsKey("requirement"))
-            currentData.requirement = data.GetIntList("requirement").ToArray();
+        if (level.ContainsKey("requirement"))
+            currentData.requirement = level.GetIntList("requirement").ToArray();
 
         currentData.campaignID = this.data.GetGSData("_id").GetString("$oid");
 
