@@ -89,7 +89,7 @@ public class CharPhysics : MonoBehaviour
         {
             playerDetect = Physics.OverlapSphere(transform.position, rangeFoV, mask);
 
-            float distStart = Mathf.Infinity;
+            float closestSqrDist = Mathf.Infinity;
 
             Vector3 pos = transform.position;
 
@@ -99,9 +99,9 @@ public class CharPhysics : MonoBehaviour
                 foreach (Collider c in playerDetect)
                 {
                     Vector3 _dir = c.transform.position - pos;
-                    float dist = _dir.sqrMagnitude;
+                    float sqrDist = _dir.sqrMagnitude;
 
-                    if (dist < distStart)
+                    if (sqrDist < closestSqrDist)
                     {
                         if (c.CompareTag("Zombie"))
                         {
@@ -121,7 +121,7 @@ public class CharPhysics : MonoBehaviour
                             this.distStart = Vector3.Distance(charModel.targetedEnemy.position, transform.position);
                             this.dist = Vector3.Distance(charModel.targetedEnemy.position, transform.position);
 
-                            distStart = dist;
+                            closestSqrDist = sqrDist;
                             charControl.lockTargetShooting = true;
                         }
                     }
