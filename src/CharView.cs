@@ -73,7 +73,7 @@ public class CharView : MonoBehaviour
     private GameObject weaponInstance;
 
     private string weaponURL;
-    private string soundWeapon;
+    private string weaponSkinName;
     private HudManager hudManager;
 
     [HideInInspector]
@@ -280,29 +280,29 @@ public class CharView : MonoBehaviour
         // The sound is chosen by skin name. The checks are separate ifs, so a name matching
         // several lists takes the last match: "gun06B" appears in both the heal list and the
         // auto-aim list, and auto-aim wins.
-        soundWeapon = MetaData.Instance.weaponSkin[_weaponData.EquippedWeaponSkin].GetString("skin_name");
+        weaponSkinName = MetaData.Instance.weaponSkin[_weaponData.EquippedWeaponSkin].GetString("skin_name");
 
-        if (soundWeapon == "gun01A" || soundWeapon == "gun04A" || soundWeapon == "gun05B" || soundWeapon == "gun07C")
+        if (weaponSkinName == "gun01A" || weaponSkinName == "gun04A" || weaponSkinName == "gun05B" || weaponSkinName == "gun07C")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "turrent4") as AudioClip;
         }
-        if (soundWeapon == "gun01B" || soundWeapon == "gun03C" || soundWeapon == "gun06B" || soundWeapon == "gun04B")
+        if (weaponSkinName == "gun01B" || weaponSkinName == "gun03C" || weaponSkinName == "gun06B" || weaponSkinName == "gun04B")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "turrentHeal") as AudioClip;
         }
-        if (soundWeapon == "gun01C" || soundWeapon == "gun03B" || soundWeapon == "gun07A")
+        if (weaponSkinName == "gun01C" || weaponSkinName == "gun03B" || weaponSkinName == "gun07A")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "C4") as AudioClip;
         }
-        if (soundWeapon == "gun02A" || soundWeapon == "gun06A" || soundWeapon == "gun07B")
+        if (weaponSkinName == "gun02A" || weaponSkinName == "gun06A" || weaponSkinName == "gun07B")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "turrentDoubleDamage") as AudioClip;
         }
-        if (soundWeapon == "gun02B" || soundWeapon == "gun05C" || soundWeapon == "gun06B")
+        if (weaponSkinName == "gun02B" || weaponSkinName == "gun05C" || weaponSkinName == "gun06B")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "turrentAutoAim") as AudioClip;
         }
-        if (soundWeapon == "gun02C" || soundWeapon == "gun04C" || soundWeapon == "gun05A" || soundWeapon == "gun06C")
+        if (weaponSkinName == "gun02C" || weaponSkinName == "gun04C" || weaponSkinName == "gun05A" || weaponSkinName == "gun06C")
         {
             // Path already ends in "sound_", so this loads "UI_Sounds/sound_sound_turrentDefense".
             hudManager.specialUI.turrentSound = Resources.Load(Path + "sound_turrentDefense") as AudioClip;
