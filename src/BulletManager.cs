@@ -131,10 +131,9 @@ public class BulletManager : MonoBehaviour
         {
             if (fragGrenade == false)
             {
-                BulletDetect bulledDetect = detect;
-                int[] teammates = bulledDetect.teamImmunity;
+                int[] teammates = detect.teamImmunity;
                 objParent = collision.transform;
-                int _team = bulledDetect.myTeam;
+                int targetTeam = detect.myTeam;
                 bool isImune = false;
 
                 // Immunity applies when the bullet's team appears anywhere in the target's
@@ -147,7 +146,7 @@ public class BulletManager : MonoBehaviour
                     }
                 }
 
-                if (team == _team)
+                if (team == targetTeam)
                 {
                     return;
                 }
@@ -178,8 +177,6 @@ public class BulletManager : MonoBehaviour
                         }
                     }
                     
-                    KnockbackAction isKnockback = collision.gameObject.GetComponent<KnockbackAction>();
-
                     // Rifle bullets pass through targets and keep flying.
                     if (rifleBullet == false)
                     {

@@ -70,10 +70,10 @@ public class CharView : MonoBehaviour
 
     private int whichMelee;
 
-    private GameObject Instance;
+    private GameObject weaponInstance;
 
     private string weaponURL;
-    private string soundWeapon;
+    private string weaponSkinName;
     private HudManager hudManager;
 
     [HideInInspector]
@@ -193,10 +193,10 @@ public class CharView : MonoBehaviour
         // names are read from MetaData by weapon id and by equipped skin.
         weaponURL = "Weapon_Skins/" + MetaData.Instance.weapons[_weaponData.id].GetString("weapon_name") + "/Gameplay/" + MetaData.Instance.weaponSkin[_weaponData.EquippedWeaponSkin].GetString("skin_name");
      
-        Instance = null;
+        weaponInstance = null;
         //Liga arma
-        Instance = Instantiate(Resources.Load(weaponURL, typeof(GameObject))) as GameObject;
-        weaponAppearence = Instance;
+        weaponInstance = Instantiate(Resources.Load(weaponURL, typeof(GameObject))) as GameObject;
+        weaponAppearence = weaponInstance;
 
         weaponAppearence.SetActive(true);
 
@@ -280,29 +280,29 @@ public class CharView : MonoBehaviour
         // The sound is chosen by skin name. The checks are separate ifs, so a name matching
         // several lists takes the last match: "gun06B" appears in both the heal list and the
         // auto-aim list, and auto-aim wins.
-        soundWeapon = MetaData.Instance.weaponSkin[_weaponData.EquippedWeaponSkin].GetString("skin_name");
+        weaponSkinName = MetaData.Instance.weaponSkin[_weaponData.EquippedWeaponSkin].GetString("skin_name");
 
-        if (soundWeapon == "gun01A" || soundWeapon == "gun04A" || soundWeapon == "gun05B" || soundWeapon == "gun07C")
+        if (weaponSkinName == "gun01A" || weaponSkinName == "gun04A" || weaponSkinName == "gun05B" || weaponSkinName == "gun07C")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "turrent4") as AudioClip;
         }
-        if (soundWeapon == "gun01B" || soundWeapon == "gun03C" || soundWeapon == "gun06B" || soundWeapon == "gun04B")
+        if (weaponSkinName == "gun01B" || weaponSkinName == "gun03C" || weaponSkinName == "gun06B" || weaponSkinName == "gun04B")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "turrentHeal") as AudioClip;
         }
-        if (soundWeapon == "gun01C" || soundWeapon == "gun03B" || soundWeapon == "gun07A")
+        if (weaponSkinName == "gun01C" || weaponSkinName == "gun03B" || weaponSkinName == "gun07A")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "C4") as AudioClip;
         }
-        if (soundWeapon == "gun02A" || soundWeapon == "gun06A" || soundWeapon == "gun07B")
+        if (weaponSkinName == "gun02A" || weaponSkinName == "gun06A" || weaponSkinName == "gun07B")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "turrentDoubleDamage") as AudioClip;
         }
-        if (soundWeapon == "gun02B" || soundWeapon == "gun05C" || soundWeapon == "gun06B")
+        if (weaponSkinName == "gun02B" || weaponSkinName == "gun05C" || weaponSkinName == "gun06B")
         {
             hudManager.specialUI.turrentSound = Resources.Load(Path + "turrentAutoAim") as AudioClip;
         }
-        if (soundWeapon == "gun02C" || soundWeapon == "gun04C" || soundWeapon == "gun05A" || soundWeapon == "gun06C")
+        if (weaponSkinName == "gun02C" || weaponSkinName == "gun04C" || weaponSkinName == "gun05A" || weaponSkinName == "gun06C")
         {
             // Path already ends in "sound_", so this loads "UI_Sounds/sound_sound_turrentDefense".
             hudManager.specialUI.turrentSound = Resources.Load(Path + "sound_turrentDefense") as AudioClip;
@@ -732,39 +732,39 @@ public class CharView : MonoBehaviour
 
     private IEnumerator InstatiateHero(string heroName)
     {
-        GameObject Instance = null;
+        GameObject bodyInstance = null;
 
         if (PhotonNetwork.offlineMode)
         {
-            Instance = Instantiate(Resources.Load(heroName, typeof(GameObject))) as GameObject;
+            bodyInstance = Instantiate(Resources.Load(heroName, typeof(GameObject))) as GameObject;
         } else
         {
             if (charModel.photonView.isMine)
             {
                 if (!charModel.isBot)
                 {
-                    Instance = PhotonNetwork.Instantiate(heroName, Vector3.zero, Quaternion.identity, 0);
+                    bodyInstance = PhotonNetwork.Instantiate(heroName, Vector3.zero, Quaternion.identity, 0);
                 }
                 else
                 {
-                    Instance = PhotonNetwork.InstantiateSceneObject(heroName, Vector3.zero, Quaternion.identity, 0, null);
+                    bodyInstance = PhotonNetwork.InstantiateSceneObject(heroName, Vector3.zero, Quaternion.identity, 0, null);
                 }
             }
         }
 
-        // Only the spawning side gets a non-null Instance, so on non-owner clients this coroutine
+        // Only the spawning side gets a non-null bodyInstance, so on non-owner clients this coroutine
         // never finishes; they get the body through the RPC instead.
-        while(Instance == null)
+        while(bodyInstance == null)
         {
             yield return new WaitForSeconds(0.1f);
         }
 
         if (!PhotonNetwork.offlineMode)
         {
-            charModel.photonView.RPC("SetBodyPosition", PhotonTargets.AllBuffered, Instance.GetComponent<PhotonView>().viewID);
+            charModel.photonView.RPC("SetBodyPosition", PhotonTargets.AllBuffered, bodyInstance.GetComponent<PhotonView>().viewID);
         } else
         {
-            body = Instance;
+            body = bodyInstance;
             SetBodyPosition();
         }
     }

@@ -137,7 +137,6 @@ public class HudManager : MonoBehaviour
         {
             SceneManager.LoadScene("PoolyExtesionEnemys", LoadSceneMode.Additive);
         }
-        Scene loadedLevel = SceneManager.GetActiveScene();
         SceneManager.LoadScene("PoolyExtesionFX", LoadSceneMode.Additive);
         smoothFollow.FindPlayer();
 
@@ -170,9 +169,9 @@ public class HudManager : MonoBehaviour
     /// Losing focus toggles the options menu, so it can also close an options menu that is already
     /// open.
     /// </summary>
-    void OnApplicationPause(bool _bool)
+    void OnApplicationPause(bool paused)
     {
-        if (_bool)
+        if (paused)
         {
             optionsUI.OpenCloseOption();
             print("paused");
